@@ -1,0 +1,206 @@
+using System;
+using System.Data.Common;
+using System.Data;
+
+using DriverAcessoBrimeno.DAO.Entidade;
+
+namespace DriverAcessoBrimeno.DAO.DA
+{
+    /// <summary>
+    /// Holds one lazily opened read connection and one write connection, shared by every DAO
+    /// through the static instance.
+    /// </summary>
+    public class ConexaoDao : IDisposable
+    {
+        private AbstractProvedor provedor;
+        private static ConexaoDao conexoes = null;
+
+        private System.Data.Common.DbConnection cnEscrita;
+        private System.Data.Common.DbConnection cnLeitura;
+ 
+        public AbstractProvedor Provedor
+        {
+            get { return provedor; }
+            set { provedor = value; }
+        }
+
+
+
+        /// <summary>
+        /// Lazy and unsynchronised: two threads arriving while the instance is null can each build
+        /// one, and the later assignment wins.
+        /// </summary>
+        public static ConexaoDao getInstance()
+        {
+            if (ConexaoDao.conexoes == null)
+            {
+                Iniciar();
+            }
+            return ConexaoDao.conexoes;
+        }
+
+        /// <summary>
+        /// Throws NullReferenceException inside the helpers if no instance exists, but that is
+        /// swallowed there, so calling this before getInstance does nothing.
+        /// </summary>
+        public static void PararConexaoBD()
+        {
+ 
+            // Close leaves the connection objects in place, so the next ConexaoLeitura or
+            // ConexaoEscrita reopens them instead of building new ones.
+            fecharEscrita();
+            FecharLeitura();
+        }
+
+        private static void FecharLeitura()
+        {
+            try
+            {
+                ConexaoDao.conexoes.cnLeitura.Close();
+            }
+            catch (Exception ex)
+            { }
+        }
+
+        private static void fecharEscrita()
+        {
+            try
+            {
+                ConexaoDao.conexoes.cnEscrita.Close();
+            }
+            catch (Exception ex)
+            { }
+        }
+
+        /// <summary>
+        /// Replaces the shared instance without closing the old one's connections.
+        /// </summary>
+        public static void Iniciar()
+        {
+
+            ConexaoDao.conexoes = new ConexaoDao();
+        }
+
+        public ConexaoDao()
+        {
+            this.IniciarProcedor();
+        }
+
+
+        private void IniciarProcedor()
+        {
+            // Any database type other than the two listed leaves provedor null, and later calls
+            // through Provedor then fail.
+            switch ((Constantes.Tipo_Banco)Registro.getInstance().TipoBanco)
+            {
+                case Constantes.Tipo_Banco.BD_SQL_SERVER:
+                    this.provedor = new SqlServer();
+                    break;
+
+                // BD_ACCESS maps to the Oracle provider, so a value with that name selects Oracle.
+                case Constantes.Tipo_Banco.BD_ACCESS:
+                    this.provedor = new Oracle();
+                    break;
+
+                default:
+                    break;
+            }
+        }
+        /// <summary>
+        /// Returns null when the connection cannot be built or opened; the error is logged and
+        /// callers receive null instead of an exception.
+        /// </summary>
+        public DbConnection ConexaoLeitura()
+        {
+            try
+            {
+                if (this.cnLeitura == null)
+                {
+                    // The flag is set on the shared provider before Conexao is called, so it is
+                    // meant to affect the connection being built; a later write connection sets it
+                    // back to false.
+                    provedor.SomenteLeitura = true;
+                    String caminho = Registro.getInstance().CaminhoBanco;
+                    this.cnLeitura = this.provedor.Conexao(Registro.getInstance());
+                }
+
+                if (this.cnLeitura.State != ConnectionState.Open)
+                {
+                    this.cnLeitura.Open();
+                }
+                return this.cnLeitura;
+            }
+            catch (Exception ex)
+            {
+                this.GravarLog(ex);
+                return null;
+            }
+        }
+
+        public DbConnection ConexaoEscrita()
+        {
+            try
+            {
+                if (this.cnEscrita == null)
+                {
+                    // Only the write path rebuilds a missing provider; the read path assumes it
+                    // already exists.
+                    this.VerificaProvedor();
+                    String caminho = Registro.getInstance().CaminhoBanco;
+                    this.provedor.SomenteLeitura = false;
+                    this.cnEscrita = this.provedor.Conexao(Registro.getInstance());
+                }
+
+                if (this.cnEscrita.State != ConnectionState.Open)
+                {
+                    this.cnEscrita.Open();
+                }
+                return this.cnEscrita;
+            }
+            catch (Exception ex)
+            {
+                this.GravarLog(ex);
+                return null;
+            }
+        }
+
+        private void VerificaProvedor()
+        {
+            if (provedor == null)
+            {
+                this.IniciarProcedor();
+            }
+        }
+
+        private void GravarLog(Exception erro)
+        {
+            global::Entidade.LogException logExce = new global::Entidade.LogException();
+            String erroMensagem = "Erro: " + erro.Message;
+            erroMensagem += "\r\nTrace " + erro.StackTrace;
+            logExce.IniciarGravacao(erroMensagem);
+        }
+
+        /// <summary>
+        /// Clears both fields after disposing, so the next request builds fresh connections.
+        /// </summary>
+        public void Dispose()
+        {
+
+            if (cnEscrita != null)
+            {
+                cnEscrita.Close();
+                cnEscrita.Dispose();
+                cnEscrita = null;
+            }
+
+            if (cnLeitura != null)
+            {
+                cnLeitura.Close();
+                cnLeitura.Dispose();
+                cnLeitura = null;
+            }
+        }
+
+
+    }
+}

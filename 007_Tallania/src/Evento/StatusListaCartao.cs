@@ -1,0 +1,33 @@
+namespace Tallania.Evento
+{
+    /// <summary>
+    /// Event carrying the card-list status for one device.
+    /// </summary>
+    public class StatusListaCartao:Evento
+    {
+        int tipo;
+        int dispositivo;
+
+        public int Tipo
+        {
+            get { return tipo; }
+            set { tipo = value; }
+        }
+
+        public int Dispositivo
+        {
+            get { return dispositivo; }
+            set { dispositivo = value; }
+        }
+
+        /// <summary>
+        /// Only the message number and device are stored here.
+        /// </summary>
+        public StatusListaCartao(byte numero, int dispositivo, int tipo)
+        {
+            this.NumeroMensagem = numero;
+            this.dispositivo = dispositivo;
+            
+        }
+    }
+}
