@@ -89,17 +89,20 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private void IniciarProcedor()
         {
-            // Any database type other than the two listed leaves provedor null, and later calls
+            // Any database type other than the three listed leaves provedor null, and later calls
             // through Provedor then fail.
             switch ((Constantes.Tipo_Banco)Registro.getInstance().TipoBanco)
             {
-                case Constantes.Tipo_Banco.BD_SQL_SERVER:
+                case Constantes.Tipo_Banco.SqlServer:
                     this.provedor = new SqlServer();
                     break;
 
-                // BD_ACCESS maps to the Oracle provider, so a value with that name selects Oracle.
-                case Constantes.Tipo_Banco.BD_ACCESS:
+                case Constantes.Tipo_Banco.Oracle:
                     this.provedor = new Oracle();
+                    break;
+
+                case Constantes.Tipo_Banco.Mysql:
+                    this.provedor = new Mysql();
                     break;
 
                 default:

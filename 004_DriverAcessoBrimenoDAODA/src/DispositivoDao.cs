@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data.Common;
 using Tallania.Entidades;
-using Tallania.Utils;
+using static Tallania.Utils;
 using Constantes = DriverAcessoBrimeno.DAO.Entidade.Constantes;
 
 namespace DriverAcessoBrimeno.DAO.DA
@@ -191,22 +191,22 @@ namespace DriverAcessoBrimeno.DAO.DA
             Comando.Parameters.Add(ValidaInteiro("@Acionamento1", acionamento1));
             int acionamento2 = ProcurarPropriedadeAcionamento2(dispositivo.PropriedadesExtensiveis);
             Comando.Parameters.Add(ValidaInteiro("@Acionamento2", acionamento2));
-            int tempoAcionamento1 = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.TempoAcionamento_1.ToString(), dispositivo.PropriedadesExtensiveis, 0);
+            int tempoAcionamento1 = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Tempo_Acionamento1.ToString(), dispositivo.PropriedadesExtensiveis, 0);
             Comando.Parameters.Add(ValidaInteiro("@TempoAcionamento1", tempoAcionamento1));
-            int tempoAcionamento2 = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.TempoAcionamento_2.ToString(), dispositivo.PropriedadesExtensiveis, 0);
+            int tempoAcionamento2 = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Tempo_Acionamento2.ToString(), dispositivo.PropriedadesExtensiveis, 0);
             Comando.Parameters.Add(ValidaInteiro("@TempoAcionamento2", tempoAcionamento2));
-            string cartaoMaster = this.ProcurarPropriedadeExtensivelCartaoMaster(Constantes.IdentificacaoPropriedades.CartaoMaster.ToString(), dispositivo.PropriedadesExtensiveis).ToString();
+            string cartaoMaster = this.ProcurarPropriedadeExtensivelCartaoMaster(Constantes.IdentificacaoPropriedades.Cartao_Master.ToString(), dispositivo.PropriedadesExtensiveis).ToString();
             Comando.Parameters.Add(ValidaString("@CartaoMaster", cartaoMaster, 16));
             // DoisLeitores is true when the device has two or more child devices in the reader
             // category; a single reader or none stores false.
             bool doisLeitores = this.ProcurarDoisLeitores(dispositivo.DispositivoFilho);
             Comando.Parameters.Add(ValidaBIT("@DoisLeitores", doisLeitores));
 
-            int acionarReles = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.AcionarReles.ToString(), dispositivo.PropriedadesExtensiveis, 0);
+            int acionarReles = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Aciona_Rele.ToString(), dispositivo.PropriedadesExtensiveis, 0);
             Comando.Parameters.Add(ValidaInteiro("@AcionarReles", acionarReles));
-            int solicitarSenha = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.SolicitarSenha.ToString(), dispositivo.PropriedadesExtensiveis, 0);
+            int solicitarSenha = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Solicitar_Senha.ToString(), dispositivo.PropriedadesExtensiveis, 0);
             Comando.Parameters.Add(ValidaInteiro("@SolicitarSenha", solicitarSenha));
-            int tempoAguardaSenha = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.TempoAguardaSenha.ToString(), dispositivo.PropriedadesExtensiveis, 10);
+            int tempoAguardaSenha = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Tempo_Aguarda_Senha.ToString(), dispositivo.PropriedadesExtensiveis, 10);
             Comando.Parameters.Add(ValidaInteiro("@TempoAguardaSenha", tempoAguardaSenha));
             int tipoTecnologia = 0;
             bool identificacao = false;
@@ -230,7 +230,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                                                                          dispositivo.PropriedadesExtensiveis, 0));
             Comando.Parameters.Add(ValidaBIT("@UmaDigitalPorPessoa", umaDigitalPorPessoa));
 
-            bool negarAcessoRevista = Convert.ToBoolean(ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.NegarAcessoRevista.ToString(),
+            bool negarAcessoRevista = Convert.ToBoolean(ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Negar_Acesso_Revista.ToString(),
                                                                          dispositivo.PropriedadesExtensiveis, 0));
             Comando.Parameters.Add(ValidaBIT("@Negar_Acesso_Revista", negarAcessoRevista));
 
@@ -277,7 +277,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         /// </summary>
         private void ProcurarDadosBio(List<Dispositivo> list, ref int tecnologia, ref bool identificacao, ref bool verificacao)
         {
-            List<Dispositivo> dados = list.FindAll(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.Leitor; });
+            List<Dispositivo> dados = list.FindAll(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.LeitoraUnidadeIdentificacao; });
             for (int i = 0; i < dados.Count; i++)
             {
                 if (((DispositivoLeitor)dados[i]).Tecnologia == 4)
@@ -301,7 +301,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             try
             {
                 valor = 0;
-                DispositivoSaida dados = (DispositivoSaida)list.Find(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.Saida; });
+                DispositivoSaida dados = (DispositivoSaida)list.Find(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.DispositivoSaida; });
                 if (dados != null)
                 {
                     valor = 3;
@@ -331,7 +331,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private bool ProcurarDoisLeitores(List<Dispositivo> list)
         {
-            List<Dispositivo> dados = list.FindAll(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.Leitor; });
+            List<Dispositivo> dados = list.FindAll(delegate (Dispositivo a) { return a.Categoria == CategoriaDispositivo.LeitoraUnidadeIdentificacao; });
 
             if (dados.Count >= 2)
             {
@@ -389,7 +389,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         private int ProcurarQuantidadeDigitos(List<PropriedadesExtensiveis> list, int formatoCartao)
         {
             PropriedadesExtensiveis propriedades =
-                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.QuantidadeDigitos.ToString().ToLower(); });
+                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Quantidade_Digitos.ToString().ToLower(); });
             if (propriedades == null)
             {
                 return 0;
@@ -400,7 +400,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         private int ProcurarPadraoCartao(List<PropriedadesExtensiveis> list)
         {
             PropriedadesExtensiveis propriedades =
-                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.PadraoCartao.ToString().ToLower(); });
+                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Padrao_Cartao.ToString().ToLower(); });
 
             if (propriedades == null)
             {
@@ -412,7 +412,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         private int ProcurarEquipamento(List<PropriedadesExtensiveis> list)
         {
             PropriedadesExtensiveis propriedades =
-                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Equipamento.ToString().ToLower(); });
+                list.Find(delegate (PropriedadesExtensiveis a) { return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Tipo_Equipamento.ToString().ToLower(); });
 
             if (propriedades == null)
             {
@@ -432,7 +432,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 PropriedadesExtensiveis propriedade =
                     listPropriedades.Find(delegate (PropriedadesExtensiveis a)
                     {
-                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.FormatoCartao.ToString().ToLower();
+                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Formato_Cartao.ToString().ToLower();
                     });
 
                 if (propriedade != null)
@@ -440,12 +440,12 @@ namespace DriverAcessoBrimeno.DAO.DA
                     return Convert.ToInt32(propriedade.Valor.ToString());
                 }
                 return
-                    Convert.ToInt32(Constantes.FormatoCartao.BinarioBrimeno);
+                    Convert.ToInt32(Constantes.FormatoCartao.CodigoBarras);
             }
             catch (Exception)
             {
                 return
-                    Convert.ToInt32(Constantes.FormatoCartao.BinarioBrimeno);
+                    Convert.ToInt32(Constantes.FormatoCartao.CodigoBarras);
             }
         }
 
@@ -460,7 +460,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 PropriedadesExtensiveis propriedade =
                     listPropriedades.Find(delegate (PropriedadesExtensiveis a)
                     {
-                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.Funcoes.ToString().ToLower();
+                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.FUNCOES.ToString().ToLower();
                     });
 
                 if (propriedade != null)
@@ -487,7 +487,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 PropriedadesExtensiveis propriedade =
                     listPropriedades.Find(delegate (PropriedadesExtensiveis a)
                     {
-                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.AguardaFuncoes.ToString().ToLower();
+                        return a.Identificacao.ToLower() == Constantes.IdentificacaoPropriedades.AGUARDA_FUNCAO.ToString().ToLower();
                     });
 
                 if (propriedade != null)

@@ -1,5 +1,4 @@
 using DriverAcessoBrimeno.DAO.Entidade;
-using Brimeno.DAO;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Collections;
 using Tallania.LOG;
@@ -69,6 +69,22 @@ namespace Tallania
             /// </summary>
             InserirAtualizar = 1, Excluir
 
+        }
+
+        /// <summary>
+        /// Tipo da mensagem (byte 5 do pacote).
+        /// </summary>
+        public enum TipoMensagem
+        {
+            SeniorControle = 0, Acionamentos = 4
+        }
+
+        /// <summary>
+        /// Código da mensagem (byte 6 do pacote).
+        /// </summary>
+        public enum CodigoMensagem
+        {
+            Nack = 1, SolicitaDataHora = 4
         }
 
         public enum TipoAcesso

@@ -471,7 +471,8 @@ namespace DriverAcessoBrimeno.DAO.Entidade
         public enum Tipo_Banco
         {
             Oracle = 1,
-            SqlServer = 2
+            SqlServer = 2,
+            Mysql = 3
         }
 
         public enum AccessEventDirection

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tallania.Entidades;
-using Tallania.Utils;
+using static Tallania.Utils;
 using Tallania.DriverCliente.Recepcao;
 using Tallania.LOG;
 

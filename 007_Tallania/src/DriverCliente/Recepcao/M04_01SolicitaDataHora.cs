@@ -45,7 +45,7 @@ namespace Tallania.DriverCliente.Recepcao
                 Array.Copy(resposta.Conteudo, conteudo, resposta.Conteudo.Length);
                 // The 4-byte value is passed on as a raw integer, not converted to a date.
                 Int32 resultado = BitConverter.ToInt32(this.DeslocaArrayBytesNumeros(ref conteudo, 4), 0);
-                Tallania.Driver.RaiseM04_01SolicitaData(numero, resultado);
+                Driver.RaiseM04_01SolicitaData(numero, resultado);
             }
             catch (Exception e)
             {

@@ -116,7 +116,7 @@ namespace Tallania.DriverCliente.Recepcao
                     cartoes.Add(c);
                 }
 
-                Tallania.DriverCliente.Driver.RaiseM05_06DeleteCartoes(numero, cartoes, dispositivo);
+                Driver.RaiseM05_06DeleteCartoes(numero, cartoes, dispositivo);
 
             }
             catch (Exception ex)

@@ -86,7 +86,7 @@ namespace Tallania.DriverCliente.Recepcao
                 // would shift every field.
                 Int32 dispositivo = BitConverter.ToInt32(DeslocaArrayBytesNumeros(ref Conteudo, 4), 0);
 
-                Tallania.DriverCliente.Driver.RaiseM05_09StatusLista(numero, dispositivo, status);
+                Driver.RaiseM05_09StatusLista(numero, dispositivo, status);
 
             }
             catch (Exception ex)

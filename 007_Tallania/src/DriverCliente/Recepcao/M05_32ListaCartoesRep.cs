@@ -63,7 +63,7 @@ namespace Tallania.DriverCliente.Recepcao
                 }
                 // The last returned value and flag are passed on so the caller can ask for the
                 // next page.
-                Tallania.Driver.RaiseM05_32ListaListaCartoesEmpregadoRep(numero, temMais, ultimoRetornado, listaEmpregados);
+                Driver.RaiseM05_32ListaListaCartoesEmpregadoRep(numero, temMais, ultimoRetornado, listaEmpregados);
             }
             catch (Exception e)
             {

@@ -57,7 +57,7 @@ namespace Tallania.DriverCliente.Recepcao
                 }
                 // The argument order differs from the card list event: list, last returned, then
                 // the flag.
-                Tallania.Driver.RaiseM05_39Senhas(numero, senhas, ultimoRetornado, temMais);
+                Driver.RaiseM05_39Senhas(numero, senhas, ultimoRetornado, temMais);
             }
             catch (Exception e)
             {

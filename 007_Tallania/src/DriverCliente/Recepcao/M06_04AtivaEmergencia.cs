@@ -83,7 +83,7 @@ namespace Tallania.DriverCliente.Recepcao
 
 
 
-                Tallania.DriverCliente.Driver.RaiseM06_04Emergencia(numero, dispositivo);
+                Driver.RaiseM06_04Emergencia(numero, dispositivo);
 
             }
             catch (Exception ex)

@@ -80,7 +80,7 @@ namespace Tallania.DriverCliente.Recepcao
                 // The first 4 bytes hold the device id; bytes after it are not read.
                 Int32 id_Dispositivo = BitConverter.ToInt32((DeslocaArrayBytesNumeros(ref Conteudo, 4)), 0);
 
-                Tallania.DriverCliente.Driver.RaiseM06_06LiberaAcesso(numero, id_Dispositivo);
+                Driver.RaiseM06_06LiberaAcesso(numero, id_Dispositivo);
 
             }
             catch (Exception ex)

@@ -88,7 +88,7 @@ namespace Tallania.DriverCliente.Recepcao
 
 
 
-                Tallania.DriverCliente.Driver.RaiseM06_07DesabilitarSaida(numero, id_Dispositivo);
+                Driver.RaiseM06_07DesabilitarSaida(numero, id_Dispositivo);
 
             }
             catch (Exception ex)

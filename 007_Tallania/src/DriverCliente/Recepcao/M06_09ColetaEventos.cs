@@ -51,7 +51,7 @@ namespace Tallania.DriverCliente.Recepcao
                 // shared content.
                 Array.Copy(resposta.Conteudo, conteudo, resposta.Conteudo.Length);
                 ItemColetaEventos item  = new ItemColetaEventos(ref conteudo);
-                Tallania.Driver.RaiseM06_09Coleta(numero, item);
+                Driver.RaiseM06_09Coleta(numero, item);
             }
             catch (Exception e)
             {

@@ -74,7 +74,7 @@ namespace Tallania.DriverCliente.Recepcao
                 Int32 idDispositivo = BitConverter.ToInt32((DeslocaArrayBytesNumeros(ref Conteudo, 4)), 0);
 
 
-                Tallania.DriverCliente.Driver.RaiseM06_17ColetaBio(numero, idDispositivo);
+                Driver.RaiseM06_17ColetaBio(numero, idDispositivo);
 
             }
             catch (Exception ex)

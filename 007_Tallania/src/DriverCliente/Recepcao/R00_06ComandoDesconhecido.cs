@@ -76,7 +76,7 @@ namespace Tallania.DriverCliente.Recepcao
 
                 // this.Mensagem is read from the handler instance, not from the copied mensagem;
                 // both hold the same value.
-                Tallania.DriverCliente.Driver.RaiseR00_06ComandoDesconhecido(numero, this.Mensagem);
+                Driver.RaiseR00_06ComandoDesconhecido(numero, this.Mensagem);
 
             }
             catch (Exception ex)

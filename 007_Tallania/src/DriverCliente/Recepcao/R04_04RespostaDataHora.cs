@@ -40,7 +40,7 @@ namespace Tallania.DriverCliente.Recepcao
                 Byte[] conteudo = new Byte[resposta.Conteudo.Length];
                 Array.Copy(resposta.Conteudo, conteudo, resposta.Conteudo.Length);
                 DateTime resultado = Utils.ConverterNumeroParaData(BitConverter.ToInt32(this.DeslocaArrayBytesNumeros(ref conteudo, 4), 0));
-                Tallania.Driver.RaiseR04_04RespostaDataHora(numero, resultado);
+                Driver.RaiseR04_04RespostaDataHora(numero, resultado);
             }
             catch (Exception e)
             {

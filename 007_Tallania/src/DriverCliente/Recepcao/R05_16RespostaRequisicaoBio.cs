@@ -70,7 +70,7 @@ namespace Tallania.DriverCliente.Recepcao{
 
                 }
 
-                Tallania.DriverCliente.Driver.RaiseR05_16RespostaRequisicaoBio(numero, pessoas);
+                Driver.RaiseR05_16RespostaRequisicaoBio(numero, pessoas);
 
 
             }

@@ -1,0 +1,39 @@
+#!/usr/bin/env bash
+# Driver Acesso on Linux under Mono: build, tests, the database and the start of each program.
+#   bash run.sh build        builds the solution
+#   bash run.sh test         builds and runs every test (needs the database: bash run.sh banco)
+#   bash run.sh banco        starts MariaDB (lower_case_table_names=1) and its user for the driver
+#   bash run.sh servico      the service under mono-service, in the foreground
+#   bash run.sh monitor      the monitoring window     (xvfb-run when no DISPLAY is set)
+#   bash run.sh conexao      the database connection window (idem)
+#   bash run.sh instalador [x]  the service installer (any argument: uninstall only)
+set -euo pipefail
+raiz=$(cd "$(dirname "$0")" && pwd)
+cd "$raiz"
+export MONO_IOMAP=all
+# MariaDB account the driver's settings point at (this machine only).
+BANCO_USUARIO=${BANCO_USUARIO:-driveracesso}
+BANCO_SENHA=${BANCO_SENHA:-driveracesso}
+
+janela() { if [ -n "${DISPLAY:-}" ]; then mono "$@"; else xvfb-run -a mono "$@"; fi; }
+
+case "${1:-}" in
+  build)
+    dotnet build DriverAcesso.sln -nologo -v q -clp:ErrorsOnly ;;
+  test)
+    bash "$0" build
+    mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+      tests/bin/Debug/DriverAcesso.Tests.dll -parallel none -noshadow ;;
+  banco)
+    conf=/etc/mysql/mariadb.conf.d/99-driveracesso.cnf
+    [ -f "$conf" ] || printf '[mysqld]\nlower_case_table_names=1\n' > "$conf"
+    if ! mysqladmin ping --silent 2>/dev/null; then
+      (service mariadb start || service mysql start) >/dev/null
+    fi
+    mysql -uroot -e "CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'localhost' IDENTIFIED BY '$BANCO_SENHA';
+      CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
+      GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'localhost';
+      GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'127.0.0.1'; FLUSH PRIVILEGES;" ;;
+  *)
+    sed -n '2,9p' "$0"; exit 2 ;;
+esac
