@@ -22,6 +22,8 @@ case "${1:-}" in
     dotnet build DriverAcesso.sln -nologo -v q -clp:ErrorsOnly ;;
   test)
     bash "$0" build
+    # The tests keep their settings in a registry of their own, not in the machine's.
+    export MONO_REGISTRY_PATH="$raiz/tests/bin/registro"
     mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
       tests/bin/Debug/DriverAcesso.Tests.dll -parallel none -noshadow ;;
   banco)
