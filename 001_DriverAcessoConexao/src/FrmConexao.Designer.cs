@@ -127,7 +127,8 @@ namespace DriverAcessoConexao
             this.cboTipoBanco.Items.AddRange(new object[] {
             "",
             "Oracle",
-            "SQL Server"});
+            "SQL Server",
+            "MySQL"});
             this.cboTipoBanco.Location = new System.Drawing.Point(152, 6);
             this.cboTipoBanco.Name = "cboTipoBanco";
             this.cboTipoBanco.Size = new System.Drawing.Size(215, 21);

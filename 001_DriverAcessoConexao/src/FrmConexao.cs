@@ -32,10 +32,11 @@ namespace DriverAcessoConexao
             this.groupPanelOracle.Visible = false;
             this.btoCriarBancoSqlServer.Visible = false;
             // The cast assumes the enum values follow the combo order: 0 blank, 1 Oracle, 2 SQL
-            // Server. All panels are hidden first, so the blank entry leaves none visible.
+            // Server, 3 MySQL. All panels are hidden first, so the blank entry leaves none visible.
             switch ((Constantes.Tipo_Banco)cboTipoBanco.SelectedIndex)
             {
-                case Constantes.Tipo_Banco.SQLServer:
+                case Constantes.Tipo_Banco.SqlServer:
+                case Constantes.Tipo_Banco.Mysql:
                     {
                         this.btoCriarBancoSqlServer.Visible = true;
                         this.groupPainelSqlServer.Visible = true;
@@ -68,7 +69,7 @@ namespace DriverAcessoConexao
             // Index 2 is the "SQL Server" item. An empty user with Windows authentication off is
             // taken to mean Windows authentication. Checking the box also clears the user and
             // password fields through CheckedChanged.
-            if (cboTipoBanco.SelectedIndex > 1 && this.txtUsuarioBanco.Text.Equals("") && !this.chkAutenticacaoWindows.Checked)
+            if (cboTipoBanco.SelectedIndex == (int)Constantes.Tipo_Banco.SqlServer && this.txtUsuarioBanco.Text.Equals("") && !this.chkAutenticacaoWindows.Checked)
             {
                 this.chkAutenticacaoWindows.Checked = true;
             }
