@@ -282,7 +282,7 @@ namespace DriverAcessoMonitoramento.UI
             List<DAO.Entidade.RestricoesEnvioTemplate> faixa;
             List<DAO.Entidade.HorarioEnvioProgramado> horario;
 
-            if (config.Modelo.Equals(DAO.Entidade.ConfiguracaoBase.ModeloEnvioTemplate.AutomaticoRestrito))
+            if (config.Modelo.Equals(DAO.Entidade.ConfiguracaoBase.ModeloEnvioTemplate.Faixa))
             {
                 faixa = DAO.DA.RestricoesEnvioTemplateDAO.getInstance().Listar();
                 if (faixa.Count == 4)

@@ -221,7 +221,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             Comando.Parameters.Add(ValidaBIT("@Conectado", false));
             Comando.Parameters.Add(ValidaBIT("@Identificacao", identificacao));
             Comando.Parameters.Add(ValidaBIT("@Verificacao", verificacao));
-            int sentidoCatraca = ProcurarPropriedadeExtensivel("SentidoCatraca", dispositivo.PropriedadesExtensiveis, 0);
+            int sentidoCatraca = ProcurarPropriedadeExtensivel(Constantes.IdentificacaoPropriedades.Sentido.ToString(), dispositivo.PropriedadesExtensiveis, 0);
             Comando.Parameters.Add(ValidaInteiro("@SentidoCatraca", sentidoCatraca));
             // UmaDigitalPorPessoa and NegarAcessoRevista are stored as true for any non-zero
             // result. Negative values have already been lifted to the default 0, so in practice
@@ -423,7 +423,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         /// <summary>
         /// A missing entry or a value that Convert.ToInt32 cannot parse both fall back to
-        /// BinarioBrimeno, so a bad setting never stops the save.
+        /// CodigoBarras, so a bad setting never stops the save.
         /// </summary>
         private int ProcurarFormatoCartao(List<PropriedadesExtensiveis> listPropriedades)
         {

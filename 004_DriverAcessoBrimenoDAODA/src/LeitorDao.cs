@@ -323,6 +323,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
                             leitor.Codigo = ValidaInteiro(DR, "Codigo");
                             leitor.Descricao = ValidarNulo(DR, "Descricao");
+                            leitor.Dispositivo = ValidaInteiro(DR, "CodigoDispositivo");
                             leitor.Numero = ValidaInteiro(DR, "Numero");
                             leitor.NivelAnterior = ValidaInteiro(DR, "NivelAnterior");
                             leitor.ProximoNivel = ValidaInteiro(DR, "ProximoNivel");

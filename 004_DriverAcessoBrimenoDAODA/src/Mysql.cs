@@ -43,20 +43,23 @@ namespace DriverAcessoBrimeno.DAO.DA
         /// </summary>
         public override DbConnection Conexao(Registro reg)
         {
-            string strConn = MontarString(reg.ServidorBanco, reg.Banco, reg.Usuario, reg.Senha);
+            string strConn = MontarString(reg.ServidorBanco, reg.Banco, reg.Usuario, reg.Senha, reg.portaBanco);
             DbConnection cn = new MySqlConnection(strConn);
             return cn;
         }
 
-        private string MontarString(string local, string nomeBanco, string usuario, string senha)
+        private string MontarString(string local, string nomeBanco, string usuario, string senha, string portaBanco)
         {
+            // As in Oracle, an empty or zero port falls back to the server's default, 3306.
+            int porta = (portaBanco == null || portaBanco.Trim().Equals("")) ? 0 : Convert.ToInt32(portaBanco);
             // The whitespace and line breaks inside the verbatim string become part of the
             // connection string between the key/value pairs.
             string strConn = string.Format(@"Persist Security Info=False;                                               
                                                        server={0};
                                                        database={1};                                               
                                                        uid={2};
-                                                       pwd={3};", local, nomeBanco, usuario, senha);
+                                                       pwd={3};
+                                                       port={4};", local, nomeBanco, usuario, senha, porta != 0 ? porta : 3306);
             return strConn;
         }
 
@@ -161,7 +164,8 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private MySqlConnection ConectarBanco(string local, string usuario, string senha)
         {
-            return new MySqlConnection(MontarString(local, "mysql", usuario, senha));
+            // The script's signature carries no port, so the one in the settings is used.
+            return new MySqlConnection(MontarString(local, "mysql", usuario, senha, Registro.getInstance().portaBanco));
         }
 
         /// <summary>
@@ -174,13 +178,21 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         public override bool PermiteTransacao()
         {
-            return true;
+            return false;
         }
 
 
+        /// <summary>
+        /// One multi-row INSERT per 1000 entries; each entry is "device, 'card'".
+        /// </summary>
         public override List<string> MontarInserirCartao(List<string> dados)
         {
-            throw new NotSupportedException();
+            List<string> retornoLista = new List<string>();
+            for (int i = 0; i < dados.Count; i += 1000)
+            {
+                retornoLista.Add(" INSERT INTO Cartao (CODIGODISPOSITIVO, CARTAO) VALUES (" + string.Join("), (", dados.GetRange(i, Math.Min(1000, dados.Count - i))) + ")");
+            }
+            return retornoLista;
         }
 
         public override List<string> MontarInserirBiometria(List<string> dados)

@@ -31,18 +31,14 @@ namespace DriverAcessoBrimeno.DAO.DA
         }
 
         /// <summary>
-        /// Returns false only when the cast or the Contains check throws (for example a null
-        /// Conteudo); a failed insert is logged inside Inserir and still returns true here.
+        /// Returns false only when the cast throws; a failed insert is logged inside Inserir and
+        /// still returns true here.
         /// </summary>
         public override bool Adicionar(object objeto)
         {
             try
             {
                 Notificacao mensagem = (Notificacao)objeto;
-                if (mensagem.Conteudo.Contains("Erro"))
-                {
-                    Console.WriteLine("Ok");
-                }
                 // The bool result of Inserir is ignored, so callers cannot tell a failed write
                 // from a successful one.
                 Inserir(mensagem);
@@ -170,18 +166,18 @@ namespace DriverAcessoBrimeno.DAO.DA
         }
 
         /// <summary>
-        /// Removes notifications older than seven days, with the cutoff taken from the database
-        /// server clock. Errors are logged and swallowed.
+        /// Removes notifications older than seven days, with the cutoff taken from this machine's
+        /// clock. Errors are logged and swallowed.
         /// </summary>
         public void RemoverNotificacoesAntigas()
         {
             try
             {
-                // getdate() minus 7 subtracts days, so a row dated exactly seven days and one
-                // second ago is removed.
-                string sql = " Delete notificacao where DATANOTIFICACAO < (getdate() - 7) ";
+                // A row dated exactly seven days and one second ago is removed.
+                string sql = " DELETE FROM Notificacao WHERE DataNotificacao < @Data ";
                 using (DbCommand cm = ConexaoDao.getInstance().Provedor.Comando(sql, ConexaoDao.getInstance().ConexaoLeitura()))
                 {
+                    cm.Parameters.Add(ValidaData("@Data", DateTime.Now.AddDays(-7)));
                     cm.ExecuteNonQuery();
                 }
             }
@@ -253,8 +249,8 @@ namespace DriverAcessoBrimeno.DAO.DA
                 StringBuilder sql = codigo > 0 ? MonstarSelectCodigo() : MonstarSelectUltimoRegistro();
                 using (DbCommand cm = ConexaoDao.getInstance().Provedor.Comando(sql.ToString(), ConexaoDao.getInstance().ConexaoLeitura()))
                 {
-                    // The parameter is bound only for the query that references @Codigo; the Top 1
-                    // query has no placeholder.
+                    // The parameter is bound only for the query that references @Codigo; the
+                    // latest-row query has no placeholder.
                     if (codigo > 0)
                     {
                         DbParameter[] param ={ ValidaInteiro("@Codigo", codigo) };
@@ -326,12 +322,12 @@ namespace DriverAcessoBrimeno.DAO.DA
         }
 
         /// <summary>
-        /// Top 1 with descending order returns the single row with the highest Codigo.
+        /// Returns the single row with the highest Codigo.
         /// </summary>
         private static StringBuilder MonstarSelectUltimoRegistro()
         {
             StringBuilder sql = new StringBuilder();
-            sql.Append(" Select Top 1  CodigoDispositivo ");
+            sql.Append(" Select CodigoDispositivo ");
             sql.Append(" ,LeitorID ");
             sql.Append(" ,DataNotificacao");
             sql.Append(" ,Conteudo");
@@ -340,7 +336,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             sql.Append(" ,Codigo ");
             sql.Append(" ,Direcao ");
             sql.Append(" FROM Notificacao ");
-            sql.Append(" Order by codigo desc");
+            sql.Append(" WHERE Codigo = (SELECT MAX(Codigo) FROM Notificacao)");
             return sql;
         }
 

@@ -163,7 +163,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             {
                 itemScript.Append(" SELECT " + dados[i] + " FROM dual " + ((i == 0 || i % 1000 != 0) && (i + 1) < dados.Count ? " UNION ALL " : ""));
 
-                if (i > 0 && i % 1000 == 0)
+                if (i > 0 && i % 1000 == 0 && (i + 1) < dados.Count)
                 {
                     retornoLista.Add(itemScript.ToString());
                     itemScript = new StringBuilder();
@@ -189,7 +189,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             {
                 itemScript.Append(" SELECT " + dados[i] + " FROM dual " + ((i == 0 || i % 1000 != 0) && (i + 1) < dados.Count ? " UNION ALL " : ""));
 
-                if (i > 0 && i % 1000 == 0)
+                if (i > 0 && i % 1000 == 0 && (i + 1) < dados.Count)
                 {
                     retornoLista.Add(itemScript.ToString());
                     itemScript = new StringBuilder();

@@ -137,7 +137,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             {
                 itemScript.Append(" Select " + dados[i] + "  " + ((i % 999 != 0 || i == 0) && (i + 1) < dados.Count ? " UNION ALL " : ""));
 
-                if (i > 0 && i % 999 == 0)
+                if (i > 0 && i % 999 == 0 && (i + 1) < dados.Count)
                 {
                     retornoLista.Add(itemScript.ToString());
                     itemScript = new StringBuilder();
@@ -163,7 +163,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             {
                 itemScript.Append(" Select " + dados[i] + "  " + ((i % 999 != 0 || i == 0) && (i + 1) < dados.Count ? " UNION ALL " : ""));
 
-                if (i > 0 && i % 999 == 0)
+                if (i > 0 && i % 999 == 0 && (i + 1) < dados.Count)
                 {
                     retornoLista.Add(itemScript.ToString());
                     itemScript = new StringBuilder();

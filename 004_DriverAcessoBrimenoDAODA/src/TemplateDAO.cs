@@ -447,6 +447,8 @@ namespace DriverAcessoBrimeno.DAO.DA
                         template = new TemplateEnvio();
                         template.Pessoa = "";
                         template.Cartao = ValidarNulo(reader, "Cartao");
+                        template.dispositivo = ValidaInteiro(reader, "CodigoDispositivo");
+                        template.TecnologiaBio = Validabyte(reader, "TecnologiaBio");
                         template.Templates.Add(ConverterTemplateBase(ValidarNulo(reader, "Template1")));
                         template.Templates.Add(ConverterTemplateBase(ValidarNulo(reader, "Template2")));
                         lista.Add(template);
@@ -515,6 +517,8 @@ namespace DriverAcessoBrimeno.DAO.DA
                         template = new TemplateEnvio();
                         template.Pessoa = "";
                         template.Cartao = ValidarNulo(reader, "Cartao");
+                        template.dispositivo = ValidaInteiro(reader, "CodigoDispositivo");
+                        template.TecnologiaBio = Validabyte(reader, "TecnologiaBio");
                         template.Templates.Add(ConverterTemplateBase(ValidarNulo(reader, "Template1")));
                         template.Templates.Add(ConverterTemplateBase(ValidarNulo(reader, "Template2")));
                         lista.Add(template);

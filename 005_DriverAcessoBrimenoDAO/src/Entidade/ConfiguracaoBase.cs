@@ -6,7 +6,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
        /// The template and list modes are separate enums because list sending has an extra
        /// AutomaticoRestrito value.
        /// </summary>
-       public enum ModeloEnvioTemplate { Nenhum = 0, Automatico = 1, Programado = 2 };
+       public enum ModeloEnvioTemplate { Automatico = 0, Faixa = 1, Hora = 2 };
        public enum enumModeloEnvioLista { Nenhum = 0, Automatico = 1, AutomaticoRestrito = 2, Programado = 3 };
       private string versao;
 

@@ -651,7 +651,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
                 registro.SetValue(CHAVE_SENHA, CriptografaSenha(Senha == null ? "" : senha));
                 registro.SetValue(AUTENTICACAO_BANCO, autenticacao);
                 registro.SetValue(SENIOR_SERVIDOR, servidorSenior == null ? "" : servidorSenior);
-                registro.SetValue(INFO_DRIVER, Driver == null ? "" : driver);
+                registro.SetValue(INFO_DRIVER, driver == null ? "" : driver);
                 registro.SetValue(CERTIFICADO_LOCAL, CaminhoCertificado == null ? "" : caminhoCertificado);
                 registro.SetValue(TLM, CaminhoTLM == null ? "" : CaminhoTLM);
                 registro.SetValue(CHAVE_PORTA_SENIOR, portaSenior == null ? "" : portaSenior);

@@ -51,7 +51,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
             template1 = BitConverter.ToString(templates[0]).Replace("-", "");
             if (templates.Count > 1)
             {
-                template2 = template1 = BitConverter.ToString(templates[1]).Replace("-", "");
+                template2 = BitConverter.ToString(templates[1]).Replace("-", "");
                 return;
             }
 
