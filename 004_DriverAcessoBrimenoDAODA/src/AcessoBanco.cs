@@ -35,7 +35,9 @@ namespace DriverAcessoBrimeno.DAO.DA
             }
             else
             {
-                parameter.Value = conteudo;
+                // Text longer than the column is cut to its size, as SqlParameter.Size does; other
+                // providers (MySQL in strict mode) would reject it instead.
+                parameter.Value = conteudo.Length > tamanho ? conteudo.Substring(0, tamanho) : conteudo;
             }
             return parameter;
 
@@ -331,6 +333,27 @@ namespace DriverAcessoBrimeno.DAO.DA
             catch (Exception)
             {
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// Runs one write on the write connection; an error is logged and returns false.
+        /// </summary>
+        protected bool Executar(string sql, params DbParameter[] parametros)
+        {
+            using (DbCommand Comando = ConexaoDao.getInstance().Provedor.Comando(sql, ConexaoDao.getInstance().ConexaoEscrita()))
+            {
+                Comando.Parameters.AddRange(parametros);
+                try
+                {
+                    Comando.ExecuteNonQuery();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    GravaLogException(ex);
+                    return false;
+                }
             }
         }
 
