@@ -24,7 +24,8 @@ case "${1:-}" in
     bash "$0" build
     # The tests keep their settings in a registry of their own, not in the machine's.
     export MONO_REGISTRY_PATH="$raiz/tests/bin/registro"
-    mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+    # The screens' tests need a display: Xvfb when none is set.
+    janela ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
       tests/bin/Debug/DriverAcesso.Tests.dll -parallel none -noshadow ;;
   banco)
     conf=/etc/mysql/mariadb.conf.d/99-driveracesso.cnf
