@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
@@ -53,7 +54,7 @@ namespace DriverAcessoConexao
                 if (processo == Processos.CriandoBase)
                 {
                     // The schema script ships beside the executable.
-                    sucesso = Provedor().CriarBanco(AppDomain.CurrentDomain.BaseDirectory + "DriverAcessoBrimeno.sql", Servidor, Usuario, Senha);
+                    sucesso = Provedor().CriarBanco(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DriverAcessoBrimeno.sql"), Servidor, Usuario, Senha);
                     if (!sucesso)
                     {
                         Erro = "Não foi possível criar o banco de dados.";

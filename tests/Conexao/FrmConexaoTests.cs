@@ -50,6 +50,17 @@ namespace DriverAcesso.Tests
         }
 
         [Fact]
+        public void CriandoBase_ServidorVazio_YesETabelasCriadasPeloScript()
+        {
+            BancoTeste.Apagar();
+            using (frmProgresso progresso = Progresso(frmProgresso.Processos.CriandoBase, Senha))
+            {
+                Assert.Equal(DialogResult.Yes, progresso.ShowDialog());
+            }
+            Assert.True(Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = '" + BancoTeste.Banco + "'")) > 0);
+        }
+
+        [Fact]
         public void CriandoBase_SenhaErrada_NaoYesComErroDoServidor()
         {
             using (frmProgresso progresso = Progresso(frmProgresso.Processos.CriandoBase, "errada"))
