@@ -42,13 +42,12 @@ namespace DriverAcessoConexao
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(300, 66);
-            this.ControlBox = false;
             this.Controls.Add(this.pgbProgresso);
             this.Controls.Add(this.lblProcesso);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Name = "frmProgresso";
             this.ShowInTaskbar = false;
-            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Driver Acesso Brimeno";
             this.Shown += new System.EventHandler(this.frmProgresso_Shown);
             this.ResumeLayout(false);

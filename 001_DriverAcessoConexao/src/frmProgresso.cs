@@ -73,10 +73,17 @@ namespace DriverAcessoConexao
             {
                 Erro = ex.Message;
             }
-            this.BeginInvoke((MethodInvoker)delegate
+            try
             {
-                this.DialogResult = sucesso ? DialogResult.Yes : DialogResult.No;
-            });
+                this.BeginInvoke((MethodInvoker)delegate
+                {
+                    this.DialogResult = sucesso ? DialogResult.Yes : DialogResult.No;
+                });
+            }
+            catch (InvalidOperationException)
+            {
+                // The user closed the dialog first, which the caller already takes as a failure.
+            }
         }
 
         /// <summary>
