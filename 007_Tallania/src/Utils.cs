@@ -131,6 +131,7 @@ namespace Tallania
                 resposta.Add(0x00, new R00_00Ack());
                 resposta.Add(0x01, new R00_01Nack());
                 resposta.Add(0x04, new R00_04ListaDispositivos());
+                resposta.Add(0x06, new R00_06ComandoDesconhecido());
                 resposta.Add(0x2C, new R04_04RespostaDataHora());
                 resposta.Add(0xB, new R01_01DriverAutenticado());
                 resposta.Add(0x16, new R02_02RespostaValidacao());

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Tallania.DriverCliente;
+using Tallania.DriverCliente.Envio;
 using Tallania.Entidades;
 using Tallania.Evento;
 using Xunit;
@@ -14,6 +17,16 @@ namespace DriverAcesso.Tests
         {
             for (int i = 0; i < 200 && !pronto(Volatile.Read(ref valor)); i++) Thread.Sleep(25);
             return Volatile.Read(ref valor);
+        }
+
+        private static void Esperar(Func<bool> pronto)
+        {
+            for (int i = 0; i < 200 && !pronto(); i++) Thread.Sleep(25);
+        }
+
+        private static byte[] Hora(byte numero, int segundos)
+        {
+            return PeerSenior.Quadro(numero, 4, 4, new Corpo().U32(segundos).ToArray());
         }
 
         [Fact]
@@ -80,6 +93,109 @@ namespace DriverAcesso.Tests
                 Assert.Equal(5, saida.IdSaida);
                 conectar.Join();
                 driver.Desconectar();
+            }
+        }
+            [Fact]
+        public void Recepcao_QuadroMaisInicioDoSeguinte_RaisedOsDoisSemDerrubarALigacao()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                var numeros = new List<byte>();
+                driver.OnRespostaDataHoraR04_04 += (s, e) => { lock (numeros) numeros.Add(e.NumeroMensagem); };
+                byte[] segundo = Hora(2, 0);
+                servidor.EnviarBytes(Hora(1, 0).Concat(segundo.Take(4)).ToArray());
+                Thread.Sleep(200);
+                servidor.EnviarBytes(segundo.Skip(4).ToArray());
+
+                Esperar(() => { lock (numeros) return numeros.Count == 2; });
+                lock (numeros) Assert.Equal(new byte[] { 1, 2 }, numeros.OrderBy(n => n));
+                driver.Desconectar();
+            }
+        }
+
+        [Fact]
+        public void Recepcao_LeituraCurtaEDepoisFechamento_RaisedQuadroEDesconexao()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                RespostaDataHora hora = null;
+                SocketDesconectado desconectado = null;
+                driver.OnRespostaDataHoraR04_04 += (s, e) => hora = e;
+                driver.OnSocketDesconectado += (s, e) => desconectado = e;
+                byte[] quadro = Hora(3, 86400);
+                servidor.EnviarBytes(quadro.Take(5).ToArray());
+                Thread.Sleep(200);
+                servidor.EnviarBytes(quadro.Skip(5).ToArray());
+
+                Assert.Equal(new DateTime(1970, 1, 2), Esperar(ref hora, h => h != null)?.Data);
+                servidor.Fechar();
+                Assert.NotNull(Esperar(ref desconectado, d => d != null));
+            }
+        }
+
+        [Fact]
+        public void MensagemSemAssinante_NaoDerrubaProcessoNemLigacao()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                RespostaDataHora hora = null;
+                driver.OnRespostaDataHoraR04_04 += (s, e) => hora = e;
+                servidor.Enviar(4, 6, 2, new Corpo().U32(10).ToArray());
+                Thread.Sleep(200);
+                servidor.EnviarBytes(Hora(5, 0));
+
+                Assert.Equal((byte?)5, Esperar(ref hora, h => h != null)?.NumeroMensagem);
+                driver.Desconectar();
+            }
+        }
+
+        [Fact]
+        public void R00_06_RaisedComandoDesconhecido()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                ComandoDesconhecido desconhecido = null;
+                driver.OnComandoDesconhecidoR00_06 += (s, e) => desconhecido = e;
+                servidor.Enviar(6, 0, 6, new byte[0]);
+
+                Assert.Equal((byte?)6, Esperar(ref desconhecido, d => d != null)?.NumeroMensagem);
+                driver.Desconectar();
+            }
+        }
+
+        [Fact]
+        public void M00_01Nack_TextoNaoAscii_EnviadoComTamanhoEmBytes()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                driver.MsgEnvioSenior = new M00_01Nack(2, 7, "Saída não encontrada");
+                driver.EnviarPacote();
+
+                var nack = new LeitorQuadro(servidor.LerAte(0, 1));
+                Assert.Equal("Saída não encontrada", nack.Texto16());
+                Assert.Equal(2, nack.B());
+                Assert.Equal(0, nack.Restante);
+                driver.Desconectar();
+            }
+        }
+
+        [Fact]
+        public void QuadroIlegivel_DerrubaALigacaoQueAindaSeDesconecta()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                SocketDesconectado desconectado = null;
+                driver.OnSocketDesconectado += (s, e) => desconectado = e;
+                servidor.Enviar(8, 9, 9, new byte[0]);
+
+                Assert.NotNull(Esperar(ref desconectado, d => d != null));
+                Assert.True(driver.Desconectar());
             }
         }
     }

@@ -4,6 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using Tallania.DriverCliente;
 
 namespace DriverAcesso.Tests
 {
@@ -21,11 +23,23 @@ namespace DriverAcesso.Tests
 
         public int Porta { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
 
+        /// <summary>Accepts the driver's connection, waiting at most 15 s for it.</summary>
         public void Aceitar()
         {
+            for (int i = 0; i < 600 && !listener.Pending(); i++) Thread.Sleep(25);
+            if (!listener.Pending()) throw new TimeoutException("o driver nao conectou");
             cliente = listener.AcceptTcpClient();
             cliente.ReceiveTimeout = 15000;
             fluxo = cliente.GetStream();
+        }
+
+        /// <summary>Connects the driver here and reads its login (M01_01); no reply is sent.</summary>
+        public DriverCliente Conectar(DriverCliente driver)
+        {
+            driver.Conectar("127.0.0.1", Porta, 123, new byte[0]);
+            Aceitar();
+            LerQuadro();
+            return driver;
         }
 
         /// <summary>Reads one frame: 4-byte big-endian total length, then the rest.</summary>
@@ -65,8 +79,24 @@ namespace DriverAcesso.Tests
         /// <summary>Sends a server frame: header of 9 bytes (length, number, type, code, 9), then the body.</summary>
         public void Enviar(byte numero, byte tipo, byte codigo, byte[] corpo)
         {
-            var q = new Corpo().U32((uint)(9 + corpo.Length)).B(numero).B(tipo).B(codigo).U16(9).Bytes(corpo).ToArray();
-            fluxo.Write(q, 0, q.Length);
+            EnviarBytes(Quadro(numero, tipo, codigo, corpo));
+        }
+
+        /// <summary>A server frame as bytes, to send whole or in pieces.</summary>
+        public static byte[] Quadro(byte numero, byte tipo, byte codigo, byte[] corpo)
+        {
+            return new Corpo().U32((uint)(9 + corpo.Length)).B(numero).B(tipo).B(codigo).U16(9).Bytes(corpo).ToArray();
+        }
+
+        public void EnviarBytes(byte[] bytes)
+        {
+            fluxo.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>Closes the server's end of the link.</summary>
+        public void Fechar()
+        {
+            cliente.Close();
         }
 
         public void Dispose()
@@ -90,6 +120,22 @@ namespace DriverAcesso.Tests
         /// <summary>2-byte length and ASCII text.</summary>
         public Corpo Texto16(string s) { U16(s.Length); b.AddRange(Encoding.ASCII.GetBytes(s)); return this; }
         public byte[] ToArray() { return b.ToArray(); }
+    }
+
+    /// <summary>Reads a driver frame's body (from byte 9) big-endian, as the driver writes numbers.</summary>
+    public class LeitorQuadro
+    {
+        private readonly byte[] q;
+        private int p;
+        public LeitorQuadro(byte[] quadro, int inicio = 9) { q = quadro; p = inicio; }
+        public int B() { return q[p++]; }
+        public int U16() { return (B() << 8) | B(); }
+        public long U32() { return ((long)U16() << 16) | (uint)U16(); }
+        public long U64() { return (U32() << 32) | U32(); }
+        public byte[] Bytes(int n) { var r = new byte[n]; Array.Copy(q, p, r, 0, n); p += n; return r; }
+        /// <summary>2-byte length and text in the driver's encoding.</summary>
+        public string Texto16() { return Encoding.Default.GetString(Bytes(U16())); }
+        public int Restante { get { return q.Length - p; } }
     }
 }
 

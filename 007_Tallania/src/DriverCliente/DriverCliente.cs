@@ -140,13 +140,18 @@ namespace Tallania.DriverCliente
                       Socket conexao = pacote.thisSocket;
 
                       int intBytesRead = conexao.EndReceive(result);
+                      if (intBytesRead == 0)
+                      {
+                          finalizarConexao("O driver foi desconectado pelo servidor");
+                          return;
+                      }
                       byte[] data = pacote.Dados;
                       byte[] pacoteAtual = DeslocaArrayBytes(ref data, intBytesRead);
 
                       tamanhoAtual = bytesEmProcesso.Length;
                       if (intBytesRead + tamanhoAtual >= 9)
                       {
-                          bool tratado = TratarPacoteUnico(pacoteAtual);
+                          bool tratado = tamanhoAtual == 0 && TratarPacoteUnico(pacoteAtual);
                           if (!tratado)
                           {
                               timeout = 0;
@@ -154,8 +159,14 @@ namespace Tallania.DriverCliente
                               Array.Copy(pacoteAtual, 0, bytesEmProcesso, tamanhoAtual, pacoteAtual.Length);
                               TratarPacoteRecebido();
                           }
-                          AguardandoPacote();
                       }
+                      else
+                      {
+                          // Leitura curta: os bytes aguardam o restante do pacote.
+                          Array.Resize(ref bytesEmProcesso, pacoteAtual.Length + tamanhoAtual);
+                          Array.Copy(pacoteAtual, 0, bytesEmProcesso, tamanhoAtual, pacoteAtual.Length);
+                      }
+                      AguardandoPacote();
                   }
                   finally
                   {
@@ -183,9 +194,9 @@ namespace Tallania.DriverCliente
               {
                   if (pacote.Length > 0)
                   {
-                      byte[] msgAuxiliar = new byte[0];
+                      byte[] msgAuxiliar = pacote;
                       int tamanho = System.BitConverter.ToInt32(DeslocaArrayBytesNumeros(ref pacote, 4), 0);
-                      if (tamanho == pacote.Length)
+                      if (tamanho == msgAuxiliar.Length)
                       {
                           tamanhoUltimoPacote = 0;
                           ProcessarMensagem(msgAuxiliar);
@@ -299,7 +310,6 @@ namespace Tallania.DriverCliente
               catch (Exception ex)
               {
                   LOGManager.GetInstance().GravaLogException(ex);
-                  clienteSenior.Close();
                   finalizarConexao(" Ocorreu um erro ao receber pacotes " + ex.Message);           
               }
           }
@@ -480,13 +490,13 @@ namespace Tallania.DriverCliente
           public void RaiseM0406Alive(byte numero)
           {
               Alive evento = new Alive(numero);
-              OnAliveM04_06(this, evento);
+              OnAliveM04_06?.Invoke(this, evento);
           }
 
           public void RaiseR00_00Ack(byte numero)
           {
               Ack evento = new Ack(numero);
-              OnAckR00_00(this, evento);
+              OnAckR00_00?.Invoke(this, evento);
           }
 
           public void RaiseR01_01Autenticado(byte numero, List<PropriedadesExtensiveis> propriedades)
@@ -498,225 +508,225 @@ namespace Tallania.DriverCliente
 
               EnviarPacoteArmazenado();
               AutenticadoSucesso evento = new AutenticadoSucesso(numero, propriedades);
-              OnAutenticadoSucessoR01_01(this, evento);
+              OnAutenticadoSucessoR01_01?.Invoke(this, evento);
           }
 
           public void RaiseR00_01Nack(byte numero, byte retorno, string descricao)
           {
               Nack evento = new Nack(numero, retorno, descricao);
-              OnNackR00_01(this, evento);
+              OnNackR00_01?.Invoke(this, evento);
           }
 
           public void RaiseR00_04InserirDispositivos(byte numero, List<TecnologiaBioDispositivo> tecBio, List<DispositivoGerenciador> dispositivos, List<Acionamento> listaAcionamento)
           {
               InserirDispositivo evento = new InserirDispositivo(numero, tecBio, dispositivos, listaAcionamento);
-              OnCarregarDispositivoR00_04(this, evento);
+              OnCarregarDispositivoR00_04?.Invoke(this, evento);
           }
 
           // Excluir Dispositivos
           public void RaiseExcluirDispositivosM05_33(byte numero, List<int> dispositivos)
           {
               ExcluirDispositivo evento = new ExcluirDispositivo(numero, dispositivos);
-              OnExluirDispositivoM05_33(this, evento);
+              OnExluirDispositivoM05_33?.Invoke(this, evento);
           }
 
           // Atualizar Inserir Dispositivos
           public void RaiseM05_33AtualizarInserirDispositivos(byte numero, List<DispositivoGerenciador> dispositivos)
           {
               AtualizarDispositivo evento = new AtualizarDispositivo(numero, dispositivos);
-              OnAtualizarDispositivoM05_33(this, evento);
+              OnAtualizarDispositivoM05_33?.Invoke(this, evento);
           }
 
           public void RaiseM04_01SolicitaData(byte numero, int dispositivo)
           {
               SolicitaDataHora evento = new SolicitaDataHora(numero, dispositivo);
-              OnSolicitaDataHoraM04_01(this, evento);
+              OnSolicitaDataHoraM04_01?.Invoke(this, evento);
           }
 
           public void RaiseM05_03ListaCartoes(byte numero, List<Cartao> cartoes, int dispositivo, int sobreescreve, int tipo)
           {
               ListarCartoes evento = new ListarCartoes(numero, cartoes, dispositivo, tipo, sobreescreve);
-              OnListarCartoesM05_03(this, evento);
+              OnListarCartoesM05_03?.Invoke(this, evento);
           }
 
           public void RaiseM05_02ListaFeriados(byte numero, List<Feriados> feriados, int dispositivo)
           {
               ListaFeriados evento = new ListaFeriados(numero, feriados , dispositivo);
-              OnListarFeriadosM05_02(this, evento);
+              OnListarFeriadosM05_02?.Invoke(this, evento);
           }
 
           public void RaiseM05_06DeleteCartoes(byte numero, List<Cartao> cartoes, int dispositivo)
           {
               DeletarCartoes evento = new DeletarCartoes(numero, cartoes, dispositivo);
-              OnDeletarCartoesM05_06(this, evento);
+              OnDeletarCartoesM05_06?.Invoke(this, evento);
           }
 
           public void RaiseM05_09StatusLista(byte numero, int dispositivo, int tipo)
           {
               StatusListaCartao evento = new StatusListaCartao(numero, dispositivo, tipo);
-              OnStatusListaCartaoM05_09(this, evento);
+              OnStatusListaCartaoM05_09?.Invoke(this, evento);
           }
                       
           public void RaiseM05_31AtualizaPessoa(byte numero, int dispositivo, Empregado empregado, int operacao)
           {
               AtualizaEmpregado evento = new AtualizaEmpregado(numero, dispositivo, empregado, operacao);
-              OnAtualizaEmpregadoM05_31(this, evento);
+              OnAtualizaEmpregadoM05_31?.Invoke(this, evento);
           }
 
           public void RaiseM05_32ListaListaCartoesEmpregadoRep(byte numero, bool sobreEscreve, int dispositivo, List<Empregado> listaEmpregado)
           {
               AtualizaListaCartoesEmpregado evento = new AtualizaListaCartoesEmpregado(numero, sobreEscreve, dispositivo, listaEmpregado);
-              OnAtualizaListaCartoesEmpregadoM05_32(this, evento);
+              OnAtualizaListaCartoesEmpregadoM05_32?.Invoke(this, evento);
           }
 
           public void RaiseM05_34AtualizaTecnologiaBio(byte Numero, AtualizacaoTecnologiaBio atualizacao)
           {
               AtualizaTecnologiaBio evento = new AtualizaTecnologiaBio(Numero, atualizacao);
-              OnAtualizaTecnologiaBioM05_34(this, evento);
+              OnAtualizaTecnologiaBioM05_34?.Invoke(this, evento);
           }
 
           public void RaiseM05_35InsereAtualizaEmpresa(byte numero, Empresa empresa, List<int> dispositivo)
           {
               InsereEmpresa evento = new InsereEmpresa(numero, empresa, dispositivo);
-              OnInsereEmpresaM05_35(this, evento);
+              OnInsereEmpresaM05_35?.Invoke(this, evento);
           }
 
           public void RaiseM05_35DeleteEmpresa(byte numero, Empresa empresa, List<int> dispositivo)
           {
               DeleteEmpresa evento = new DeleteEmpresa(numero, empresa, dispositivo);
-              OnDeleteEmpresaM05_35(this, evento);
+              OnDeleteEmpresaM05_35?.Invoke(this, evento);
           }
 
           public void RaiseM05_36AtualizaInsereBio(byte numero, bool operacao, List<PessoasCartaoBio> pessoa, int dispositivo)
           {
               InserirBiometria evento = new InserirBiometria(numero, pessoa, operacao, dispositivo);
-              OnInserirBiometriaM05_36(this, evento);
+              OnInserirBiometriaM05_36?.Invoke(this, evento);
           }
 
           public void RaiseM05_05DeleteFeriados(byte numero, int dispositivo)
           {
               ExcluirFeriados evento = new ExcluirFeriados(numero, dispositivo);
-              OnDeleteFeriadosM05_05(this, evento);
+              OnDeleteFeriadosM05_05?.Invoke(this, evento);
           }
 
           public void RaiseM05_37ExcluiBiometria(byte numero, List<PessoasCartaoBio> listaPessoas,int dispositivo)
           {
               DeleteBiometria evento = new DeleteBiometria(numero, listaPessoas, dispositivo);
-              OnDeleteBiometriaM05_37(this, evento);
+              OnDeleteBiometriaM05_37?.Invoke(this, evento);
           }
 
           public void RaiseM05_39Senhas(byte numero, List<Senhas> senhas, int dispositivo, Boolean sobreescreve)
           {
               ListaSenhasPessoas evento = new ListaSenhasPessoas(numero, senhas, dispositivo, sobreescreve);
-              OnListaSenhasPessoasM05_39(this, evento);
+              OnListaSenhasPessoasM05_39?.Invoke(this, evento);
           }
 
           public void RaiseM05_40DeleteListaSenhas(byte numero, int dispositivo, List<String> cartoes)
           {
               DeleteListaSenhas evento = new DeleteListaSenhas(numero, dispositivo, cartoes);
-              OnDeleteListaSenhasM05_40(this, evento);
+              OnDeleteListaSenhasM05_40?.Invoke(this, evento);
           }
 
           public void Raise_M05_01EnviaListaPermissoes(byte numero, List<PermissaoLeitor> listaPermissao, int dispositivo)
           {
               EnviaListaPermissoes evento = new EnviaListaPermissoes(numero, listaPermissao, dispositivo);
-              OnEnviaListaPermissoesM05_01(this, evento);
+              OnEnviaListaPermissoesM05_01?.Invoke(this, evento);
           }
 
           public void Raise_M02_03TimeoutAutorizador(byte numero, int dispositivo)
           {
               TimeoutAutorizador evento = new TimeoutAutorizador(numero, dispositivo);
-              OnTimeoutAutorizadorM02_03(this, evento);
+              OnTimeoutAutorizadorM02_03?.Invoke(this, evento);
           }
 
           public void Raise_M05_04DeletarListaPermissoesHorarios(byte numero, int dispositivo)
           {
               DeletarListaPermissoesHorarios evento = new DeletarListaPermissoesHorarios(numero, dispositivo);
-              OnDeletarListaPermissoesHorariosM05_04(this, evento);
+              OnDeletarListaPermissoesHorariosM05_04?.Invoke(this, evento);
           }
 
           public void RaiseM06_01SolicitaStatus(byte numero, int dispositivo)
           {
               SolicitaStatus evento = new SolicitaStatus(numero, dispositivo);
-              OnSolicitaStatusM06_01(this, evento);
+              OnSolicitaStatusM06_01?.Invoke(this, evento);
           }
 
           public void RaiseM06_02BloqueioDipositivo(byte numero, int dispositivo)
           {
               BloqueiaDispositivo evento = new BloqueiaDispositivo(numero, dispositivo);
-              OnBloqueiaDispositivoM06_02(this, evento);
+              OnBloqueiaDispositivoM06_02?.Invoke(this, evento);
           }
 
           public void RaiseM06_03DesbloqueioDipositivo(byte numero, int dispositivo)
           {
               DesbloqueiaDispositivo evento = new DesbloqueiaDispositivo(numero, dispositivo);
-              OnDesbloqueiaDispositivoM06_03(this, evento);
+              OnDesbloqueiaDispositivoM06_03?.Invoke(this, evento);
           }
 
           public void RaiseM06_04Emergencia(byte numero, int dispositivo)
           {
               AtivaEmergencia evento = new AtivaEmergencia(numero, dispositivo);
-              OnAtivarEmergenciaM06_04(this, evento);
+              OnAtivarEmergenciaM06_04?.Invoke(this, evento);
           }
 
           public void RaiseM06_05DesativaEmergencia(byte numero, int dispositivo)
           {
               DesativaEmergencia evento = new DesativaEmergencia(numero, dispositivo);
-              OnDesativaEmergenciaM06_05(this, evento);
+              OnDesativaEmergenciaM06_05?.Invoke(this, evento);
           }
 
           public void RaiseM06_06LiberaAcesso(byte numero, int dispositivo)
           {
               HabilitaSaida evento = new HabilitaSaida(numero, dispositivo);
-              OnHabilitarSaidaM06_06(this, evento);
+              OnHabilitarSaidaM06_06?.Invoke(this, evento);
           }
 
           public void RaiseM06_07DesabilitarSaida(byte numero, int dispositivo)
           {
               DesabilitarSaida evento = new DesabilitarSaida(numero, dispositivo);
-              OnDesabilitarSaidaM06_07(this, evento);
+              OnDesabilitarSaidaM06_07?.Invoke(this, evento);
           }
 
           public void RaiseM06_08SolicitaStatusSaida(byte numero, int dispositivo)
           {
               StatusSaida evento = new StatusSaida(numero, dispositivo);
-              OnStatusSaidaM06_08(this, evento);
+              OnStatusSaidaM06_08?.Invoke(this, evento);
           }
 
           public void RaiseM06_09Coleta(byte numero, ItemColetaEventos itemColeta)
           {
               ColetaEventos evento = new ColetaEventos(numero, itemColeta);
-              OnColetaEventosM06_09(this, evento);
+              OnColetaEventosM06_09?.Invoke(this, evento);
           }
 
           public void RaiseM06_17ColetaBio(byte numero, int dispositivo)
           {
               ColetaBio evento = new ColetaBio(numero, dispositivo);
-              OnColetaBioM06_17(this, evento);          
+              OnColetaBioM06_17?.Invoke(this, evento);          
           }
 
           public void RaiseR02_02RespostaValidacaoAcesso(byte numero, RespostaAcesso respostaAcesso)
           {
               RetornoAcesso evento = new RetornoAcesso(numero, respostaAcesso);
-              OnRetornoAcessoR02_02(this, evento);
+              OnRetornoAcessoR02_02?.Invoke(this, evento);
           }
 
           public void RaiseR05_16RespostaRequisicaoBio(byte numero, List<PessoasBio> pessoasBio)
           {
               RespostaReqBio evento = new RespostaReqBio(numero, pessoasBio);
-              OnRespostaReqBioR05_16(this, evento);
+              OnRespostaReqBioR05_16?.Invoke(this, evento);
           }
 
           public void RaiseR04_04RespostaDataHora(byte numero, DateTime data)
           {
               RespostaDataHora evento = new RespostaDataHora(numero, data);
-              OnRespostaDataHoraR04_04(this, evento);
+              OnRespostaDataHoraR04_04?.Invoke(this, evento);
           }
 
           public void RaiseR00_06ComandoDesconhecido(byte numero, byte[] comando)
           {
               ComandoDesconhecido evento = new ComandoDesconhecido(numero, comando);
-              OnComandoDesconhecidoR00_06(this, evento);
+              OnComandoDesconhecidoR00_06?.Invoke(this, evento);
           }
 
           public void Raise_Desconectado(string mensagem)

@@ -66,11 +66,11 @@ namespace Tallania.DriverCliente.Envio
             this.retorno = retorno;
             // The bytes come from Encoding.Default, the system code page.
             this.descricao = System.Text.Encoding.Default.GetBytes(descricao);
-            // The length field uses the character count of the string.
-            this.tamanhoDescricao = System.BitConverter.GetBytes(System.Convert.ToInt16(descricao.Length));
+            // The length field is the byte count of the encoded text.
+            this.tamanhoDescricao = System.BitConverter.GetBytes(System.Convert.ToInt16(this.descricao.Length));
             // The total size is 9 header bytes, plus the text, plus 2 length bytes, plus 1 return
             // byte. For example, "erro" gives 9 + 4 + 3 = 16.
-            this.tamanhoPacote = System.Convert.ToUInt32(9 + descricao.Length + (this.tamanhoDescricao.Length + 1));
+            this.tamanhoPacote = System.Convert.ToUInt32(9 + this.descricao.Length + (this.tamanhoDescricao.Length + 1));
             this.Tamanho = System.BitConverter.GetBytes(tamanhoPacote);
         }
         #endregion
