@@ -7,6 +7,7 @@
 #   bash run.sh monitor      the monitoring window     (xvfb-run when no DISPLAY is set)
 #   bash run.sh conexao      the database connection window (idem)
 #   bash run.sh instalador [x]  the service installer (any argument: uninstall only)
+#   bash run.sh servidor [args] the central server stand-in (stubs/ServidorAcesso; `help` lists its commands)
 set -euo pipefail
 raiz=$(cd "$(dirname "$0")" && pwd)
 cd "$raiz"
@@ -37,6 +38,8 @@ case "${1:-}" in
       CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'localhost';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'127.0.0.1'; FLUSH PRIVILEGES;" ;;
+  servidor)
+    shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
-    sed -n '2,9p' "$0"; exit 2 ;;
+    sed -n '2,10p' "$0"; exit 2 ;;
 esac
