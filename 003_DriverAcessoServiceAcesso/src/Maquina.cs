@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.LOG;
 using Tallania.Entidades;
 using DriverAcessoBrimeno.DAO.DA;
@@ -112,7 +112,7 @@ namespace DriverAcessoService.Acesso
                                 }
                                 catch (Exception ex)
                                 {
-                                    Log.Log.GetInstance().GravaLogException(0, ex.Message + "\r\n" + ex.StackTrace);
+                                    Log.GetInstance().GravaLogException(0, ex.Message + "\r\n" + ex.StackTrace);
                                 }
                                 // Runs even after an exception, so one failing terminal still
                                 // yields the thread every 100 terminals.
@@ -173,7 +173,7 @@ namespace DriverAcessoService.Acesso
                 {
                     innerAtual.AguardaGravacaoTemplate = DateTime.Now;
 
-                    Log.Log.GetInstance().GravarLogInner(innerAtual, "Cadastrando " + innerAtual.Templates.TemplatesEnvioBase.Count +
+                    Log.GetInstance().GravarLogInner(innerAtual, "Cadastrando " + innerAtual.Templates.TemplatesEnvioBase.Count +
                         " templates na base de dados para este Inner -> os dados serão Inseridos - no máximo em: " + intervalo,true);
                     
                     // A write already running for any terminal blocks all the others until
@@ -193,7 +193,7 @@ namespace DriverAcessoService.Acesso
                     {
                         foreach (var inner in getInstance().listInner.FindAll(a => a.Templates.processoGravacao))
                         {
-                            Log.Log.GetInstance().GravarLogInner(innerAtual, "Não pode processar os templates, devido ao Inner " + inner.Numero, true);
+                            Log.GetInstance().GravarLogInner(innerAtual, "Não pode processar os templates, devido ao Inner " + inner.Numero, true);
                         }
                         
                     }
@@ -217,7 +217,7 @@ namespace DriverAcessoService.Acesso
                 System.Threading.Thread.Sleep(10);
 
                 if (innerAtual != null &&  innerAtual.Templates != null && innerAtual.Templates.TemplatesEnvio != null)
-                    Log.Log.GetInstance().GravarLogInner(innerAtual,
+                    Log.GetInstance().GravarLogInner(innerAtual,
                         "Inicio da Gravação de: " + innerAtual.Templates.TemplatesEnvio.Count + " templates -> no dispositivo: ", true);
 
                 foreach (var template in innerAtual.Templates.TemplatesEnvio)
@@ -270,11 +270,11 @@ namespace DriverAcessoService.Acesso
 
 
                 if (innerAtual != null && innerAtual.Templates != null && innerAtual.Templates.TemplatesEnvio != null)
-                    Log.Log.GetInstance().GravarLogGeral("Termino da gravação: " + innerAtual.Templates.TemplatesEnvio.Count + " templates -> no dispositivo: " + innerAtual.Dispositivo);
+                    Log.GetInstance().GravarLogGeral("Termino da gravação: " + innerAtual.Templates.TemplatesEnvio.Count + " templates -> no dispositivo: " + innerAtual.Dispositivo);
             }
             catch (Exception ex)
             {
-                Log.Log.GetInstance().GravaLogException(ex);
+                Log.GetInstance().GravaLogException(ex);
             }
         }
 
@@ -291,7 +291,7 @@ namespace DriverAcessoService.Acesso
             try
             {
                 System.Threading.Thread.Sleep(1500);
-                Log.Log.GetInstance().GravarLogGeral(motivo);
+                Log.GetInstance().GravarLogGeral(motivo);
                 Senior.getInstance().Conectado = false;
 
                 Senior.getInstance().Driver.Desconectar();
@@ -301,7 +301,7 @@ namespace DriverAcessoService.Acesso
             }
             catch (Exception ex)
             {
-                Log.Log.GetInstance().GravaLogException(ex);
+                Log.GetInstance().GravaLogException(ex);
             }
         }
         /// <summary>
@@ -340,7 +340,7 @@ namespace DriverAcessoService.Acesso
                 innerAtual.EstadoAnterior = innerAtual.EstadoAtual;
                 if (innerAtual.Dispositivo > 0)
                 {
-                    Log.Log.GetInstance().GravarLogInner(innerAtual, "Mudança de estado",false);
+                    Log.GetInstance().GravarLogInner(innerAtual, "Mudança de estado",false);
                 }
             }
         }
@@ -354,7 +354,7 @@ namespace DriverAcessoService.Acesso
             }
             catch (Exception ex)
             {
-                Log.Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
+                Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
             }
         }
 
@@ -368,7 +368,7 @@ namespace DriverAcessoService.Acesso
             }
             catch (Exception ex)
             {
-                Log.Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
+                Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
             }
         }
 
@@ -407,7 +407,7 @@ namespace DriverAcessoService.Acesso
             }
             catch (Exception ex)
             {
-                Log.Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
+                Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
             }
 
         }
@@ -426,7 +426,7 @@ namespace DriverAcessoService.Acesso
             }
             catch (Exception ex)
             {
-                Log.Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
+                Log.Logs.GravaLogException(0, ex.Message + " Caminho : " + ex.StackTrace);
             }
         }
         /// <summary>

@@ -1,6 +1,6 @@
 namespace DriverAcessoService.Acesso {
 	using DriverAcessoService.Acesso.Entidades;
-	using DriverAcessoService.Acesso.Estados.Enumeradores;
+	using static DriverAcessoService.Acesso.Estados.Enumeradores;
 	using DriverAcessoService.LOG;
 	using System;
 	using System.Linq;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.Requisicao;
-using DriverAcessoService.Leitores;
 using DriverAcessoBrimeno.DAO.Entidade;
 using Tallania.Entidades;
-using Tallania.Server;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoService.LOG;
 

@@ -1,9 +1,8 @@
 using System;
 using Tallania.Entidades;
 using Tallania.Evento;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoBrimeno.DAO.DA;
-using Tallania.Entidades.Enumeradores;
 using DriverAcessoService.Acesso.Estados;
 
 namespace DriverAcessoService.Acesso.Entidades

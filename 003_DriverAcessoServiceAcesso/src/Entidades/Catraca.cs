@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using TipoPessoa = DriverAcessoService.Acesso.Estados.Enumeradores.TipoPessoa;
 using DriverAcessoService.Acesso.Estados;
 using DriverAcessoService.Acesso.Requisicao;
 using Tallania.Entidades;
 using DriverAcessoService.LOG;
-using Tallania.Mapeamento;
 using DriverAcessoBrimeno.DAO.DA;
-using Tallania.Utils;
+using static Tallania.Utils;
 namespace DriverAcessoService.Acesso.Entidades
 {
     public class Catraca : AbstractInner

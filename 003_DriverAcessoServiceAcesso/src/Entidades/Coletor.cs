@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Util;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.LOG;
 using Tallania.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
-using DriverAcessoService.Acesso.Entidades.Offline;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.Requisicao;
 
 namespace DriverAcessoService.Acesso.Entidades

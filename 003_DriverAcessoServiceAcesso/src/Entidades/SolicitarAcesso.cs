@@ -4,7 +4,7 @@ using Tallania.Entidades;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.LOG;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 
 namespace DriverAcessoService.Acesso.Entidades
 {

@@ -6,10 +6,8 @@ using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.Acesso.Estados;
 using DriverAcessoService.LOG;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
-using DriverAcessoService.Acesso.Estados.IdentificaoPendencias;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.Requisicao;
-using DriverAcessoService.hlp;
 
 namespace DriverAcessoService.Acesso.Entidades
 {

@@ -1,5 +1,5 @@
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using System;
 using System.Collections.Generic;
 using Tallania.Entidades;

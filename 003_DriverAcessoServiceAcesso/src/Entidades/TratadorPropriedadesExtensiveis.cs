@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Tallania.Entidades;
-using Inner;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
-using Tallania.Utils;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using Acionamento = DriverAcessoService.Acesso.Estados.Enumeradores.Acionamento;
+using static Tallania.Utils;
 using DriverAcessoService.LOG;
 
 namespace DriverAcessoService.Acesso.Entidades

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DriverAcesto.Entidade;
 using DriverAcessoService;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.LOG;
@@ -104,7 +103,7 @@ namespace DriverAcessoService.Acesso.Estados
             {
                 innerAtual.Configuracao.TrabalhaCom16DigitosBiometria = (byte)1;
             }
-            else if (innerAtual.FormatoCartao == DriverAcesto.Entidade.Enumeradores.FormatoCartao.WiegandSemSeparador && innerAtual.Firmware.VersaoAlta < 4)
+            else if (innerAtual.FormatoCartao == Enumeradores.FormatoCartao.WiegandSemSeparador && innerAtual.Firmware.VersaoAlta < 4)
             {
                 innerAtual.Configuracao.FormatoCartao = 3;
                 innerAtual.Configuracao.QtdDigitosCartao = 10;
@@ -305,7 +304,7 @@ namespace DriverAcessoService.Acesso.Estados
         /// </summary>
         private void ValidarListaWiegandFCSemSeparadorInnerNet(AbstractInner innerAtual, int i)
         {
-            if (innerAtual.FormatoCartao == DriverAcesto.Entidade.Enumeradores.FormatoCartao.WiegandSemSeparador && innerAtual.Firmware.VersaoAlta < 4)
+            if (innerAtual.FormatoCartao == Enumeradores.FormatoCartao.WiegandSemSeparador && innerAtual.Firmware.VersaoAlta < 4)
             {
                 if (innerAtual.ListaCartoes[i].cartao.Length > 5 && innerAtual.ListaCartoes[i].cartao.Length < 10)
                 {
@@ -524,13 +523,13 @@ namespace DriverAcessoService.Acesso.Estados
             else
             {
                 //caso tenha sido definido algum botão externo o mesmo não deve inverter o sentido (caso a situação seja catraca o sentido deve ser invertido)
-                if ((innerAtual.Configuracao.Buffer100[8] == 0 || (innerAtual.Configuracao.Buffer100[7] == 4 && mudancaonoff == true)) && innerAtual.Sentido == DriverAcesto.Entidade.Enumeradores.Sentido.Esquerda)  //Leitor Saida Invertida
+                if ((innerAtual.Configuracao.Buffer100[8] == 0 || (innerAtual.Configuracao.Buffer100[7] == 4 && mudancaonoff == true)) && innerAtual.Sentido == Enumeradores.Sentido.Esquerda)  //Leitor Saida Invertida
                 {
                     Configuracao = FormaEntradaSaidaInvertidaBioEsquerda(innerAtual, Configuracao);
                 }
                 else
                 {
-                    if (innerAtual is Torniquete && innerAtual.Sentido == DriverAcesto.Entidade.Enumeradores.Sentido.Esquerda)
+                    if (innerAtual is Torniquete && innerAtual.Sentido == Enumeradores.Sentido.Esquerda)
                     {
                         Configuracao = FormaEntradaTorniqueteBioEsquerda(innerAtual, Configuracao);
                     }

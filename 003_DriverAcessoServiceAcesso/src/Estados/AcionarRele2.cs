@@ -39,7 +39,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

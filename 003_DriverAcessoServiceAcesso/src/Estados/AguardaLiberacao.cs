@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Utilidades;
 using DriverAcessoService.LOG;
 
 namespace DriverAcessoService.Acesso.Estados
@@ -35,22 +34,22 @@ namespace DriverAcessoService.Acesso.Estados
                 {
                     switch (innerAtual.AcessoAtual.EstatusLiberacao)
                     {
-                        case Entidades.Enumeradores.FLiberaAcesso.ACESSO_LIBERADO:
-                        case Entidades.Enumeradores.FLiberaAcesso.AGUARDAR_SENHA:
+                        case Estados.Enumeradores.FLiberaAcesso.ACESSO_LIBERADO:
+                        case Estados.Enumeradores.FLiberaAcesso.AGUARDAR_SENHA:
                             VerificaSolicitacaoSenha(innerAtual);
                             break;
-                        case Entidades.Enumeradores.FLiberaAcesso.TIMEOUT:
+                        case Estados.Enumeradores.FLiberaAcesso.TIMEOUT:
                             AguardandoAutorizador(innerAtual, ref comunicacao);
                             break;
-                        case Entidades.Enumeradores.FLiberaAcesso.ACESSO_LIBERADO_POR_AUTORIZADOR:
+                        case Estados.Enumeradores.FLiberaAcesso.ACESSO_LIBERADO_POR_AUTORIZADOR:
                             VerificaSolicitacaoSenha(innerAtual);
                             break;
-                        case Entidades.Enumeradores.FLiberaAcesso.ACESSO_NEGADO:
+                        case Estados.Enumeradores.FLiberaAcesso.ACESSO_NEGADO:
                             innerAtual.EstadoAtual = BipLongo.getInstance();
                             DefinirEstadoSubsequenteAcessoNegado(innerAtual);
                             innerAtual.DependenteAutorizador.Aguardando = false;
                             break;
-                        case Entidades.Enumeradores.FLiberaAcesso.ACESSO_NEGADO_Com_Revista:
+                        case Estados.Enumeradores.FLiberaAcesso.ACESSO_NEGADO_Com_Revista:
                             // The short-beep counter is reset before entering BipCurto for the
                             // search notice.
                             innerAtual.CountBipsRevista = 0;
@@ -58,20 +57,20 @@ namespace DriverAcessoService.Acesso.Estados
                             DefinirEstadoSubsequenteAcessoNegado(innerAtual);
                             innerAtual.DependenteAutorizador.Aguardando = false;
                             innerAtual.AcessoAtual.Mensagem = "****AGUARDE********A REVISTA****";
-                            innerAtual.AcessoAtual.RetornoAcesso = Entidades.Enumeradores.SubRetornoSenior.DesistenciaAcessoRevista;
+                            innerAtual.AcessoAtual.RetornoAcesso = Estados.Enumeradores.SubRetornoSenior.DesistenciaAcessoRevista;
                             break;
-                        case Entidades.Enumeradores.FLiberaAcesso.TEMPO_ESGOTADO_AUTORIZADOR:
+                        case Estados.Enumeradores.FLiberaAcesso.TEMPO_ESGOTADO_AUTORIZADOR:
                             TimeoutAutorizador(innerAtual, ref comunicacao);
                             // Switches to AGUARDANDO_RESPOSTA so the timeout handling runs only
                             // once and falls into the default branch afterwards.
-                            innerAtual.AcessoAtual.EstatusLiberacao = Entidades.Enumeradores.FLiberaAcesso.AGUARDANDO_RESPOSTA;
+                            innerAtual.AcessoAtual.EstatusLiberacao = Estados.Enumeradores.FLiberaAcesso.AGUARDANDO_RESPOSTA;
                             break;
 
                         default:
                             // Math.Abs tolerates clock adjustments. The timeout is compared in
                             // seconds against Registro.TempoResposta.
                             if ((Math.Abs(DateTime.Now.Subtract(innerAtual.AguardaRespostaSenior).TotalSeconds)
-                                > Registro.getInstance().TempoResposta) || innerAtual.AcessoAtual.EstatusLiberacao == Entidades.Enumeradores.FLiberaAcesso.TIMEOUT)
+                                > Registro.getInstance().TempoResposta) || innerAtual.AcessoAtual.EstatusLiberacao == Estados.Enumeradores.FLiberaAcesso.TIMEOUT)
                             {
                                 // Marks the state changes and the send as a critical region, so
                                 // that an abort there is treated as unsafe for the domain.
@@ -85,11 +84,11 @@ namespace DriverAcessoService.Acesso.Estados
                                 innerAtual.TempoMensagem = 0.5f;
                                 dados = MontarMensagemPadrao("  SEM RESPOSTA  TENTE NOVAMENTE", false);
 
-                                DriverAcessoBrimeno.DAO.DA.Senior.getInstance().GravarTenteNovamente(innerAtual);
+                                Acesso.Senior.getInstance().GravarTenteNovamente(innerAtual);
 
                                 // Set before the send, so the TIMEOUT case handles the next pass
                                 // even if the send fails.
-                                innerAtual.AcessoAtual.EstatusLiberacao = Entidades.Enumeradores.FLiberaAcesso.TIMEOUT;
+                                innerAtual.AcessoAtual.EstatusLiberacao = Estados.Enumeradores.FLiberaAcesso.TIMEOUT;
                                 retorno = comunicacao.EnviarDados(innerAtual.IP, cmd, dados);
 
                                 if (ValidarRetorno(retorno, innerAtual, getInstance()))
@@ -137,10 +136,10 @@ namespace DriverAcessoService.Acesso.Estados
             String senha = "";
             switch (innerAtual.SolicitarSenha)
             {
-                case Entidades.Enumeradores.SolicitarSenha.NAO_SOLICITAR:
+                case Estados.Enumeradores.SolicitarSenha.NAO_SOLICITAR:
                     innerAtual.EstadoAtual = LiberarAcesso.getInstance();
                     break;
-                case Entidades.Enumeradores.SolicitarSenha.SEMPRE_SOLICITAR:
+                case Estados.Enumeradores.SolicitarSenha.SEMPRE_SOLICITAR:
                     // With SEMPRE_SOLICITAR, a card without a registered PIN is denied.
                     if (DriverAcessoBrimeno.DAO.DA.CartaoSenhaDao.getInstance().TemSenha(innerAtual.AcessoAtual.Cartao, innerAtual.Dispositivo, ref senha))
                     {
@@ -151,14 +150,14 @@ namespace DriverAcessoService.Acesso.Estados
                     {
                         innerAtual.EstadoAtual = BipLongo.getInstance();
                         innerAtual.EstadoSubsequente = MensagemAcessoNegado.getInstance();
-                        innerAtual.AcessoAtual.RetornoAcesso = Entidades.Enumeradores.SubRetornoSenior.NegadoSenhaInvalida;
+                        innerAtual.AcessoAtual.RetornoAcesso = Estados.Enumeradores.SubRetornoSenior.NegadoSenhaInvalida;
                         innerAtual.TratarMensagemDisplay((int)innerAtual.AcessoAtual.RetornoAcesso, "Acesso Negado!  CADASTRAR SENHA");
                         innerAtual.DependenteAutorizador.Aguardando = false;
                     }
                     break;
                 // With SOLICITAR_SE_PREENCHIDA, a PIN is asked for only if one exists; otherwise
                 // access is released.
-                case Entidades.Enumeradores.SolicitarSenha.SOLICITAR_SE_PREENCHIDA:
+                case Estados.Enumeradores.SolicitarSenha.SOLICITAR_SE_PREENCHIDA:
                     if (DriverAcessoBrimeno.DAO.DA.CartaoSenhaDao.getInstance().TemSenha(innerAtual.AcessoAtual.Cartao, innerAtual.Dispositivo, ref senha))
                     {
                         innerAtual.AcessoAtual.Senha = senha;
@@ -217,7 +216,7 @@ namespace DriverAcessoService.Acesso.Estados
             Log.GetInstance().GravarLogInner(innerAtual, "Access Validation Timeout.. ", false);
             innerAtual.DependenteAutorizador.Aguardando = false;
             // Recorded as a denial for lack of an accompanying authoriser.
-            innerAtual.AcessoAtual.RetornoAcesso = Entidades.Enumeradores.SubRetornoSenior.NegadoAcompanhadoAutorizador;
+            innerAtual.AcessoAtual.RetornoAcesso = Estados.Enumeradores.SubRetornoSenior.NegadoAcompanhadoAutorizador;
             ValidarRetorno(retorno, innerAtual, this);
 
         }

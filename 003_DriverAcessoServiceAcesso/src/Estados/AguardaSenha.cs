@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Entidades.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 
 namespace DriverAcessoService.Acesso.Estados
 {
@@ -87,7 +87,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

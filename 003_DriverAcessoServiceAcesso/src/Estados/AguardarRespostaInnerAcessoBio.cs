@@ -1,5 +1,5 @@
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;

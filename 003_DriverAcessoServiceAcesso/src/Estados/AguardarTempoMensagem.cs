@@ -1,6 +1,5 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcesto.Entidade;
 
 namespace DriverAcessoService.Acesso.Estados
 {

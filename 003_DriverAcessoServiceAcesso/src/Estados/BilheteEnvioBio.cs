@@ -1,6 +1,6 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;

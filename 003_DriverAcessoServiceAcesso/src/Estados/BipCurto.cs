@@ -26,8 +26,8 @@ namespace DriverAcessoService.Acesso.Estados
                 bool retorno = false;
                 // Random search applies either on a permit that asks for it or on a denial that
                 // asks for it.
-                if (innerAtual.AcessoAtual.RetornoAcesso == global::DriverAcessoService.Acesso.Enumeradores.SubRetornoSenior.PermitidoComRevistaAleatoria ||
-                    innerAtual.AcessoAtual.EstatusLiberacao == global::DriverAcessoService.Acesso.Enumeradores.FLiberaAcesso.ACESSO_NEGADO_Com_Revista)
+                if (innerAtual.AcessoAtual.RetornoAcesso == global::DriverAcessoService.Acesso.Estados.Enumeradores.SubRetornoSenior.PermitidoComRevistaAleatoria ||
+                    innerAtual.AcessoAtual.EstatusLiberacao == global::DriverAcessoService.Acesso.Estados.Enumeradores.FLiberaAcesso.ACESSO_NEGADO_Com_Revista)
                 {
                     //Antes de continuar aguarda 400 ms para liberar o bip
                     if (Math.Abs(DateTime.Now.Subtract(innerAtual.AguardaBip).TotalMilliseconds) > 400)

@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using Tallania.Entidades;
-using Tallania.Entidades.Enumeradores;
 using Tallania.Evento;
 using Tallania.LOG;
 

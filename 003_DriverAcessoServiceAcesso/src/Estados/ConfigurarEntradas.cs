@@ -32,8 +32,8 @@ namespace DriverAcessoService.Acesso.Estados
             try
             {
                 //CONFIGURAR MEU ESTADO ATUAL E PROXIMO ESTADO ATUAL
-                if (innerAtual.AcessoAtual.EstatusLiberacao == Entidades.Enumeradores.FLiberaAcesso.TIMEOUT
-                    || innerAtual.AcessoAtual.EstatusLiberacao == Entidades.Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO)
+                if (innerAtual.AcessoAtual.EstatusLiberacao == Estados.Enumeradores.FLiberaAcesso.TIMEOUT
+                    || innerAtual.AcessoAtual.EstatusLiberacao == Estados.Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO)
                 {
                     // After a timeout or while waiting for a function, go straight back to polling
                     // and skip the idle message.
@@ -56,7 +56,7 @@ namespace DriverAcessoService.Acesso.Estados
 
                 bool retorno = false;
 
-                if (innerAtual.AcessoAtual.EstatusLiberacao == Entidades.Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO)
+                if (innerAtual.AcessoAtual.EstatusLiberacao == Estados.Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO)
                 {
                     // Fixed input setup used while a function key is awaited; it does not depend
                     // on the configured digit count or keypad.
@@ -64,7 +64,7 @@ namespace DriverAcessoService.Acesso.Estados
 
                     retorno = comunicacao.EnviarDados(innerAtual.IP, 107, dados);
                 }
-                else if (innerAtual.AcessoAtual.EstatusLiberacao == Entidades.Enumeradores.FLiberaAcesso.AGUARDANDO_ACESSO_FUNCAO)
+                else if (innerAtual.AcessoAtual.EstatusLiberacao == Estados.Enumeradores.FLiberaAcesso.AGUARDANDO_ACESSO_FUNCAO)
                 {
                     // Overrides the next state chosen above, so the terminal waits for the access
                     // function after configuring.
@@ -76,8 +76,8 @@ namespace DriverAcessoService.Acesso.Estados
                 {
                     // Normal inputs are enabled only when no automatic template operation is
                     // pending; otherwise inputs are shut off during maintenance.
-                    if ((innerAtual.ConfigAutomaticas == Entidades.Enumeradores.ConfigAutomaticas.NORMAL || innerAtual.ConfigAutomaticas == Entidades.Enumeradores.ConfigAutomaticas.EMERGENCIA_NORMAL)
-                         && innerAtual.ConfigAutomaticasTemplates == Entidades.Enumeradores.ConfigRecebidas.NENHUM)
+                    if ((innerAtual.ConfigAutomaticas == Estados.Enumeradores.ConfigAutomaticas.NORMAL || innerAtual.ConfigAutomaticas == Estados.Enumeradores.ConfigAutomaticas.EMERGENCIA_NORMAL)
+                         && innerAtual.ConfigAutomaticasTemplates == Estados.Enumeradores.ConfigRecebidas.NENHUM)
                     {
                         byte colector = Convert.ToByte(ConfiguraFormaEntrada(innerAtual, false));
 
@@ -128,26 +128,26 @@ namespace DriverAcessoService.Acesso.Estados
         {
             switch (innerAtual.ConfigAutomaticasTemplates)
             {
-                case Entidades.Enumeradores.ConfigRecebidas.COLETA_TEMPLATES:
-                case Entidades.Enumeradores.ConfigRecebidas.EXCLUIR_TEMPLATES:
+                case Estados.Enumeradores.ConfigRecebidas.COLETA_TEMPLATES:
+                case Estados.Enumeradores.ConfigRecebidas.EXCLUIR_TEMPLATES:
                     innerAtual.ProximoEstado = RequisicaoBio.getInstance();
                     LiberarEstadoTemplate(innerAtual, retorno);
 
                     break;
-                case Entidades.Enumeradores.ConfigRecebidas.ENVIAR_TEMPLATES:
+                case Estados.Enumeradores.ConfigRecebidas.ENVIAR_TEMPLATES:
                     innerAtual.ProximoEstado = InserirTemplate.getInstance();
                     LiberarEstadoTemplate(innerAtual, retorno);
                     break;
 
                 // These operations leave the flag set, so the biometric states themselves decide
                 // when they are finished.
-                case Entidades.Enumeradores.ConfigRecebidas.EXCLUIR_TODOS_TEMPLATES:
-                case Entidades.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES:
+                case Estados.Enumeradores.ConfigRecebidas.EXCLUIR_TODOS_TEMPLATES:
+                case Estados.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES:
                     innerAtual.ProximoEstado = RequisicaoBio.getInstance();
                     break;
                 // Unrecognised values are reset to NENHUM so normal operation resumes.
                 default:
-                    innerAtual.ConfigAutomaticasTemplates = Entidades.Enumeradores.ConfigRecebidas.NENHUM;
+                    innerAtual.ConfigAutomaticasTemplates = Estados.Enumeradores.ConfigRecebidas.NENHUM;
                     break;
             }
         }
@@ -160,7 +160,7 @@ namespace DriverAcessoService.Acesso.Estados
         {
             if (retorno)
             {
-                innerAtual.ConfigAutomaticasTemplates = Entidades.Enumeradores.ConfigRecebidas.NENHUM;
+                innerAtual.ConfigAutomaticasTemplates = Estados.Enumeradores.ConfigRecebidas.NENHUM;
             }
         }
     }

@@ -1,6 +1,5 @@
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.LOG;
-using DriverAcessoService.Utilitários.ManipuladorINI;
 using System.Windows.Forms;
 
 namespace DriverAcessoService.Acesso.Estados

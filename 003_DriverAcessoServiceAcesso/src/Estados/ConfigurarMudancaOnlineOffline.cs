@@ -2,7 +2,7 @@ using System;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.LOG;
 
 namespace DriverAcessoService.Acesso.Estados
@@ -79,12 +79,12 @@ namespace DriverAcessoService.Acesso.Estados
                     var notificacao = new Notificacao(innerAtual.Dispositivo, DESCRICAO_NOTIFICACAO);
                     NotificacaoDAO.getInstance().Adicionar(notificacao);
 
-                    Log.Log.GetInstance().GravarLogInner(innerAtual, DESCRICAO_NOTIFICACAO,false);
+                    Log.GetInstance().GravarLogInner(innerAtual, DESCRICAO_NOTIFICACAO,false);
                 }
             }
             catch (Exception ex)
             {
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

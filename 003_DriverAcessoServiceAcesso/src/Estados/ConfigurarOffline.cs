@@ -33,7 +33,7 @@ namespace DriverAcessoService.Acesso.Estados
                     // The current state is set before sending, so the terminal waits for the reply
                     // to command 100. ProximoEstado records where to go after that reply.
                     innerAtual.EstadoAtual = AguardarComando.getInstance();
-                    MontaConfiguracaoInner(innerAtual, global::DriverAcessoService.Acesso.Entidades.Enumeradores.modoComunicacao.MODO_OFF_LINE);
+                    MontaConfiguracaoInner(innerAtual, global::DriverAcessoService.Acesso.Estados.Enumeradores.modoComunicacao.MODO_OFF_LINE);
 
 
                     // The card list is only sent when there are cards and a full send, a config
@@ -76,7 +76,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using Tallania.LOG.LOGManager;
+using static Tallania.LOG.LOGManager;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 
 namespace DriverAcessoService.Acesso.Estados
 {

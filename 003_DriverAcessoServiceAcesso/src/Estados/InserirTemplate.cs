@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Constantes;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;

@@ -1,6 +1,5 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Utilidades;
 
 namespace DriverAcessoService.Acesso.Estados
 {

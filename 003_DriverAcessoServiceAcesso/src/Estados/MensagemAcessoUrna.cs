@@ -1,7 +1,6 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Acesso.Utilidades;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;

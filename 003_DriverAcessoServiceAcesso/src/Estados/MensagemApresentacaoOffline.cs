@@ -1,4 +1,4 @@
-using DriverAcessoService.Acesso.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.LOG;
 using System;

@@ -2,7 +2,7 @@ using System;
 using DriverAcessoService.LOG;
 using DriverAcessoService.Acesso.Entidades;
 using Tallania.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 
 namespace DriverAcessoService.Acesso.Estados
 {

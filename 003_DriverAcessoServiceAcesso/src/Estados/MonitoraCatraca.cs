@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Util;
 namespace DriverAcessoService.Acesso.Estados
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Entidades.Online;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.LOG;

@@ -1,7 +1,6 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.Acesso.ModeloBio;
-using DriverAcessoService.Acesso.Utilidades;
 using DriverAcessoService.LOG;
 
 namespace DriverAcessoService.Acesso.Estados

@@ -1,5 +1,4 @@
 using System;
-using DriverAcessoService.Util;
 
 namespace DriverAcessoService.Acesso.Estados
 {

@@ -1,6 +1,6 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.ModeloBio;
 using DriverAcessoService.LOG;
 
@@ -32,7 +32,7 @@ namespace DriverAcessoService.Acesso.Estados
             }
             catch (Exception ex)
             {
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

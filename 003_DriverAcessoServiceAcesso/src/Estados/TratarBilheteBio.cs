@@ -1,6 +1,6 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoService.Acesso.ModeloBio;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
@@ -35,7 +35,7 @@ namespace DriverAcessoService.Acesso.Estados
             }
             catch (Exception ex)
             {
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

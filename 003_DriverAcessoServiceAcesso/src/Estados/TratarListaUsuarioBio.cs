@@ -51,7 +51,7 @@ namespace DriverAcessoService.Acesso.Estados
                     // afterwards sends it back to input setup.
                     if (UltimoPacote(innerAtual))
                     {
-                        if (innerAtual.ConfigAutomaticasTemplates == global::DriverAcessoService.Acesso.Entidades.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES)
+                        if (innerAtual.ConfigAutomaticasTemplates == global::DriverAcessoService.Acesso.Estados.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES)
                         {
                             innerAtual.EstadoAtual = ConfigurarEntradas.getInstance();
                         }
@@ -59,7 +59,7 @@ namespace DriverAcessoService.Acesso.Estados
                 }
                 else
                 {
-                    innerAtual.ConfigAutomaticasTemplates = global::DriverAcessoService.Acesso.Entidades.Enumeradores.ConfigRecebidas.NENHUM;
+                    innerAtual.ConfigAutomaticasTemplates = global::DriverAcessoService.Acesso.Estados.Enumeradores.ConfigRecebidas.NENHUM;
                     innerAtual.EstadoAtual = ConfigurarEntradas.getInstance();
                     innerAtual.AguardaTemplate = DateTime.Now;
                 }
@@ -67,7 +67,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

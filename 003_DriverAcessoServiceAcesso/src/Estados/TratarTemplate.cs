@@ -70,9 +70,9 @@ namespace DriverAcessoService.Acesso.Estados
                 else
                 {
                     innerAtual.EstadoAtual = ConfigurarEntradas.getInstance();
-                    if (innerAtual.ConfigAutomaticasTemplates == global::DriverAcessoService.Acesso.Entidades.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES)
+                    if (innerAtual.ConfigAutomaticasTemplates == global::DriverAcessoService.Acesso.Estados.Enumeradores.ConfigRecebidas.LISTANDO_TEMPLATES)
                     {
-                        innerAtual.ConfigAutomaticasTemplates = global::DriverAcessoService.Acesso.Entidades.Enumeradores.ConfigRecebidas.NENHUM;
+                        innerAtual.ConfigAutomaticasTemplates = global::DriverAcessoService.Acesso.Estados.Enumeradores.ConfigRecebidas.NENHUM;
                     }
                     innerAtual.Templates.Cartoes.Clear();
                 }
@@ -81,7 +81,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using DriverAcessoService.Acesso.Requisicao;
-using DriverAcessoService.Util;
 
 namespace DriverAcessoService.Acesso.ModeloBio
 {

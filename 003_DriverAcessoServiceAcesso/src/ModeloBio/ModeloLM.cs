@@ -1,5 +1,4 @@
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Utilitários.ManipuladorINI;
 using System;
 
 namespace DriverAcessoService.Acesso.ModeloBio

@@ -2,7 +2,7 @@ using System;
 using DriverAcessoService.Acesso.Entidades;
 using Brimeno.ComunicacaoBio.Comunicacao;
 using DriverAcessoService.Acesso.Estados;
-using DriverAcessoService.Acesso.Estados.Enumeradores;
+using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 

@@ -1,5 +1,4 @@
 using System;
-using DriverAcessoService.Util;
 using DriverAcessoService.Acesso.Estados;
 using DriverAcessoService.Acesso.Requisicao;
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DriverAcessoService.Utilitários.ManipuladorINI;
 using System.Windows.Forms;
 
 namespace DriverAcessoService.LOG

@@ -1,9 +1,7 @@
-using DriverAcessoService.Utilitários;
 using System;
 using System.Text;
 using System.IO;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Utilitários.ManipuladorINI;
 using System.Threading;
 using System.ComponentModel;
 using System.Windows.Forms;
