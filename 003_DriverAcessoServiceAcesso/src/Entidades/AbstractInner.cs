@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DriverAcessoService.Acesso.Estados;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using RequisicaoBio = DriverAcessoService.Acesso.Estados.RequisicaoBio;
 using DriverAcessoService.Acesso.Requisicao;
 using DriverAcessoBrimeno.DAO.Entidade;
 using Tallania.Entidades;
@@ -498,7 +499,7 @@ namespace DriverAcessoService.Acesso.Entidades
                 // Biometric devices route the relay step through the biometric request, starting
                 // from a fresh ModeloBio. All other devices go straight to input configuration.
                 ProximoEstadoRele = RequisicaoBio.getInstance();
-                EstadoBio = new ModeloBio();
+                EstadoBio = new Requisicao.ModeloBio();
             }
             else
             {
@@ -576,9 +577,9 @@ namespace DriverAcessoService.Acesso.Entidades
             // An entry reader moving a person out assigns ProximoNivel and otherwise assigns
             // NivelAnterior. Every other reader direction always assigns ProximoNivel.
             // Convert.ToByte throws if the level is outside 0..255.
-            if (AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.ENTRADA)
+            if (AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.SomenteEntrada)
             {
-                if (notificacao.Direcao == (byte)Direcao.SAIDA)
+                if (notificacao.Direcao == (byte)AccessEventDirection.SAIDA)
                 {
                     notificacao.Nivel = Convert.ToByte(AcessoAtual.LeitorAtual.ProximoNivel);
                 }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using RequisicaoBio = DriverAcessoService.Acesso.Estados.RequisicaoBio;
+using Operacao = DriverAcessoService.Acesso.Estados.Enumeradores.Operacao;
+using Acionamento = DriverAcessoService.Acesso.Estados.Enumeradores.Acionamento;
 using TipoPessoa = DriverAcessoService.Acesso.Estados.Enumeradores.TipoPessoa;
 using DriverAcessoService.Acesso.Estados;
 using DriverAcessoService.Acesso.Requisicao;
@@ -130,13 +133,13 @@ namespace DriverAcessoService.Acesso.Entidades
                     {
                         // Entry-only on the right and exit-only on the left lead to the same
                         // setting, because the mounting side mirrors the reader's direction.
-                        if ((leitorCracha.Direcao == (byte)DirecaoLeitor.SomenteEntrada && Sentido == Sentido.Direita) ||
-                            (leitorCracha.Direcao == (byte)DirecaoLeitor.SomenteSaida && Sentido == Sentido.Esquerda))
+                        if ((leitorCracha.Direcao == (byte)Direcao.SomenteEntrada && Sentido == Sentido.Direita) ||
+                            (leitorCracha.Direcao == (byte)Direcao.SomenteSaida && Sentido == Sentido.Esquerda))
                         {
                             this.Configuracao.Acionamento1 = 2;
                         }
-                        else if ((leitorCracha.Direcao == (byte)DirecaoLeitor.SomenteSaida && Sentido == Sentido.Direita) ||
-                            (leitorCracha.Direcao == (byte)DirecaoLeitor.SomenteEntrada && Sentido == Sentido.Esquerda))
+                        else if ((leitorCracha.Direcao == (byte)Direcao.SomenteSaida && Sentido == Sentido.Direita) ||
+                            (leitorCracha.Direcao == (byte)Direcao.SomenteEntrada && Sentido == Sentido.Esquerda))
                         {
                             this.Configuracao.Acionamento1 = 3;
                         }
@@ -232,7 +235,7 @@ namespace DriverAcessoService.Acesso.Entidades
             if (Biometrico)
             {
                 this.ProximoEstado = RequisicaoBio.getInstance();
-                EstadoBio = new ModeloBio();
+                EstadoBio = new Requisicao.ModeloBio();
             }
             else
             {
@@ -254,7 +257,7 @@ namespace DriverAcessoService.Acesso.Entidades
                 // DefinirEstadoMensagemAcessoLiberado reads it to choose the follow-up state.
                 this.AcessoAtual.LiberouDoisSentidos = true;
             }
-            else if (Urna == true && this.AcessoAtual.Origem == (int)OrigemAcesso.LeitorUrna)
+            else if (Urna == true && this.AcessoAtual.Origem == (int)Origem.LEITOR2)
             {
                 retorno = LiberaGiroCatracaSomenteSaida(ref comunicacao);
             }
@@ -262,15 +265,15 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 retorno = LiberaGiroParaDoisSentidos(ref comunicacao);
             }
-            else if (this.AcessoAtual.Origem == (int)OrigemAcesso.Leitores)
+            else if (this.AcessoAtual.Origem == (int)Origem.LEITOR1)
             {
                 // The complement value can force a direction even when the reader is
                 // bidirectional: 0x42 selects entry and 0x43 selects exit.
-                if (this.AcessoAtual.LeitorAtual.Direcao == (byte)DirecaoLeitor.SomenteEntrada || this.AcessoAtual.Complemento == 0x42)
+                if (this.AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.SomenteEntrada || this.AcessoAtual.Complemento == 0x42)
                 {
                     retorno = LiberaGiroCatracaSomenteEntrada(ref comunicacao);
                 }
-                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)DirecaoLeitor.SomenteSaida || this.AcessoAtual.Complemento == 0x43)
+                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.SomenteSaida || this.AcessoAtual.Complemento == 0x43)
                 {
                     retorno = LiberaGiroCatracaSomenteSaida(ref comunicacao);
                 }
@@ -292,11 +295,11 @@ namespace DriverAcessoService.Acesso.Entidades
                 {
                     retorno = LiberaGiroCatracaControlaAmbosSentidos(ref comunicacao);
                 }
-                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)DirecaoLeitor.SomenteEntrada)
+                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.SomenteEntrada)
                 {
                     retorno = LiberaGiroCatracaSomenteEntrada(ref comunicacao);
                 }
-                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)DirecaoLeitor.SomenteSaida)
+                else if (this.AcessoAtual.LeitorAtual.Direcao == (byte)Direcao.SomenteSaida)
                 {
                     retorno = LiberaGiroCatracaSomenteSaida(ref comunicacao);
                 }
@@ -415,7 +418,7 @@ namespace DriverAcessoService.Acesso.Entidades
                 // The cast assumes AcessoAtual.TipoPessoa holds a defined TipoPessoa value.
                 // Contains then compares the enum values.
                 bool naoRecolheCartao = tipoPessoaNaoRecolheCartao.Contains((TipoPessoa)this.AcessoAtual.TipoPessoa);
-                if (this.AcessoAtual.Origem == (int)OrigemAcesso.LeitorUrna)
+                if (this.AcessoAtual.Origem == (int)Origem.LEITOR2)
                 {
                     ValidarAcessoUrna(naoRecolheCartao);
                 }
@@ -563,7 +566,7 @@ namespace DriverAcessoService.Acesso.Entidades
 
                 // Box is true only when exactly two badge-technology readers are present. With one
                 // reader, or three, it is false.
-                if (Leitores.Count > 0 && Leitores.FindAll(a => a.Tecnologia == (byte)TipoTecnologia.PROXIMIDADE || a.Tecnologia == (byte)TipoTecnologia.SMART || a.Tecnologia == (byte)TipoTecnologia.BARRAS).Count > 0)
+                if (Leitores.Count > 0 && Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.Proximidade || a.Tecnologia == (byte)TecnologiaLeitor.Smart || a.Tecnologia == (byte)TecnologiaLeitor.Barras).Count > 0)
                 {
                     this.Box = Leitores.FindAll(a => tecnologiasCartoes.Contains(a.Tecnologia)).Count == 2;
                     this.Urna = tratadorDispositivo.BuscarUtilizaUrna(Leitores);
@@ -572,7 +575,7 @@ namespace DriverAcessoService.Acesso.Entidades
                     this.Leitor1 = tratadorDispositivo.DefinirLeitor1(Sentido, Leitores);
                     this.Leitor2 = tratadorDispositivo.DefinirLeitor2(Sentido, Leitores);
                 }
-                else if (Leitores == null || Leitores.FindAll(a => a.Tecnologia == (byte)TipoTecnologia.BIOMETRIA).Count <= 0)
+                else if (Leitores == null || Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.Biometria).Count <= 0)
                 {
                     Senior.getInstance().GravarInformacao(this, String.Format("O equipamento (dispositivo de código: {0})  precisa de pelo menos 1 leitor de cartão (prox, barras ou smart) cadastrado no sistema da Senior.", Numero));
                     Log.GetInstance().GravaLogException(new Exception(String.Format("O equipamento (dispositivo de código: {0}) precisa de pelo menos 1 leitor código de cartão cadastrado no sistema da Senior.", Numero)));
@@ -632,7 +635,7 @@ namespace DriverAcessoService.Acesso.Entidades
             // and 8.
             for (int j = 0; j < dispositivo.DispositivoFilho.Count; j++)
             {
-                if (dispositivo.DispositivoFilho[j].Categoria == CategoriaDispositivo.Urna)
+                if (dispositivo.DispositivoFilho[j].Categoria == CategoriaDispositivo.LeitoraUnidadeIdentificacao)
                 {
                     int i = 0;
                     while (i < dispositivo.DispositivoFilho[j].PropriedadesExtensiveis.Count)
@@ -720,12 +723,12 @@ namespace DriverAcessoService.Acesso.Entidades
                 this.Configuracao.PermiteCadastramentoBioNoEquipamento = 0x00;
                 // Find returns null when there is no biometric reader, so Biometrico must imply
                 // that one is registered.
-                switch (Leitores.Find(a => a.Tecnologia == (byte)TipoTecnologia.BIOMETRIA).Direcao)
+                switch (Leitores.Find(a => a.Tecnologia == (byte)TecnologiaLeitor.Biometria).Direcao)
                 {
-                    case (byte)DirecaoLeitor.SomenteEntrada:
+                    case (byte)Direcao.SomenteEntrada:
                         DefinirEntradaDefaultBio();
                         break;
-                    case (byte)DirecaoLeitor.SomenteSaida:
+                    case (byte)Direcao.SomenteSaida:
                         DefinirSaidaDefaultBio();
                         break;
                     // Any direction other than entry-only or exit-only gives the two-way default

@@ -7,6 +7,8 @@ using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.LOG;
 using Tallania.Entidades;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using RequisicaoBio = DriverAcessoService.Acesso.Estados.RequisicaoBio;
+using Acionamento = DriverAcessoService.Acesso.Estados.Enumeradores.Acionamento;
 using DriverAcessoService.Acesso.Requisicao;
 
 namespace DriverAcessoService.Acesso.Entidades
@@ -63,8 +65,8 @@ namespace DriverAcessoService.Acesso.Entidades
             // layout, and bytes 4 and 5 of Buffer100 are zeroed.
             if (this.ConfigAutomaticas == ConfigAutomaticas.EMERGENCIA)
             {
-                Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarUmaEntrada;
-                Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarUmaSaida;
+                Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarEntrada;
+                Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarSaida;
                 Configuracao.Buffer100[4] = 0;
                 Configuracao.Buffer100[5] = 0;
             }
@@ -103,14 +105,14 @@ namespace DriverAcessoService.Acesso.Entidades
                     case AcionarRele.DoisLeitoresConformeSentido:
                         if (this.Sentido == Sentido.Direita)
                         {
-                            Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarUmaEntrada;
-                            Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarUmaSaida;
+                            Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarEntrada;
+                            Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarSaida;
                         }
                         else
                         {
-                            Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarUmaSaida;
+                            Configuracao.Acionamento1 = (int)Acionamento.AcionaRegistrarSaida;
                             if (Configuracao.ValorLeitor2 != (int)Operacao.DESATIVADO)
-                                Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarUmaEntrada;
+                                Configuracao.Acionamento2 = (int)Acionamento.AcionaRegistrarEntrada;
                         }
                         break;
                     default:
@@ -150,26 +152,26 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 case Operacao.ENTRADA_E_SAIDA:
                 case Operacao.ENTRADA_E_SAIDA_INVERTIDAS:
-                    Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultProximidade.AmbosAtivosProximidade;
+                    Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultLeitoresProximidade.LiberaCatracaDoisSentidos;
                     break;
                 case Operacao.SOMENTE_ENTRADA:
                     if (this.Sentido == Sentido.Direita)
                     {
-                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultProximidade.SomenteEntradaProximidade;
+                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultLeitoresProximidade.RegistraSemprecomoEntrada;
                     }
                     else
                     {
-                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultProximidade.SomenteSaidaProximidade;
+                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultLeitoresProximidade.RegistraempreComoSaida;
                     }
                     break;
                 case Operacao.SOMENTE_SAIDA:
                     if (this.Sentido == Sentido.Direita)
                     {
-                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultProximidade.SomenteSaidaProximidade;
+                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultLeitoresProximidade.RegistraempreComoSaida;
                     }
                     else
                     {
-                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultProximidade.SomenteEntradaProximidade;
+                        Configuracao.DefinirFuncaoDefaultLeitoresProximidade = (int)FuncaoDefaultLeitoresProximidade.RegistraSemprecomoEntrada;
                     }
                     break;
             }
@@ -239,7 +241,7 @@ namespace DriverAcessoService.Acesso.Entidades
             if (this.Biometrico)
             {
                 this.ProximoEstado = RequisicaoBio.getInstance();
-                this.EstadoBio = new ModeloBio();
+                this.EstadoBio = new Requisicao.ModeloBio();
             }
             else
             {
@@ -364,7 +366,7 @@ namespace DriverAcessoService.Acesso.Entidades
                 this.Gmt = dispositivo.Gmt;
                 this.TempoBurla = dispositivo.TempoBurla;
                 #region Teclado
-                DispositivoLeitor leitorTeclado = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.NENHUM));
+                DispositivoLeitor leitorTeclado = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.Nenhum));
                 // The keypad counts as enabled only when a reader with technology NENHUM exists
                 // and the device does not block the keypad.
                 this.tecladoHabilitado = !dispositivo.BloqueiaTeclado && leitorTeclado != null;
@@ -407,14 +409,14 @@ namespace DriverAcessoService.Acesso.Entidades
                 // barcode or smart reader exists. A device whose readers are all non-card and
                 // non-biometric is logged and reported, but loading goes on with the default
                 // reader values.
-                if (this.Leitores.Count > 0 && this.Leitores.FindAll(a => (a.Tecnologia) == (byte)TecnologiaLeitor.PROXIMIDADE || (a.Tecnologia) == (byte)TecnologiaLeitor.BARRAS || (a.Tecnologia) == (byte)TecnologiaLeitor.SMART).Count > 0)
+                if (this.Leitores.Count > 0 && this.Leitores.FindAll(a => (a.Tecnologia) == (byte)TecnologiaLeitor.Proximidade || (a.Tecnologia) == (byte)TecnologiaLeitor.Barras || (a.Tecnologia) == (byte)TecnologiaLeitor.Smart).Count > 0)
                 {
                     this.Configuracao.ValorLeitor1 = tratadorDispositivo.BuscarValorLeitor(Leitores, 1, Sentido, false);
                     this.Configuracao.ValorLeitor2 = tratadorDispositivo.BuscarValorLeitor(Leitores, 2, Sentido, false);
                     this.Leitor1 = tratadorDispositivo.DefinirLeitor1(Sentido, Leitores);
                     this.Leitor2 = tratadorDispositivo.DefinirLeitor2(Sentido, Leitores);
                 }
-                else if (this.Leitores.Count > 0 && this.Leitores.FindAll(a => (a.Tecnologia) == (byte)TecnologiaLeitor.BIOMETRIA).Count <= 0)
+                else if (this.Leitores.Count > 0 && this.Leitores.FindAll(a => (a.Tecnologia) == (byte)TecnologiaLeitor.Biometria).Count <= 0)
                 {
 
                     Senior.getInstance().GravarInformacao(this, String.Format("O equipamento (dispositivo de código: {0})  precisa de pelo menos 1 leitor de cartão (prox, barras ou smart) cadastrado no sistema da Senior.", this.Numero));
@@ -471,7 +473,7 @@ namespace DriverAcessoService.Acesso.Entidades
         /// </summary>
         public override void ValidaDirecaoOnline(NotificacaoAcesso notificacao)
         {
-            if (this.AcessoAtual.LeitorAtual.Direcao != (byte)Direcao.Saida)
+            if (this.AcessoAtual.LeitorAtual.Direcao != (byte)Direcao.SomenteSaida)
             {
                 notificacao.Direcao = DIRECAO_NOTIFICACAO_ENTRADA;
             }
@@ -521,7 +523,7 @@ namespace DriverAcessoService.Acesso.Entidades
 
         /// <summary>
         /// Only applies when reader 1 is active and reader 2 disabled. Keypad records prefer the
-        /// keypad reader and fall back to a badge reader. Any other case gives Direcao.Nenhuma.
+        /// keypad reader and fall back to a badge reader. Any other case gives Direcao.AmbosSentidos.
         /// </summary>
         private byte BuscarDirecaoSomenteUmLeitor()
         {
@@ -531,7 +533,7 @@ namespace DriverAcessoService.Acesso.Entidades
                 DispositivoLeitor upLeitor1 = null;
                 if (this.AcessoAtual.Complemento == (int)ComplementoOffLine.EntradaTeclado || this.AcessoAtual.Complemento == (int)ComplementoOffLine.SaidaTeclado)
                 {
-                    upLeitor1 = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.NENHUM));
+                    upLeitor1 = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.Nenhum));
                     if (upLeitor1 == null)
                     {
                         upLeitor1 = Leitores.Find(l => (tratadorDispositivo.CarregarTecnologiasLeitorCracha().Contains(l.Tecnologia)));
@@ -546,17 +548,17 @@ namespace DriverAcessoService.Acesso.Entidades
                     return upLeitor1.Direcao;
                 }
             }
-            return (byte)Direcao.Nenhuma;
+            return (byte)Direcao.AmbosSentidos;
         }
 
         private void CorrigirDirecaoOffLineSomenteUmLeitor(byte direcao)
         {
 
-            if (direcao == (byte)Direcao.Entrada)
+            if (direcao == (byte)Direcao.SomenteEntrada)
             {
                 this.AcessoAtual.Complemento = (int)ComplementoOffLine.Entrada;
             }
-            else if (direcao == (byte)Direcao.Saida)
+            else if (direcao == (byte)Direcao.SomenteSaida)
             {
                 this.AcessoAtual.Complemento = (int)ComplementoOffLine.Saida;
             }
@@ -572,12 +574,12 @@ namespace DriverAcessoService.Acesso.Entidades
         public override byte[] EnviarMensagensApresentacaoMudancaOnOff(string msgEntrada, string msgSaida, byte eventoSeta, bool exibeHora)
         {
             byte[] buff = new byte[77];
-            if (this.BuscarDirecaoSomenteUmLeitor() == (byte)Direcao.Entrada)
+            if (this.BuscarDirecaoSomenteUmLeitor() == (byte)Direcao.SomenteEntrada)
             {
                 msgEntrada = "     Entrada";
                 msgSaida = "     Entrada";
             }
-            else if (this.BuscarDirecaoSomenteUmLeitor() == (byte)Direcao.Saida)
+            else if (this.BuscarDirecaoSomenteUmLeitor() == (byte)Direcao.SomenteSaida)
             {
                 msgEntrada = "     Saida";
                 msgSaida = "     Saida";
@@ -612,14 +614,14 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 this.Configuracao.CartaoMasterLiberaAcesso = (int)CartaoMasterLiberaAcesso.CartaoMasterLocalmente;
                 this.Configuracao.PermiteCadastramentoBioNoEquipamento = (int)PermiteCadastramentoBioNoEquipamento.Desabilitado;
-                DispositivoLeitor leitorBio = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.BIOMETRIA));
+                DispositivoLeitor leitorBio = Leitores.Find(l => (l.Tecnologia == (byte)TecnologiaLeitor.Biometria));
 
                 switch (leitorBio.Direcao)
                 {
-                    case (byte)Direcao.Entrada:
+                    case (byte)Direcao.SomenteEntrada:
                         Configuracao.DefaultSensorBio = (int)FuncaoDefaultBiometria.SomenteEntradaBiometria;
                         break;
-                    case (byte)Direcao.Saida:
+                    case (byte)Direcao.SomenteSaida:
                         Configuracao.DefaultSensorBio = (int)FuncaoDefaultBiometria.SomenteSaidaBiometria;
                         break;
                     default:
@@ -642,7 +644,7 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 retorno = 0;
 
-                DispositivoSaida deviceSaida = (DispositivoSaida)(list.Find(d => (d.Categoria == Tallania.Utils.CategoriaDispositivo.BotaoExterno)));
+                DispositivoSaida deviceSaida = (DispositivoSaida)(list.Find(d => (d.Categoria == Tallania.Utils.CategoriaDispositivo.DispositivoSaida)));
 
                 if (deviceSaida != null)
                 {
@@ -678,7 +680,7 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 retorno = 0;
 
-                DispositivoSaida deviceSaida = (DispositivoSaida)(list.Find(d => (d.Categoria == Tallania.Utils.CategoriaDispositivo.BotaoExterno)));
+                DispositivoSaida deviceSaida = (DispositivoSaida)(list.Find(d => (d.Categoria == Tallania.Utils.CategoriaDispositivo.DispositivoSaida)));
 
                 if (deviceSaida != null)
                 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Tallania.Entidades;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using RequisicaoBio = DriverAcessoService.Acesso.Estados.RequisicaoBio;
+using Acionamento = DriverAcessoService.Acesso.Estados.Enumeradores.Acionamento;
 using TipoPessoa = DriverAcessoService.Acesso.Estados.Enumeradores.TipoPessoa;
 using DriverAcessoService.LOG;
 using DriverAcessoBrimeno.DAO.DA;
@@ -231,7 +233,7 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 // Se for biométrico, validar requisição do dedo
                 ProximoEstado = RequisicaoBio.getInstance();
-                EstadoBio = new ModeloBio();
+                EstadoBio = new Requisicao.ModeloBio();
             }
             else
             {
@@ -300,7 +302,7 @@ namespace DriverAcessoService.Acesso.Entidades
         public override void ValidaDirecaoOnline(NotificacaoAcesso notificacao)
         {
             // Any direction other than exit, including an unset one, is reported as entry.
-            if (AcessoAtual.LeitorAtual.Direcao != (int)Tallania.Utils.Direcao.Saida)
+            if (AcessoAtual.LeitorAtual.Direcao != (int)Direcao.SomenteSaida)
             {
                 notificacao.Direcao = 1;
             }
@@ -367,12 +369,12 @@ namespace DriverAcessoService.Acesso.Entidades
         {
             Byte[] byteSend = new Byte[77];
 
-            if (tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao == (int)Tallania.Utils.Direcao.Entrada)
+            if (tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao == (int)Direcao.SomenteEntrada)
             {
                 msgEntrada = "     Entrada";
                 msgSaida = "     Entrada";
             }
-            else if (tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao == (int)Tallania.Utils.Direcao.Saida)
+            else if (tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao == (int)Direcao.SomenteSaida)
             {
                 msgEntrada = "     Saida";
                 msgSaida = "     Saida";
@@ -464,7 +466,7 @@ namespace DriverAcessoService.Acesso.Entidades
                     Leitor2 = tratadorDispositivo.BuscarLeitorCartao(Leitores);
                 }
                 else if (Leitores == null ||
-                        Leitores.FindAll(a => a.Tecnologia == (int)Tallania.Utils.RTipoCodigoTecnologia.BIOMETRIA).Count <= 0)
+                        Leitores.FindAll(a => a.Tecnologia == (int)TecnologiaLeitor.Biometria).Count <= 0)
                 {
                     Senior.getInstance().GravarInformacao(this, string.Format("O equipamento (dispositivo de código: {0})  precisa de pelo menos 1 leitor de cartão (prox, barras ou smart), ou; de biometria cadastrado no sistema da Senior.", this.Numero));
                     global::DriverAcessoService.LOG.Log.GetInstance().GravaLogException(new Exception(string.Format("O equipamento (dispositivo de código: {0}) precisa de pelo menos 1 leitor código de cartão cadastrado no sistema da Senior.", this.Numero)));
@@ -506,7 +508,7 @@ namespace DriverAcessoService.Acesso.Entidades
             List<TipoPessoa> lista = new List<TipoPessoa>();
             for (int i = 0; i < dispositivo.DispositivoFilho.Count; i++)
             {
-                if (dispositivo.DispositivoFilho[i].Categoria == Tallania.Utils.CategoriaDispositivo.BARREIRA_VEICULAR)
+                if (dispositivo.DispositivoFilho[i].Categoria == Tallania.Utils.CategoriaDispositivo.LeitoraUnidadeIdentificacao)
                 {
                     int j = 0;
                     while (j < dispositivo.DispositivoFilho[i].PropriedadesExtensiveis.Count)

@@ -97,7 +97,7 @@ namespace DriverAcessoService.Acesso.Entidades
                         // With two biometric readers, complement 37 picks the one with the lower
                         // ReaderId and any other value the higher; this assumes at most two are
                         // registered.
-                        List<DispositivoLeitor> bio = innerAtual.Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.BIO);
+                        List<DispositivoLeitor> bio = innerAtual.Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.Biometria);
                         if (bio.Count == 1)
                         {
                             innerAtual.AcessoAtual.LeitorAtual = bio[0];
@@ -112,7 +112,7 @@ namespace DriverAcessoService.Acesso.Entidades
                         }
                         break;
                     case Origem.TECLADO:
-                        innerAtual.AcessoAtual.LeitorAtual = innerAtual.Leitores.Find(a => a.Tecnologia == (byte)TecnologiaLeitor.TECLADO);
+                        innerAtual.AcessoAtual.LeitorAtual = innerAtual.Leitores.Find(a => a.Tecnologia == (byte)TecnologiaLeitor.Teclado);
                         break;
                 }
 
@@ -138,7 +138,7 @@ namespace DriverAcessoService.Acesso.Entidades
         private String MontarCartaoConformePadrao(AbstractInner innerAtual)
         {
 
-            if (innerAtual.PadraoCartao == (int)FormatoCartao.Livre)
+            if (innerAtual.PadraoCartao == (int)PadraoCartao.LIVRE)
             {
                 return CartaoPadraoLivre(innerAtual);
 

@@ -7,6 +7,8 @@ using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.Acesso.Estados;
 using DriverAcessoService.LOG;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
+using RequisicaoBio = DriverAcessoService.Acesso.Estados.RequisicaoBio;
+using Acionamento = DriverAcessoService.Acesso.Estados.Enumeradores.Acionamento;
 using DriverAcessoService.Acesso.Requisicao;
 
 namespace DriverAcessoService.Acesso.Entidades
@@ -340,7 +342,7 @@ namespace DriverAcessoService.Acesso.Entidades
                     this.ProximoEstado = RequisicaoBio.getInstance();
                     // A new ModeloBio is created on each online transition, so no biometric state
                     // is kept from one cycle to the next.
-                    this.EstadoBio = new ModeloBio();
+                    this.EstadoBio = new Requisicao.ModeloBio();
                 }
                 else
                 {

@@ -188,7 +188,7 @@ public class TratadorDispositivo {
 		// DMP and BarrasSerial, or a configured variable-digit set, always get 16 digits; so the
 		// DMP test at 350 is never true.
 		if (innerAtual.Configuracao.NumDigitosVariaveisAceitos == 0 && innerAtual.FormatoCartao != DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.DMP && innerAtual.FormatoCartao != DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.BarrasSerial) {
-			if (innerAtual.FormatoCartao == DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.Nenhum || innerAtual.FormatoCartao == DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.DMP) {
+			if (innerAtual.FormatoCartao == DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.CodigoBarras || innerAtual.FormatoCartao == DriverAcessoService.Acesso.Estados.Enumeradores.FormatoCartao.DMP) {
 				innerAtual.Configuracao.QtdDigitosCartao = tratarExtensiveis.BuscarQuantidadeDigitos(innerAtual, dispositivo.DeveciId, dispositivo.PropriedadesExtensiveis);
 			} else {
 				innerAtual.Configuracao.QtdDigitosCartao = QuantidadeDigitosApartirCartao(innerAtual.FormatoCartao);

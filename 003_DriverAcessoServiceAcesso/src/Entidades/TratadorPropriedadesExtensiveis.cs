@@ -176,7 +176,7 @@ namespace DriverAcessoService.Acesso.Entidades
             PropriedadesExtensiveis propriedade;
             try
             {
-                if (innerAtual.PadraoCartao == (byte)Acesso.Estados.Enumeradores.TipoCartao.CodigoBarras)
+                if (innerAtual.PadraoCartao == (byte)Acesso.Estados.Enumeradores.FormatoCartao.CodigoBarras)
                 {
                     propriedade = propriedades.Find(a => a.Identificacao.ToLower() == IdentificacaoPropriedades.Quantidade_Digitos.ToString().ToLower());
                     if (propriedade == null)
@@ -206,7 +206,7 @@ namespace DriverAcessoService.Acesso.Entidades
             List<DispositivoEntrada> entradas = new List<DispositivoEntrada>();
             for (int i = 0; i < dispositivo.DispositivoFilho.Count; i++)
             {
-                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.Entrada_Eletrica))
+                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.DispositivoEntrada))
                 {
                    ((DispositivoEntrada)dispositivo.DispositivoFilho[i]).ValorDefault = 0;
                     entradas.Add((DispositivoEntrada)dispositivo.DispositivoFilho[i]);
@@ -222,7 +222,7 @@ namespace DriverAcessoService.Acesso.Entidades
             List<DispositivoSaida> saidas = new List<DispositivoSaida>();
             for (int i = 0; i < dispositivo.DispositivoFilho.Count; i++)
             {
-                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.Saida_Eletrica))
+                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.DispositivoSaida))
                 {
                     ((DispositivoSaida)dispositivo.DispositivoFilho[i]).ValorDefault = 0;
                     saidas.Add((DispositivoSaida)dispositivo.DispositivoFilho[i]);
@@ -239,7 +239,7 @@ namespace DriverAcessoService.Acesso.Entidades
             List<DispositivoLeitor> dspLeitores = new List<DispositivoLeitor>();
             for (int i = 0; i < dispositivo.DispositivoFilho.Count; i++)
             {
-                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.Leitor))
+                if (dispositivo.DispositivoFilho[i].Categoria == (Tallania.Utils.CategoriaDispositivo.LeitoraUnidadeIdentificacao))
                     dspLeitores.Add((DispositivoLeitor)dispositivo.DispositivoFilho[i]);
             }
             return dspLeitores;

@@ -127,7 +127,7 @@ namespace DriverAcessoService.Acesso.Estados
                             {
                                 innerAtual.TentativasEnvioComando = 0;
                                 innerAtual.EstadoAtual = Reconectar.getInstance();
-                                LOG.Log.GetInstance().GravarLogInner(innerAtual, "Excedeu o tempo limite de coleta de bilhetes com " + innerAtual.QuantidadeBilhetesOff + " bilhetes");
+                                LOG.Log.GetInstance().GravarLogInner(innerAtual, "Excedeu o tempo limite de coleta de bilhetes com " + innerAtual.QuantidadeBilhetesOff + " bilhetes", false);
                             }
                         }
                     }

@@ -319,7 +319,8 @@ namespace DriverAcessoService.Acesso.Estados
             EntradaTeclado = 0x6E,
             SaidaTeclado = 0x6F,
             EntradaNegada = 0x0C,
-            SaidaNegada = 0x0D
+            SaidaNegada = 0x0D,
+            EntradaBiometria = 0x01
         }
 
         /// <summary>
@@ -422,7 +423,7 @@ namespace DriverAcessoService.Acesso.Estados
         }
 
         /// <summary>
-        /// Values skip 0x0B and 0x0E to 0x11, and those numbers have no name.
+        /// Values skip 0x0E to 0x11, and those numbers have no name.
         /// </summary>
         public enum Origem
         {
@@ -436,6 +437,7 @@ namespace DriverAcessoService.Acesso.Estados
             EVT_SENSOR1 = 0x08,
             EVT_SENSOR2 = 0x09,
             EVT_SENSOR3 = 0x0A,
+            ENTRADA_AUXILIAR = 0x0B,
 
             SENSOR_BIO = 0x0C,
             Requisicao_Bio = 0x0D,
@@ -628,6 +630,49 @@ namespace DriverAcessoService.Acesso.Estados
             DMP = 1,
             TLM = 2
         }
+
+        /// <summary>
+        /// Reader type byte of the configuration block (Configuracao.FormatoCartao). Wiegand
+        /// without separator is 3, as MontaConfiguracaoInner writes it below firmware 4.
+        /// </summary>
+        public enum TipoStrippers
+        {
+            CODEBAR = 0,
+            WIEGAND = 1,
+            WIEGAND_BITS = 2,
+            TERCEIRIZADO = 3,
+            SMARTCARD_SERIAL = 4,
+            CODEBAR_SERIAL = 5
+        }
+
+        /// <summary>
+        /// Relay driven by the external button (Configuracao.ConfigPCIAcionamentos).
+        /// </summary>
+        public enum ConfigPCIAcionamentos { ACIONARELE1 = 1, ACIONARELE2 = 2 }
+
+        /// <summary>
+        /// 0 as the other terminals write it in DefinirFuncaoDefaultLeitorBio.
+        /// </summary>
+        public enum CartaoMasterLiberaAcesso { CartaoMasterLocalmente = 0 }
+
+        public enum PermiteCadastramentoBioNoEquipamento { Desabilitado = 0 }
+
+        /// <summary>
+        /// Default function of the biometric sensor (Configuracao.DefaultSensorBio): 10, 11 and 12
+        /// as the other terminals write them.
+        /// </summary>
+        public enum FuncaoDefaultBiometria
+        {
+            SomenteEntradaBiometria = 10,
+            SomenteSaidaBiometria = 11,
+            AmbosDesativadosBiometria = 12
+        }
+
+        /// <summary>
+        /// Event of a message from the device list: 0 ties it to no access result, so it is shown
+        /// as free text.
+        /// </summary>
+        public enum EventosContraAcessoEnum { MENSAGEM_LIVRE = 0 }
 
         /// <summary>
         /// Several members exceed a byte (0x1FE to 0x21C), so the type stays int. Casting

@@ -172,7 +172,7 @@ namespace DriverAcessoService.Acesso.Estados
         /// </summary>
         public bool HoraEnvioListaOffProgramada(AbstractInner innerAtual, bool marcarUltimoEnvio)
         {
-            if (configuracao.ModeloEnvioLista == (int)Enumeradores.ModeloEnvioLista.POR_HORARIO_PROG)
+            if (configuracao.ModeloEnvioLista == (int)ConfiguracaoBase.enumModeloEnvioLista.Programado)
             {
                 TimeSpan horaAgora = new TimeSpan(System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
 
@@ -200,11 +200,11 @@ namespace DriverAcessoService.Acesso.Estados
             switch (configuracao.ModeloEnvioLista)
             {
                 // In the reconnect model the list is always ready.
-                case ((int)Enumeradores.ModeloEnvioLista.RECONECTAR):
+                case ((int)ConfiguracaoBase.enumModeloEnvioLista.Automatico):
                     {
                         return true;
                     }
-                case ((int)Enumeradores.ModeloEnvioLista.RESTRICAO_HORARIO):
+                case ((int)ConfiguracaoBase.enumModeloEnvioLista.AutomaticoRestrito):
                     {
                         if (!EnviarListaCartoes.getInstance().ContidoEmRestricaoListaOff())
                         {
@@ -216,7 +216,7 @@ namespace DriverAcessoService.Acesso.Estados
                         }
                         break;
                     }
-                case ((int)Enumeradores.ModeloEnvioLista.POR_HORARIO_PROG):
+                case ((int)ConfiguracaoBase.enumModeloEnvioLista.Programado):
                     {
                         if (EnviarListaCartoes.getInstance().HoraEnvioListaOffProgramada(innerAtual, true))
                         {

@@ -52,7 +52,7 @@ namespace DriverAcessoService.Acesso.Estados
             catch (Exception ex)
             {
 
-                Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
+                LOG.Log.GetInstance().GravaLogException(innerAtual.Dispositivo, ex.Message + ex.StackTrace);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
             }
         }

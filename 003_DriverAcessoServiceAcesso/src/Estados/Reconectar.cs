@@ -75,7 +75,7 @@ namespace DriverAcessoService.Acesso.Estados
                 ((AcessoBanco)NotificacaoDAO.getInstance()).Adicionar(new Notificacao(innerAtual.Dispositivo, "Dispositivo OffLine no estado " + innerAtual.EstadoAtual.ToString()));
                 Log.GetInstance().GravarLogInner(innerAtual, "Dispositivo OffLine. - Estado " + innerAtual.EstadoAtual.ToString(), false);
                 DispositivoDao.getInstance().AtualizarStatus(innerAtual.Dispositivo, false);
-                Senior.getInstance().NotificarEvento(innerAtual, (int)Enumeradores.EventosEnvioWebServicesSenior.DispositivoOffLine);
+                Senior.getInstance().NotificarEvento(innerAtual, (int)Enumeradores.EventosFuncionamento.OffLine);
                 innerAtual.ConfigAutomaticasTemplates = Enumeradores.ConfigRecebidas.NENHUM;
                 innerAtual.Conectado = false;
             }

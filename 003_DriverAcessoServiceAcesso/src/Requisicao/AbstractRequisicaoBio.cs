@@ -247,7 +247,7 @@ namespace DriverAcessoService.Acesso.Requisicao
         {
             if (innerAtual.TentativasBio++ > 30)
             {
-                Log.GetInstance().GravarLogInner(innerAtual, "Falha no recebimento da resposta estado bio " + innerAtual.EstadoBio.GetType().Name);
+                Log.GetInstance().GravarLogInner(innerAtual, "Falha no recebimento da resposta estado bio " + innerAtual.EstadoBio.GetType().Name, false);
                 innerAtual.EstadoAtual = Reconectar.getInstance();
                 innerAtual.TentativasBio = 0;
             }

@@ -143,7 +143,7 @@ namespace DriverAcessoService.Acesso.Requisicao
                 DataNotificacao = DateTime.Now
             };
             NotificacaoDAO.getInstance().Adicionar(notifica);
-            LOG.Log.GetInstance().GravarLogInner(innerAtual, "Template com o cartão (" + template.Cartao + ") excluído com sucesso.");
+            LOG.Log.GetInstance().GravarLogInner(innerAtual, "Template com o cartão (" + template.Cartao + ") excluído com sucesso.", false);
         }
 
         public override void TratarRespostaBilhete(AbstractInner innerAtual)
