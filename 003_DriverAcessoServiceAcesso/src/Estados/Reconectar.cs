@@ -1,6 +1,5 @@
 using System;
 using DriverAcessoService.Acesso.Entidades;
-using DriverAcessoService.Acesso.Entidades.Online;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DriverAcessoService.LOG;
@@ -76,7 +75,7 @@ namespace DriverAcessoService.Acesso.Estados
                 ((AcessoBanco)NotificacaoDAO.getInstance()).Adicionar(new Notificacao(innerAtual.Dispositivo, "Dispositivo OffLine no estado " + innerAtual.EstadoAtual.ToString()));
                 Log.GetInstance().GravarLogInner(innerAtual, "Dispositivo OffLine. - Estado " + innerAtual.EstadoAtual.ToString(), false);
                 DispositivoDao.getInstance().AtualizarStatus(innerAtual.Dispositivo, false);
-                Senior.getInstance().NotificarEvento(innerAtual, (int)Enumeradores.EventosEnvioWebServicesSenior.DispositivoOffLine);
+                Senior.getInstance().NotificarEvento(innerAtual, (int)Enumeradores.EventosFuncionamento.OffLine);
                 innerAtual.ConfigAutomaticasTemplates = Enumeradores.ConfigRecebidas.NENHUM;
                 innerAtual.Conectado = false;
             }
