@@ -127,7 +127,7 @@ namespace InnerSimulador
         const byte STX = 0x02, COMANDO = 0x43, LEITURA = 0x51, RESPOSTA = 0x52, EVENTO = 0x45, ACK = 0x4B;
         const byte BILHETE = 0x01, BILHETE_OFFLINE = 0x02, BIO = 0x03;
         // Reads the driver asks for (the codes its states pass to ReceberDados).
-        const byte LER_FIRMWARE = 0xFA, LER_QUANTIDADE = 0xEB, LER_SENSORES = 0xD0, LER_STATUS = 0xD1;
+        const byte LER_FIRMWARE = 0xFA, LER_QUANTIDADE = 0xEB, LER_SENSORES = 0xD0, LER_STATUS = 0xD9;
 
         public readonly string IP;
         readonly int porta;
@@ -355,7 +355,7 @@ namespace InnerSimulador
                 case 104: Escrever("display: [" + Texto(d, 0, 16) + "] [" + Texto(d, 16, 16) + "]"); break;
                 case 106: Escrever("mensagens off-line: entrada [" + Texto(d, 0, 32) + "] saída [" + Texto(d, 32, 32) + "] padrão [" + Texto(d, 64, 32) + "]"); break;
                 case 107: Escrever("entradas: " + d[0] + " dígitos, eco " + d[1] + ", formas 0x" + d[2].ToString("X2") + ", tempo " + d[3] + " s, cursor " + d[4]); break;
-                case 108: Escrever("sinalização sonora " + (d[0] == 0 ? "desligada" : "ligada")); break;
+                case 108: Escrever("sinalização (108): " + (d[0] == 0 ? "desligada" : "ligada")); break;
                 case 110: ListaBrimeno(d); break;
                 case 115: ListaLivre(d); break;
                 case 136:
