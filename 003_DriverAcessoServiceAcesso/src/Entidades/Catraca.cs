@@ -630,7 +630,7 @@ namespace DriverAcessoService.Acesso.Entidades
         {
             List<TipoPessoa> pessoasNaoRecolhe = new List<TipoPessoa>();
 
-            // Only child devices of the urn category are searched. Several TIPONAORECOLHECARTAO
+            // Only reader children (the urn reader) are searched. Several TIPONAORECOLHECARTAO
             // entries add to one list, and duplicates are kept. For example, "3,8" adds types 3
             // and 8.
             for (int j = 0; j < dispositivo.DispositivoFilho.Count; j++)

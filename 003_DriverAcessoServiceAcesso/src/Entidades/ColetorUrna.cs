@@ -500,8 +500,8 @@ namespace DriverAcessoService.Acesso.Entidades
 
         /// <summary>
         /// Reads comma-separated person type numbers from the TIPONAORECOLHECARTAO property of
-        /// vehicle-barrier children, matched case-insensitively. A bad entry is skipped silently,
-        /// together with the rest of that property; duplicates are kept.
+        /// reader children (the barrier's urn reader), matched case-insensitively. A bad entry is
+        /// skipped silently, together with the rest of that property; duplicates are kept.
         /// </summary>
         public List<TipoPessoa> BuscarPessoasNaoRecolheCartao(DispositivoGerenciador dispositivo)
         {
