@@ -3,7 +3,7 @@
 #   bash run.sh build        builds the solution
 #   bash run.sh test         builds and runs every test (needs the database: bash run.sh banco)
 #   bash run.sh banco        starts MariaDB (lower_case_table_names=1) and its user for the driver
-#   bash run.sh servico      the service under mono-service, in the foreground
+#   bash run.sh servico      the service under mono-service, in the foreground (kill PID stops it: OnStop)
 #   bash run.sh monitor      the monitoring window     (xvfb-run when no DISPLAY is set)
 #   bash run.sh conexao      the database connection window (idem)
 #   bash run.sh instalador [x]  the service installer (any argument: uninstall only)
@@ -16,7 +16,8 @@ export MONO_IOMAP=all
 BANCO_USUARIO=${BANCO_USUARIO:-driveracesso}
 BANCO_SENHA=${BANCO_SENHA:-driveracesso}
 
-janela() { if [ -n "${DISPLAY:-}" ]; then mono "$@"; else xvfb-run -a mono "$@"; fi; }
+# A program that needs a display runs under Xvfb when none is set.
+janela() { if [ -n "${DISPLAY:-}" ]; then "$@"; else xvfb-run -a "$@"; fi; }
 
 case "${1:-}" in
   build)
@@ -26,7 +27,7 @@ case "${1:-}" in
     # The tests keep their settings in a registry of their own, not in the machine's.
     export MONO_REGISTRY_PATH="$raiz/tests/bin/registro"
     # The screens' tests need a display: Xvfb when none is set.
-    janela ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+    janela mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
       tests/bin/Debug/DriverAcesso.Tests.dll -parallel none -noshadow ;;
   banco)
     conf=/etc/mysql/mariadb.conf.d/99-driveracesso.cnf
@@ -38,6 +39,10 @@ case "${1:-}" in
       CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'localhost';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'127.0.0.1'; FLUSH PRIVILEGES;" ;;
+  servico)
+    # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
+    cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
+    exec janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
   servidor)
     shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
