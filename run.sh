@@ -42,7 +42,7 @@ case "${1:-}" in
   servico)
     # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
     cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
-    exec janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
+    janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
   servidor)
     shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
