@@ -3,8 +3,10 @@
    with spaces and splits on semicolons, so: block comments only, no semicolon inside a
    literal. Every statement can run again on an existing database. The server needs
    lower_case_table_names=1: the DAOs spell table names in several cases. */
-CREATE DATABASE IF NOT EXISTS DriverAcessoBrimeno;
-USE DriverAcessoBrimeno;
+/* The name the connection window saves for a server database (FrmConexao fixes it) and the
+   service's default. */
+CREATE DATABASE IF NOT EXISTS DriverAcesso;
+USE DriverAcesso;
 
 /* The single settings row is inserted and kept at the current version by AtualizarBanco. */
 CREATE TABLE IF NOT EXISTS Configuracao (

@@ -8,7 +8,7 @@ namespace DriverAcesso.Tests
 {
     /// <summary>
     /// Points the DAO's settings (the registry Registro reads, under MONO_REGISTRY_PATH) at the
-    /// MariaDB on this machine and (re)creates the database DriverAcessoBrimeno through the
+    /// MariaDB on this machine and (re)creates the database DriverAcesso through the
     /// project's own Mysql.CriarBanco and AtualizaBancoDAO.AtualizarBanco. For any area's tests.
     /// </summary>
     public static class BancoTeste
@@ -16,7 +16,7 @@ namespace DriverAcesso.Tests
         public const string Servidor = "127.0.0.1";
         public const string Usuario = "driveracesso";
         public const string Senha = "driveracesso";
-        public const string Banco = "DriverAcessoBrimeno";
+        public const string Banco = "DriverAcesso";
 
         /// <summary>Selects the Mysql provider through Registro.Gravar (password stored in its "##" form), reloads the settings and starts fresh connections.</summary>
         public static void ApontarRegistro(string porta = "3306")

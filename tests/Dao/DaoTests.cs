@@ -29,8 +29,8 @@ namespace DriverAcesso.Tests
             AtualizaBancoDAO.getInstance().AtualizarBanco();
             AtualizaBancoDAO.getInstance().AtualizarBanco();
 
-            Assert.Equal(19L, Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'driveracessobrimeno'")));
-            Assert.Equal(1L, Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM DriverAcessoBrimeno.Configuracao")));
+            Assert.Equal(19L, Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = 'driveracesso'")));
+            Assert.Equal(1L, Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM DriverAcesso.Configuracao")));
             Assert.Equal(AtualizaBancoDAO.VERSAOATUAL, ConfiguracaoBaseDAO.getInstance().VersaoBase());
             // The monitor stores the template combo index and reloads it from the same row.
             Assert.True(ConfiguracaoBaseDAO.getInstance().Atualizar(new ConfiguracaoBase() { Modelo = ConfiguracaoBase.ModeloEnvioTemplate.Hora, ModeloEnvioLista = 3 }));
