@@ -43,6 +43,12 @@ case "${1:-}" in
     # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
     cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
     janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
+  conexao)
+    cd 001_DriverAcessoConexao/bin/Debug && janela mono DriverAcessoConexao.exe ;;
+  instalador)
+    # It works on the DriverAcessoService.exe beside it, so it runs from the service's folder.
+    shift; d=003_DriverAcessoServiceAcesso/Servico/bin/Debug
+    cp 006_InstaladorServico/bin/Debug/InstaladorServico.exe "$d/" && cd "$d" && mono InstaladorServico.exe "$@" ;;
   servidor)
     shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
