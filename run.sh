@@ -7,6 +7,7 @@
 #   bash run.sh monitor      the monitoring window     (xvfb-run when no DISPLAY is set)
 #   bash run.sh conexao      the database connection window (idem)
 #   bash run.sh instalador [x]  the service installer (any argument: uninstall only)
+#   bash run.sh servidor [args] the central server stand-in (stubs/ServidorAcesso; `help` lists its commands)
 set -euo pipefail
 raiz=$(cd "$(dirname "$0")" && pwd)
 cd "$raiz"
@@ -24,7 +25,8 @@ case "${1:-}" in
     bash "$0" build
     # The tests keep their settings in a registry of their own, not in the machine's.
     export MONO_REGISTRY_PATH="$raiz/tests/bin/registro"
-    mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+    # The screens' tests need a display: Xvfb when none is set.
+    janela ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
       tests/bin/Debug/DriverAcesso.Tests.dll -parallel none -noshadow ;;
   banco)
     conf=/etc/mysql/mariadb.conf.d/99-driveracesso.cnf
@@ -36,6 +38,8 @@ case "${1:-}" in
       CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'localhost';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'127.0.0.1'; FLUSH PRIVILEGES;" ;;
+  servidor)
+    shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
-    sed -n '2,9p' "$0"; exit 2 ;;
+    sed -n '2,10p' "$0"; exit 2 ;;
 esac
