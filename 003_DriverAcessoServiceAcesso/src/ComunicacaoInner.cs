@@ -35,7 +35,8 @@ namespace DriverAcessoService.Acesso
     /// Answers: the states arm the wait (EstadoAtual = AguardarComando, ProximoEstado = next state)
     /// and send; the answer with the awaited sequence puts the data of a read in inner.Pacote and
     /// sets EstadoAtual = ProximoEstado on the terminal of that IP in Maquina.ListInner. That is the
-    /// only thing that advances a waiting terminal; silence is left to AguardarComando's timeout.
+    /// only thing that advances a waiting terminal; silence is left to AguardarComando's timeout,
+    /// counted from the send (AguardaEnvioComando).
     /// Every answer also restarts the online ping timer (AguardaPingOnLine).
     ///
     /// Events ('E', payload by kind; dates are 6 bytes dd MM yy hh mm ss):
@@ -167,6 +168,13 @@ namespace DriverAcessoService.Acesso
                     byte sequencia = 0;
                     if (tipo != TIPO_ACK)
                     {
+                        // The wait AguardarComando times starts with the send (Reconectar arms no
+                        // timer of its own).
+                        AbstractInner inner = BuscarInner(ip);
+                        if (inner != null)
+                        {
+                            inner.AguardaEnvioComando = DateTime.Now;
+                        }
                         // The awaited sequence is set before writing, so a fast answer finds it.
                         conexao.Sequencia = (byte)(conexao.Sequencia % 255 + 1);
                         sequencia = conexao.Sequencia;
@@ -383,7 +391,9 @@ namespace DriverAcessoService.Acesso
         }
 
         /// <summary>
-        /// Queues an event of the terminal for the states that read it.
+        /// Queues an event of the terminal for the states that read it. The states read the lists
+        /// on the control loop without a lock (Polling takes this one): Insert at the end stores the
+        /// item before it counts it, where Add counts first and a reader could find an empty head.
         /// </summary>
         private void Enfileirar(AbstractInner inner, byte evento, byte[] dados)
         {
@@ -396,7 +406,7 @@ namespace DriverAcessoService.Acesso
                         List<Bilhete> bilhetes = inner.Bilhetes;
                         lock (bilhetes)
                         {
-                            bilhetes.Add(bilhete);
+                            bilhetes.Insert(bilhetes.Count, bilhete);
                         }
                         Log.GetInstance().GravarLogInner(inner, "Bilhete on-line: origem " + bilhete.Origem + " complemento " + bilhete.Complemento + " cartão " + bilhete.Cartao, false);
                         break;
@@ -405,7 +415,7 @@ namespace DriverAcessoService.Acesso
                         List<Bilhete> bilhetesOff = inner.BilhetesOff;
                         lock (bilhetesOff)
                         {
-                            bilhetesOff.Add(bilheteOff);
+                            bilhetesOff.Insert(bilhetesOff.Count, bilheteOff);
                         }
                         Log.GetInstance().GravarLogInner(inner, "Bilhete off-line: complemento " + bilheteOff.Complemento + " cartão " + bilheteOff.Cartao + " " + bilheteOff.Data, false);
                         break;
@@ -415,7 +425,7 @@ namespace DriverAcessoService.Acesso
                         List<BilheteBio> bilhetesBio = inner.BilhetesBio;
                         lock (bilhetesBio)
                         {
-                            bilhetesBio.Add(bilheteBio);
+                            bilhetesBio.Insert(bilhetesBio.Count, bilheteBio);
                         }
                         break;
                 }

@@ -79,7 +79,7 @@ namespace InnerSimulador
 
         static void Ajuda()
         {
-            Console.WriteLine("ações: cartao <terminal> <leitor 1|2> <número> | teclado <terminal> <dígitos>[#] | entrada|saida|funcao <terminal>");
+            Console.WriteLine("ações: cartao <terminal> <leitor 1|2> <número> [entrada|saida] | teclado <terminal> <dígitos>[#] | entrada|saida|funcao <terminal>");
             Console.WriteLine("       gira <terminal> [entrada|saida] | naogira <terminal> | urna <terminal>");
             Console.WriteLine("       desconectar <terminal> (off-line, guarda os registros) | conectar <terminal> | estado | sair");
         }
@@ -89,7 +89,7 @@ namespace InnerSimulador
             if (p.Length == 0) return true;
             switch (p[0])
             {
-                case "cartao": Buscar(p[1]).Cartao(int.Parse(p[2]), p[3]); break;
+                case "cartao": Buscar(p[1]).Cartao(int.Parse(p[2]), p[3], p.Length > 4 ? p[4] : ""); break;
                 case "teclado": Buscar(p[1]).Teclado(p[2]); break;
                 case "entrada": Buscar(p[1]).Tecla(0x42, "ENTRADA"); break;
                 case "saida": Buscar(p[1]).Tecla(0x43, "SAÍDA"); break;
@@ -139,6 +139,7 @@ namespace InnerSimulador
         byte modo;                       // config 100 byte 0: 0 offline, 1 online
         bool controlaLista;              // config 100 byte 13
         byte digitos = 14;               // config 100 byte 14: card digits of the list
+        byte[] leitores = new byte[2];   // config 100 bytes 7 and 8: what readers 1 and 2 do
         int tempoMudanca;                // 114 byte 1: seconds without the driver before going offline
         DateTime ultimoContato = DateTime.Now;
         TimeSpan ajusteRelogio;
@@ -387,6 +388,7 @@ namespace InnerSimulador
             modo = d[0];
             controlaLista = d[13] == 1;
             digitos = d[14];
+            leitores = new byte[] { d[7], d[8] };
             if (modo == 1) entregando = false;
             Escrever("configuração: modo " + (modo == 1 ? "on-line" : "off-line") + ", teclado " + d[1] + ", acionamentos " + d[2] + "/" + d[3]
                 + " (" + d[4] + " s/" + d[5] + " s), formato " + d[6] + ", leitores " + d[7] + "/" + d[8] + ", lista " + d[13] + ", " + d[14] + " dígitos");
@@ -450,15 +452,23 @@ namespace InnerSimulador
         #endregion
 
         #region O que a pessoa faz
-        public void Cartao(int leitor, string numero)
+        /// <summary>
+        /// Online, the reading carries the direction: the one of the reader (1/5 entry, 2/6 exit),
+        /// or of the key pressed with the card ('B' entry, 'C' exit), or none (0xFF) on a reader
+        /// of both directions, so that the driver asks for it.
+        /// </summary>
+        public void Cartao(int leitor, string numero, string direcao)
         {
             lock (this)
             {
                 ultimoCartao = numero;
                 if (Online())
                 {
-                    Escrever("cartão " + numero + " no leitor " + leitor);
-                    Evento((byte)(leitor + 1), (byte)(leitor == 1 ? 1 : 0), numero);
+                    byte valor = leitores[leitor - 1];
+                    byte complemento = direcao == "entrada" ? (byte)0x42 : direcao == "saida" ? (byte)0x43
+                        : valor == 1 || valor == 5 ? (byte)1 : valor == 2 || valor == 6 ? (byte)0 : (byte)0xFF;
+                    Escrever("cartão " + numero + " no leitor " + leitor + (direcao != "" ? " com a tecla de " + direcao : ""));
+                    Evento((byte)(leitor + 1), complemento, numero);
                 }
                 else
                 {

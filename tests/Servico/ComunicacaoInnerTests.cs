@@ -80,7 +80,7 @@ namespace DriverAcesso.Tests
             while (!ate() && sw.ElapsedMilliseconds < ms)
             {
                 inner.EstadoAtual.Processar(inner, ref c);
-                Thread.Sleep(2);
+                Thread.Sleep(0);
             }
             return ate();
         }
@@ -90,7 +90,7 @@ namespace DriverAcesso.Tests
         {
             inner.EstadoSubsequentePingOnLine = volta;
             inner.EstadoAtual = PingOnline.getInstance();
-            Assert.True(Rodar(inner, () => inner.EstadoAtual == volta));
+            Assert.True(Rodar(inner, () => inner.EstadoAtual == volta), "parou em " + inner.EstadoAtual.GetType().Name);
         }
 
         private static bool Esperar(Func<bool> ate, int ms = 5000)
@@ -135,7 +135,7 @@ namespace DriverAcesso.Tests
             Assert.Equal(2, b.Origem);
             Assert.Equal(1, b.Complemento);
             Assert.Equal(new DateTime(2025, 3, 7, 14, 5, 9), b.Data);
-            Assert.True(Rodar(inner, () => inner.EstadoAtual is AguardaLiberacao));
+            Assert.True(Rodar(inner, () => inner.EstadoAtual is AguardaLiberacao), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Equal("12345", inner.AcessoAtual.Cartao);
             Assert.Same(inner.Leitor1, inner.AcessoAtual.LeitorAtual);
             Assert.Equal(FLiberaAcesso.AGUARDANDO_RESPOSTA, inner.AcessoAtual.EstatusLiberacao);
@@ -151,7 +151,7 @@ namespace DriverAcesso.Tests
             inner.ConfigAutomaticas = ConfigAutomaticas.BLOQUEADO;
             inner.EventoAtualizacoes.Add(AlteracoesSenior.EventoAtualizacoes);
 
-            Assert.True(Rodar(inner, () => peer.Quadros().Any(q => q.Cmd == 104) && inner.EstadoAtual is Polling));
+            Assert.True(Rodar(inner, () => peer.Quadros().Any(q => q.Cmd == 104) && inner.EstadoAtual is Polling), "parou em " + inner.EstadoAtual.GetType().Name);
 
             Quadro config = peer.Quadros().First(q => q.Cmd == 100);
             Assert.Equal(1, config.Dados[0]);
@@ -169,8 +169,22 @@ namespace DriverAcesso.Tests
             peer.Responde = false;
             inner.EstadoAtual = MensagemPadrao.getInstance();
 
-            Assert.True(Rodar(inner, () => inner.EstadoAtual is Reconectar, 6000));
+            Assert.True(Rodar(inner, () => inner.EstadoAtual is Reconectar, 6000), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Equal(104, peer.Quadros().Single().Cmd);
+        }
+
+        [Fact]
+        public void TerminalQueVoltaRecomecaOCiclo()
+        {
+            PeerInner peer;
+            AbstractInner inner = Terminal("127.0.0.48", 9048, out peer);
+            inner.EstadoAtual = Reconectar.getInstance();
+            inner.AguardaReconectar = DateTime.Now.AddMinutes(-1);
+            inner.AguardaEnvioComando = DateTime.Now.AddMinutes(-1);
+
+            // The status read is answered: the cycle starts again at the server's clock.
+            Assert.True(Rodar(inner, () => inner.EstadoAtual is SolicitaDataHora, 5000), "parou em " + inner.EstadoAtual.GetType().Name);
+            Assert.Equal("Q217", peer.Quadros().Select(q => (char)q.Tipo + q.Cmd.ToString()).Single());
         }
 
         [Fact]
@@ -180,7 +194,7 @@ namespace DriverAcesso.Tests
             AbstractInner inner = Terminal("127.0.0.45", 9045, out peer);
             peer.Responde = false;
             inner.EstadoAtual = MensagemPadrao.getInstance();
-            Assert.True(Rodar(inner, () => peer.Quadros().Count == 1));
+            Assert.True(Rodar(inner, () => peer.Quadros().Count == 1), "parou em " + inner.EstadoAtual.GetType().Name);
             Quadro q = peer.Quadros()[0];
 
             peer.Enviar(PeerInner.RESPOSTA, (byte)(q.Sequencia + 1), q.Cmd, new byte[0]);
@@ -204,7 +218,7 @@ namespace DriverAcesso.Tests
             Assert.True(Esperar(() => inner.BilhetesOff.Count == 1));
             Assert.Equal("0000000000012345", inner.BilhetesOff[0].Cartao);
             Assert.Equal(10, inner.BilhetesOff[0].Complemento);
-            Assert.True(Rodar(inner, () => peer.Quadros().Any(x => x.Tipo == 'K')));
+            Assert.True(Rodar(inner, () => peer.Quadros().Any(x => x.Tipo == 'K')), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Empty(inner.BilhetesOff);
         }
 
@@ -217,12 +231,12 @@ namespace DriverAcesso.Tests
             Pingar(inner, Polling.getInstance());
 
             peer.Evento(0x01, Leitura(1, 0x41, ""));
-            Assert.True(Rodar(inner, () => peer.Quadros().Any(q => q.Cmd == 107) && inner.EstadoAtual is Polling));
+            Assert.True(Rodar(inner, () => peer.Quadros().Any(q => q.Cmd == 107) && inner.EstadoAtual is Polling), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Equal(new byte[] { 1, 0, 1, 10, 17 }, peer.Quadros().Last().Dados);
             Assert.Equal(FLiberaAcesso.AGUARDANDO_FUNCAO, inner.AcessoAtual.EstatusLiberacao);
 
             peer.Evento(0x01, Leitura(1, 255, "3"));
-            Assert.True(Rodar(inner, () => inner.EstadoAtual is AguardandoAcessoFuncao));
+            Assert.True(Rodar(inner, () => inner.EstadoAtual is AguardandoAcessoFuncao), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Equal(3, inner.AcessoAtual.FuncaoSelecionada);
             Assert.Equal(FLiberaAcesso.AGUARDANDO_ACESSO_FUNCAO, inner.AcessoAtual.EstatusLiberacao);
         }

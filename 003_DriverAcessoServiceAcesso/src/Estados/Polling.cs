@@ -48,7 +48,11 @@ namespace DriverAcessoService.Acesso.Estados
                 }
                 else if (innerAtual.Bilhetes.Count > 0)
                 {
-                    TratarBilhete(innerAtual, comunicacao);
+                    // ComunicacaoInner's reader thread adds readings under the same lock.
+                    lock (innerAtual.Bilhetes)
+                    {
+                        TratarBilhete(innerAtual, comunicacao);
+                    }
                 }
                 else if (innerAtual.AcessoAtual.EstatusLiberacao == Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO
                     && Math.Abs(DateTime.Now.Subtract(innerAtual.AguardaAcessoFuncao).TotalSeconds) >= innerAtual.TempoAguardaAcessoFuncao)
