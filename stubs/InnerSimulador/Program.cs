@@ -349,8 +349,7 @@ namespace InnerSimulador
                 case 0x1B: Escrever("luz vermelha acesa"); break;
                 case 0x1C: Escrever("luz vermelha apagada"); break;
                 case 0x10: case 0x19: Escrever("catraca liberada nos dois sentidos"); liberado = "catraca"; break;
-                case 0x17: Escrever("catraca liberada na entrada"); liberado = "catraca"; break;
-                case 0x18: Escrever("catraca liberada na saída"); liberado = "catraca"; break;
+                case 0x17: case 0x18: Escrever("catraca liberada num sentido (" + cmd + ")"); liberado = "catraca"; break;
                 case 0x1A: break; // ping
                 case 100: Configuracao(d); break;
                 case 104: Escrever("display: [" + Texto(d, 0, 16) + "] [" + Texto(d, 16, 16) + "]"); break;
