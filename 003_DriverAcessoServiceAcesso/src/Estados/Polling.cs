@@ -96,9 +96,9 @@ namespace DriverAcessoService.Acesso.Estados
                     innerAtual.FinalizarLiberacaoAcessoDSPSaida();
                     break;
                 // The card list goes with the offline configuration, then the chain comes back
-                // online.
+                // online. Added or deleted cards go when the list-sending setting allows it
+                // (ConfigurarOffline asks ProntoParaEnviarLista); a replaced list goes at once.
                 case Enumeradores.AlteracoesSenior.EventoListaCartoes:
-                    innerAtual.EnviarListaConfiguracao = true;
                     innerAtual.EstadoAtual = ConfigurarOffline.getInstance();
                     break;
                 case Enumeradores.AlteracoesSenior.EventoListaCartoesCompleta:
