@@ -226,7 +226,7 @@ namespace DriverAcessoService.Acesso
                     if (templateBase != null)
                     {
                         if (!BitConverter.ToString(templateBase.Templates[0]).Equals(
-                                BitConverter.ToString(templateBase.Templates[0])))
+                                BitConverter.ToString(template.Templates[0])))
                         {
                             var templateNovo = new Template();
                             templateNovo.Cartao = template.Cartao;
@@ -235,7 +235,7 @@ namespace DriverAcessoService.Acesso
                             templateNovo.TecnologiaBio = (int) template.TecnologiaBio;
                             templateNovo.Enviado = false;
 
-                            TemplateDAO.getInstance().Atualizar(template);
+                            TemplateDAO.getInstance().Atualizar(templateNovo);
                         }
                         template.Update = true;
                         System.Threading.Thread.Sleep(2);

@@ -1171,7 +1171,29 @@ namespace DriverAcessoService.Acesso {
 
 		void driver_OnDesbloqueiaDispositivoM06_03(object sender, DesbloqueiaDispositivo e) {
 			Thread.Sleep(1);
-			ThreadPool.QueueUserWorkItem(new WaitCallback(TratarDesbloqueio), e);
+			ThreadPool.QueueUserWorkItem(new WaitCallback(TratarDesbloqueioDsp), e);
+		}
+
+		/// <summary>
+		/// Unblocking is queued as an update event like blocking: the inner goes back to its normal
+		/// configuration.
+		/// </summary>
+		private void TratarDesbloqueioDsp(object o) {
+			try {
+				DesbloqueiaDispositivo e = (DesbloqueiaDispositivo)o;
+				AbstractInner innerAtual = Maquina.getInstance().ListInner.Find((a) => a.Dispositivo == e.Dispositivo);
+				if (innerAtual != null && innerAtual.Conectado) {
+					innerAtual.ConfigAutomaticas = ConfigAutomaticas.NORMAL;
+					innerAtual.EventoAtualizacoes.Add(AlteracoesSenior.EventoAtualizacoes);
+					string logMensagem = string.Format("Número da mensagem {0} Msg Desbloqueia Dispositivo M06_03 Inner {1}  ", e.NumeroMensagem, innerAtual.IP);
+					Log.GetInstance().GravarLogGeral(logMensagem);
+					Processou(e.NumeroMensagem);
+				} else {
+					EnviarNack(0, "Dispositivo off-line", e.NumeroMensagem);
+				}
+			} catch (Exception ex) {
+				Log.GetInstance().GravaLogException(ex);
+			}
 		}
 
 		/// <summary>
@@ -1205,9 +1227,8 @@ namespace DriverAcessoService.Acesso {
 		}
 
 		/// <summary>
-		/// Handles both disable output (M06_07) and unblock device (M06_03), which are queued with
-		/// this same method. The inner is located through its output device id, not its own device
-		/// id.
+		/// Disable output (M06_07). The inner is located through its output device id, not its own
+		/// device id.
 		/// </summary>
 		private void TratarDesbloqueio(object o) {
 			try {
@@ -1356,7 +1377,7 @@ namespace DriverAcessoService.Acesso {
 				Thread.Sleep(1);
 				AbstractInner innerAtual = Maquina.getInstance().ListInner.Find((a) => a.Dispositivo == e.Dispositivo);
 				bool sobreporCartao = false;
-				if (e.Sobreescreve == 1) {
+				if (e.Sobreescreve == 1 && innerAtual != null && innerAtual.Conectado) {
 					CartaoDao.getInstance().Excluir(e.Dispositivo);
 					innerAtual.ListaCartoes.Clear();
 					CartaoDao.getInstance().Adicionar(e.Dispositivo, e.Cartoes);
@@ -1588,7 +1609,7 @@ namespace DriverAcessoService.Acesso {
 							}
 							foreach (var item2 in innerAtual.dspSaida) {
 								DispositivoSaida saida = item2;
-                                dspEntradaDAO.getInstance().Excluir(saida.DeveciId);
+                                dspSaida.getInstance().Excluir(saida.DeveciId);
 							}
 							foreach (Tallania.Entidades.DispositivoLeitor leitor in innerAtual.Leitores) {
 								TipoPessoaAutorizadaDao.getInstance().Excluir(leitor.DeveciId);

@@ -176,7 +176,7 @@ namespace DriverAcessoService.Acesso.Entidades
             PropriedadesExtensiveis propriedade;
             try
             {
-                if (innerAtual.PadraoCartao == (byte)Acesso.Estados.Enumeradores.FormatoCartao.CodigoBarras)
+                if (innerAtual.FormatoCartao == Acesso.Estados.Enumeradores.FormatoCartao.CodigoBarras)
                 {
                     propriedade = propriedades.Find(a => a.Identificacao.ToLower() == IdentificacaoPropriedades.Quantidade_Digitos.ToString().ToLower());
                     if (propriedade == null)

@@ -214,8 +214,8 @@ namespace DriverAcessoService.Acesso.Estados
                             innerAtual.AcessoAtual.LeitorAtual = leitor2;
                     else
                     {
-                        string Conteudo = string.Format("O dispositivo {0} está configurado incorretamente. Por favor, verifique o manual do Driver Acesso.", innerAtual.IP);
-                        Notificacao resultado = new Notificacao(innerAtual.Dispositivo, Conteudo);
+                        // No reader for the record: the check below stores the notification.
+                        innerAtual.AcessoAtual.LeitorAtual = null;
                     }
 
                     break;
@@ -250,8 +250,8 @@ namespace DriverAcessoService.Acesso.Estados
                             innerAtual.AcessoAtual.LeitorAtual = leitor2;
                     else
                     {
-                        string Conteudo = string.Format("O dispositivo {0} está configurado incorretamente. Por favor, verifique o manual do Driver Acesso.", innerAtual.IP);
-                        Notificacao resultado = new Notificacao(innerAtual.Dispositivo, Conteudo);
+                        // No reader for the record: the check below stores the notification.
+                        innerAtual.AcessoAtual.LeitorAtual = null;
                     }
                     break;
 
@@ -263,8 +263,8 @@ namespace DriverAcessoService.Acesso.Estados
                     break;
             }
 
-            // Only this path stores the configuration notification and logs it; the branches above
-            // create one and discard it.
+            // A record with no reader to report it by is stored as a configuration notification
+            // and logged.
             if (innerAtual.AcessoAtual.LeitorAtual == null)
             {
                 string Conteudo = string.Format("O dispositivo {0} está configurado incorretamente. Por favor, verifique o manual do Driver Acesso.", innerAtual.IP);

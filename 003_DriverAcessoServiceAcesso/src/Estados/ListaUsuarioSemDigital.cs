@@ -60,7 +60,7 @@ namespace DriverAcessoService.Acesso.Estados
                 retorno = comunicacao.EnviarDados(innerAtual.IP, comando, dados);
 
 
-                ValidarRetorno(retorno, innerAtual, BipCurto.getInstance());
+                ValidarRetorno(retorno, innerAtual, getInstance());
 
                 // A notification is added even when retorno is false; only an exception skips it.
                 NotificacaoDAO.getInstance().Adicionar(new Notificacao(innerAtual.Dispositivo, "Lista de usuários sem digital enviada para o Inner "));
