@@ -11,8 +11,11 @@
  * Offline (typed, before the driver configures it online, or with no word from the driver for the
  * on/off time it was given) it decides cards by the list it received and keeps the records; once
  * the driver sends the on/off change (114) it hands them over one by one, each after the ack.
+ * With --bio it has a biometric board of that technology (firmware byte 7): it keeps the templates
+ * the driver sends (121/131), answers the board requests (0x78: model, version, user count, user
+ * list, a user's templates, delete one, delete all) and returns the kept templates when asked.
  *
- *   InnerSimulador.exe [--porta 3570] [--versao 5.1] [--linha 0] 127.0.0.2 [127.0.0.3 ...]
+ *   InnerSimulador.exe [--porta 3570] [--versao 5.1] [--linha 0] [--bio 7] 127.0.0.2 [127.0.0.3 ...]
  *
  * Typed actions (terminal = its IP or its position, 1 for the first): see Ajuda() below.
  */
@@ -33,12 +36,13 @@ namespace InnerSimulador
         static int Main(string[] args)
         {
             int porta = 3570;
-            byte linha = 0, versaoAlta = 5, versaoBaixa = 1;
+            byte linha = 0, versaoAlta = 5, versaoBaixa = 1, bio = 0;
             List<string> ips = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--porta") porta = int.Parse(args[++i]);
                 else if (args[i] == "--linha") linha = byte.Parse(args[++i]);
+                else if (args[i] == "--bio") bio = byte.Parse(args[++i]);
                 else if (args[i] == "--versao")
                 {
                     string[] v = args[++i].Split('.');
@@ -49,12 +53,12 @@ namespace InnerSimulador
             }
             if (ips.Count == 0)
             {
-                Console.Error.WriteLine("uso: InnerSimulador.exe [--porta 3570] [--versao 5.1] [--linha 0] 127.0.0.2 [127.0.0.3 ...]");
+                Console.Error.WriteLine("uso: InnerSimulador.exe [--porta 3570] [--versao 5.1] [--linha 0] [--bio 7] 127.0.0.2 [127.0.0.3 ...]");
                 return 1;
             }
             foreach (string ip in ips)
             {
-                Terminal t = new Terminal(ip, porta, new byte[] { linha, 0, 0, versaoAlta, versaoBaixa, 0, 0, 0 });
+                Terminal t = new Terminal(ip, porta, new byte[] { linha, 0, 0, versaoAlta, versaoBaixa, 0, 0, bio });
                 terminais.Add(t);
                 t.Conectar();
             }
@@ -128,6 +132,7 @@ namespace InnerSimulador
         const byte BILHETE = 0x01, BILHETE_OFFLINE = 0x02, BIO = 0x03;
         // Reads the driver asks for (the codes its states pass to ReceberDados).
         const byte LER_FIRMWARE = 0xFA, LER_QUANTIDADE = 0xEB, LER_SENSORES = 0xD0, LER_STATUS = 0xD9;
+        const byte LER_RESPOSTA_BIO = 220, LER_RESPOSTA_BIO_NOVA = 240, LER_USUARIOS_BIO = 222, LER_TEMPLATE = 0xE7, LER_TEMPLATE_EMULADO = 0xDD;
 
         public readonly string IP;
         readonly int porta;
@@ -150,6 +155,12 @@ namespace InnerSimulador
         string liberado = "";            // "catraca" after 0x10/0x17/0x18/0x19, "rele" after 0x01/0x02
         int passagem;
         string ultimoCartao = "0";
+        // Biometric board: templates by user (card without leading zeros), the last request whose
+        // answer is read (1 model, 2 version, 3 user count), what the next reads return, and the
+        // event that answers the command being carried out.
+        readonly SortedDictionary<string, List<byte[]>> templates = new SortedDictionary<string, List<byte[]>>();
+        byte requisicaoBio;
+        byte[] paginaUsuarios = new byte[0], pacoteTemplate = new byte[0], eventoBio;
 
         public Terminal(string ip, int porta, byte[] firmware)
         {
@@ -301,6 +312,7 @@ namespace InnerSimulador
         {
             if (tipo == COMANDO)
             {
+                eventoBio = null;
                 try
                 {
                     Comando(cmd, extra, dados);
@@ -315,10 +327,10 @@ namespace InnerSimulador
                     entregando = true;
                     EntregarProximo();
                 }
-                else if (cmd == 0x78 || cmd == 0x79 || cmd == 0x83)
+                else if (eventoBio != null)
                 {
-                    // A board with room for everything and no users: every request succeeds.
-                    Enviar(EVENTO, 0, BIO, new byte[15] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+                    // The board answers by event: result, then what the request returns.
+                    Enviar(EVENTO, 0, BIO, eventoBio.Concat(new byte[15]).Take(15).ToArray());
                 }
             }
             else if (tipo == LEITURA)
@@ -377,7 +389,8 @@ namespace InnerSimulador
                 case 125: Escrever("chave do cartão: tipo " + d[1] + ", bloco " + d[2]); break;
                 case 128: Escrever("funções: " + string.Join(",", d.Select((b, i) => b == 0 ? null : i.ToString()).Where(s => s != null))); break;
                 case 0x97: Escrever("arquivo TLM: " + d.Length + " bytes"); break;
-                case 0x78: case 0x79: case 0x83: Escrever("requisição biométrica " + cmd + ": " + d.Length + " bytes"); break;
+                case 0x78: RequisicaoBio(d); break;
+                case 0x79: case 0x83: GravarTemplates(d); break;
                 default: Escrever("comando " + cmd + ": " + d.Length + " bytes"); break;
             }
         }
@@ -439,14 +452,120 @@ namespace InnerSimulador
                     return new byte[] { s1, 0, 0 };
                 case LER_STATUS:
                     return Data();
-                case 220: case 240:
-                    byte[] bio = new byte[tamanho];
-                    bio[tamanho == 18 ? 1 : 0] = 1;
-                    return bio;
+                case LER_RESPOSTA_BIO: case LER_RESPOSTA_BIO_NOVA:
+                    return RespostaBio(tamanho);
+                case LER_USUARIOS_BIO:
+                    return Ajustar(paginaUsuarios, tamanho);
+                case LER_TEMPLATE: case LER_TEMPLATE_EMULADO:
+                    return Ajustar(pacoteTemplate, tamanho);
                 default:
                     Escrever("leitura " + cmd + " de " + tamanho + " bytes");
                     return new byte[tamanho];
             }
+        }
+
+        /// <summary>
+        /// Board request (17 bytes as the driver's ItemRequisicaoBio: [0] code, [1..16] parameters;
+        /// the user id in ASCII). Model, version and count are answered through the response read
+        /// (220/240); the others by event.
+        /// </summary>
+        void RequisicaoBio(byte[] d)
+        {
+            string usuario = Normalizar(Encoding.ASCII.GetString(d, 1, 16).TrimEnd('\0'));
+            switch (d[0])
+            {
+                case 1: case 2: case 3:
+                    requisicaoBio = d[0];
+                    Escrever("placa biométrica: " + (d[0] == 1 ? "modelo" : d[0] == 2 ? "versão" : "quantidade de usuários (" + templates.Count + ")") + " pedido");
+                    break;
+                case 10:
+                    // One page ([1] its number) with every user: count and record size (big-endian),
+                    // then 8 BCD bytes of the 16-digit id, each byte plus 1.
+                    List<byte> pagina = new List<byte> { (byte)(templates.Count >> 8), (byte)templates.Count, 0, 8 };
+                    foreach (string id in templates.Keys)
+                    {
+                        string digitos = id.PadLeft(16, '0');
+                        for (int i = 0; i < 16; i += 2) pagina.Add((byte)((((digitos[i] - '0') << 4) | (digitos[i + 1] - '0')) + 1));
+                    }
+                    paginaUsuarios = pagina.ToArray();
+                    Escrever("placa biométrica: lista de usuários pedida (página " + d[1] + "): " + templates.Count + " usuários (" + string.Join(", ", templates.Keys) + ")");
+                    eventoBio = new byte[] { 1, 10, 0, (byte)(paginaUsuarios.Length >> 8), (byte)paginaUsuarios.Length };
+                    break;
+                case 20:
+                    if (!templates.ContainsKey(usuario))
+                    {
+                        Escrever("placa biométrica: templates do usuário " + usuario + " pedidos: não cadastrado");
+                        eventoBio = new byte[] { 5 };
+                        break;
+                    }
+                    // As the upload: [0..15] id, [16] count, each template with its 2-byte length.
+                    List<byte> pacote = new List<byte>(Encoding.ASCII.GetBytes(usuario.PadLeft(16, '0'))) { (byte)templates[usuario].Count };
+                    foreach (byte[] t in templates[usuario]) pacote.AddRange(new byte[] { (byte)(t.Length >> 8), (byte)t.Length }.Concat(t));
+                    pacoteTemplate = pacote.ToArray();
+                    Escrever("placa biométrica: templates do usuário " + usuario + " pedidos: " + Amostra(templates[usuario]));
+                    eventoBio = new byte[] { 1, (byte)(pacoteTemplate.Length >> 8), (byte)pacoteTemplate.Length };
+                    break;
+                case 21:
+                    bool excluido = templates.Remove(usuario);
+                    Escrever("placa biométrica: usuário " + usuario + (excluido ? " excluído" : " não cadastrado") + " (restam " + templates.Count + ")");
+                    eventoBio = new byte[] { (byte)(excluido ? 1 : 5) };
+                    break;
+                case 25:
+                    templates.Clear();
+                    Escrever("placa biométrica: todos os usuários excluídos");
+                    eventoBio = new byte[] { 1 };
+                    break;
+                default:
+                    Escrever("placa biométrica: requisição " + d[0]);
+                    eventoBio = new byte[] { 1 };
+                    break;
+            }
+        }
+
+        /// <summary>Template upload (121/131): [0..15] user id, [16] count, each template with its 2-byte big-endian length.</summary>
+        void GravarTemplates(byte[] d)
+        {
+            string usuario = Normalizar(Encoding.ASCII.GetString(d, 0, 16).TrimEnd('\0'));
+            List<byte[]> lista = new List<byte[]>();
+            for (int i = 0, p = 17; i < d[16]; i++, p += 2 + ((d[p] << 8) | d[p + 1]))
+                lista.Add(d.Skip(p + 2).Take((d[p] << 8) | d[p + 1]).ToArray());
+            templates[usuario] = lista;
+            Escrever("placa biométrica: usuário " + usuario + " gravado com " + Amostra(lista) + " (" + templates.Count + " usuários)");
+            eventoBio = new byte[] { 1 };
+        }
+
+        /// <summary>Response read of a model, version or count request: result 1, then the data (firmware above 5: one byte later, text).</summary>
+        byte[] RespostaBio(int tamanho)
+        {
+            byte[] r = new byte[tamanho];
+            int i = tamanho == 18 ? 2 : 1;
+            r[i - 1] = 1;
+            if (requisicaoBio == 3)
+            {
+                r[i] = (byte)templates.Count;
+                r[i + 1] = (byte)(templates.Count >> 8);
+            }
+            else if (tamanho == 18)
+            {
+                Encoding.ASCII.GetBytes(requisicaoBio == 1 ? "5060" : "0100").CopyTo(r, 2);
+            }
+            else
+            {
+                r[1] = (byte)(requisicaoBio == 1 ? 80 : 1);
+            }
+            return r;
+        }
+
+        static byte[] Ajustar(byte[] dados, int tamanho)
+        {
+            byte[] r = new byte[tamanho];
+            Array.Copy(dados, r, Math.Min(tamanho, dados.Length));
+            return r;
+        }
+
+        static string Amostra(List<byte[]> lista)
+        {
+            return lista.Count + " templates (" + string.Join(", ", lista.Select(t => t.Length + " bytes " + BitConverter.ToString(t, 0, Math.Min(4, t.Length)))) + ")";
         }
         #endregion
 
@@ -558,7 +677,8 @@ namespace InnerSimulador
             lock (this)
             {
                 Escrever((escuta == null ? "desconectado" : fluxo == null ? "aguardando o driver" : "driver conectado")
-                    + ", modo " + (Online() ? "on-line" : "off-line") + ", " + registros.Count + " registros guardados, lista com " + lista.Count + " cartões");
+                    + ", modo " + (Online() ? "on-line" : "off-line") + ", " + registros.Count + " registros guardados, lista com " + lista.Count + " cartões"
+                    + (firmware[7] != 0 ? ", " + templates.Count + " usuários na placa biométrica (" + string.Join(", ", templates.Keys) + ")" : ""));
             }
         }
         #endregion
