@@ -8,7 +8,7 @@
  *  - accepts the login M01_01 (any certificate) with R01_01, and answers M01_02 with the device
  *    list R00_04: two terminals on loopback IPs, a collector (Tipo_Equipamento 1) and a turnstile
  *    (Tipo_Equipamento 2), each with a proximity reader (both directions, person types 1 and 4) and
- *    an output;
+ *    an output, and with -bio1/-bio2 also a biometric reader of that bio technology (identification);
  *  - answers each access request M02_02 with R02_02 from its card file (cartoes.txt), acks the
  *    notifications M02_01, M03_04, M03_05 and templates M05_17 with R00_00, answers M04_04 with
  *    R04_04 (the time, UTC), and sends the alive M04_06 every few seconds;
@@ -16,7 +16,7 @@
  *  - takes typed commands for the server messages the driver handles ("help" lists them), one at
  *    a time: it waits for the driver's reply (Ack, Nack or answer) before it takes the next.
  * Usage: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos]
- *                           [-prop1 Nome=Valor]... [-prop2 Nome=Valor]...
+ *                           [-prop1 Nome=Valor]... [-prop2 Nome=Valor]... [-bio1 tecnologia] [-bio2 tecnologia]
  */
 using System;
 using System.Collections.Generic;
@@ -70,14 +70,16 @@ namespace ServidorAcesso
         public int Restante { get { return q.Length - p; } }
     }
 
-    /// <summary>A terminal of the device list: the manager, its reader (Id + 1) and its output (Id + 2).</summary>
+    /// <summary>A terminal of the device list: the manager, its reader (Id + 1), its output (Id + 2) and, with a bio technology, a biometric reader (Id + 3).</summary>
     class Terminal
     {
-        public int Id;
+        public int Id, Bio;
         public string Ip, Tipo, Nome;
         public List<string[]> Propriedades = new List<string[]>();
         public int Leitor { get { return Id + 1; } }
         public int Saida { get { return Id + 2; } }
+        public int LeitorBio { get { return Id + 3; } }
+        public int Quantidade { get { return Bio > 0 ? 4 : 3; } }
     }
 
     static class Program
@@ -97,7 +99,7 @@ namespace ServidorAcesso
         static readonly AutoResetEvent respondeu = new AutoResetEvent(false);
         static readonly SemaphoreSlim umComando = new SemaphoreSlim(1);
 
-        const string Uso = "uso: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos] [-prop1 Nome=Valor]... [-prop2 Nome=Valor]...";
+        const string Uso = "uso: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos] [-prop1 Nome=Valor]... [-prop2 Nome=Valor]... [-bio1 tecnologia] [-bio2 tecnologia]";
 
         static int Main(string[] args)
         {
@@ -112,6 +114,8 @@ namespace ServidorAcesso
                         case "-ip1": terminais[0].Ip = args[++i]; break;
                         case "-ip2": terminais[1].Ip = args[++i]; break;
                         case "-alive": alive = int.Parse(args[++i]); break;
+                        case "-bio1": terminais[0].Bio = int.Parse(args[++i]); break;
+                        case "-bio2": terminais[1].Bio = int.Parse(args[++i]); break;
                         case "-prop1":
                         case "-prop2":
                             string[] p = args[i + 1].Split(new[] { '=' }, 2);
@@ -370,10 +374,10 @@ namespace ServidorAcesso
                     string pessoa = l.Texto(23);
                     long cartaoBio = l.U64();
                     int tecnologia = l.B(), quantidade = l.B();
-                    var tamanhos = new List<int>();
-                    for (int i = 0; i < quantidade; i++) tamanhos.Add(l.Bytes(l.U16()).Length);
+                    var tamanhos = new List<byte[]>();
+                    for (int i = 0; i < quantidade; i++) tamanhos.Add(l.Bytes(l.U16()));
                     Escrever("<< M05_17 CadastraBiometria #" + n + " pessoa=\"" + pessoa + "\" cartao=" + cartaoBio + " tecnologia=" + tecnologia +
-                        " templates=" + quantidade + " (" + string.Join(", ", tamanhos) + " bytes)");
+                        " templates=" + quantidade + " (" + string.Join(", ", tamanhos.Select(t => t.Length + " bytes " + BitConverter.ToString(t, 0, Math.Min(4, t.Length)))) + ")");
                     Ack(n);
                     break;
                 case "6_1":
@@ -425,8 +429,8 @@ namespace ServidorAcesso
 
         static byte[] ListaDispositivos()
         {
-            // No bio technologies; three devices per terminal; no actuations at the end.
-            var c = new Corpo().B(0).U16(terminais.Length * 3);
+            // No bio technologies; three or four devices per terminal; no actuations at the end.
+            var c = new Corpo().B(0).U16(terminais.Sum(t => t.Quantidade));
             foreach (Terminal t in terminais) Dispositivos(c, t);
             return c.B(0).ToArray();
         }
@@ -463,6 +467,12 @@ namespace ServidorAcesso
 
             Cabecalho(c, t.Saida, t.Id, "SAIDA " + t.Nome, 5, new List<string[]>());
             c.U32(1).B(0);   // output 1, default off
+
+            if (t.Bio == 0) return;
+            Cabecalho(c, t.LeitorBio, t.Id, "BIO " + t.Nome, 3, new List<string[]>());
+            // reader 2, as the card reader but biometric (4): identification (0), the bio technology, security level 5
+            c.B(2).U16(1).U16(2).B(0).U16(0).B(0).B(0).B(1).B(4).U16(0).B(0).B(t.Bio).B(5).B(0).B(1).U32(0).U32(0);
+            c.U32(2).B(1).B(0).B(4).B(0);
         }
 
         #endregion
@@ -501,7 +511,7 @@ namespace ServidorAcesso
             switch (a[0])
             {
                 case "help":
-                    Escrever(Ajuda + "\ndispositivos: " + string.Join("; ", terminais.Select(t => t.Nome + " " + t.Id + " (" + t.Ip + ") leitor " + t.Leitor + " saida " + t.Saida)));
+                    Escrever(Ajuda + "\ndispositivos: " + string.Join("; ", terminais.Select(t => t.Nome + " " + t.Id + " (" + t.Ip + ") leitor " + t.Leitor + " saida " + t.Saida + (t.Bio > 0 ? " leitor bio " + t.LeitorBio + " tecnologia " + t.Bio : ""))));
                     break;
                 case "alive": Comando(4, 6, c, "M04_06 DriveAlive", ""); break;
                 case "relogio": Comando(4, 1, c.U32(N(1)), "M04_01 SolicitaDataHora", detalhe); break;
@@ -566,7 +576,7 @@ namespace ServidorAcesso
                 case "atualizar":
                     {
                         Terminal t = terminais.First(x => x.Id == N(1));
-                        Dispositivos(c.B(1).U16(3), t);
+                        Dispositivos(c.B(1).U16(t.Quantidade), t);
                         Comando(5, 33, c, "M05_33 AtualizaListaDispositivo", detalhe);
                         break;
                     }
@@ -592,6 +602,7 @@ namespace ServidorAcesso
                             {
                                 byte[] template = Template(tecnologia, cartao, k);
                                 c.U16(template.Length).Bytes(template);
+                                detalhe += (k == 0 ? " [" + cartao + ": " : ", ") + template.Length + " bytes " + BitConverter.ToString(template, 0, 4) + (k == 1 ? "]" : "");
                             }
                         }
                         Comando(5, 36, c, "M05_36 AtualizaInsereBio", detalhe);
