@@ -54,6 +54,12 @@ namespace DriverAcessoService.Acesso.Estados
                         TratarBilhete(innerAtual, comunicacao);
                     }
                 }
+                else if (innerAtual.AcessoAtual.EstatusLiberacao == Enumeradores.FLiberaAcesso.TEMPO_ESGOTADO_AUTORIZADOR)
+                {
+                    // The server ended the wait for the authoriser (M02_03): AguardaLiberacao shows
+                    // it and denies.
+                    innerAtual.EstadoAtual = AguardaLiberacao.getInstance();
+                }
                 else if (innerAtual.AcessoAtual.EstatusLiberacao == Enumeradores.FLiberaAcesso.AGUARDANDO_FUNCAO
                     && Math.Abs(DateTime.Now.Subtract(innerAtual.AguardaAcessoFuncao).TotalSeconds) >= innerAtual.TempoAguardaAcessoFuncao)
                 {
