@@ -5,7 +5,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
 using DevComponents.DotNetBar.Controls;
-using DriverAcessoConexao;
+using DriverAcessoService;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
 using Microsoft.Win32;
@@ -64,6 +64,23 @@ namespace DriverAcessoMonitoramento.UI
                 ValidarHorario(txtHora2);
                 ValidarHorario(txtHora3);
                 ValidarHorario(txtHora4);
+                return true;
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                return false;
+            }
+        }
+
+        private bool ValidarConteudoHorarioLista()
+        {
+            try
+            {
+                ValidarHorario(txtHoraLista1);
+                ValidarHorario(txtHoraLista2);
+                ValidarHorario(txtHoraLista3);
+                ValidarHorario(txtHoraLista4);
                 return true;
             }
             catch (Exception e)

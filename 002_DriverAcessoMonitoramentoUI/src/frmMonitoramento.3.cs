@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using DriverAcessoMonitoramento.BLL;
 using DriverAcessoBrimeno.DAO.Entidade;
 using DevComponents.DotNetBar.Controls;
 using DriverAcessoMonitoramento;

@@ -6,6 +6,7 @@ using DevComponents.DotNetBar;
 using DevComponents.Editors;
 using DriverAcessoMonitoramento.Properties;
 using DriverAcessoBrimeno.DAO.Entidade;
+using DriverAcessoService;
 using DAO = DriverAcessoBrimeno.DAO;
 
 namespace DriverAcessoMonitoramento.UI
@@ -187,7 +188,7 @@ namespace DriverAcessoMonitoramento.UI
             try
             {
                 InitializeComponent();
-                DA.AtualizaBancoDAO.getInstance().AtualizarBanco();
+                DAO.DA.AtualizaBancoDAO.getInstance().AtualizarBanco();
                 LerRegistro();
                 ExibirDadosBase();
                 string videoVer = "Driver Acesso Brimeno Versão: " + Utils.Versao(Application.ProductVersion.ToString()) + " Build: " + Utils.build(Application.ProductVersion.ToString());

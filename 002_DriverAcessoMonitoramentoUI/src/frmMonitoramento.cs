@@ -1,7 +1,5 @@
 using DevComponents.DotNetBar;
-using DriverAcessoConexao;
-using DriverAcessoConexao.Log;
-using DriverAcessoConexao.UI;
+using DriverAcessoService;
 using DriverAcessoMonitoramento.UI;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
@@ -31,12 +29,9 @@ namespace DriverAcessoMonitoramento.UI
                 for (int i = 0; i < dispositivo.Count; i++)
                 {
                     ListaLeitores = new List<TreeNode>();
-                    // The inner loop reads the field dispositivos, not the parameter dispositivo;
-                    // both lists must line up by index or readers attach to the wrong device or
-                    // the index runs past the end.
-                    for(int j = 0; j < dispositivos[i].Leitores.Count; j++)
+                    for(int j = 0; j < dispositivo[i].Leitores.Count; j++)
                     {
-                        ListaLeitores.Add(CriarNodDispositivo(dispositivos[i].Leitores[j]));
+                        ListaLeitores.Add(CriarNodDispositivo(dispositivo[i].Leitores[j]));
                     }
                     ListaDispositivos.Add(CriarNodDispositivo(dispositivo[i], ListaLeitores.ToArray()));
                 }
@@ -410,22 +405,22 @@ namespace DriverAcessoMonitoramento.UI
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa1.Tag),
+                                Codigo = Convert.ToInt32(txtHora1.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora1.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa2.Tag),
+                                Codigo = Convert.ToInt32(txtHora2.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora2.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa3.Tag),
+                                Codigo = Convert.ToInt32(txtHora3.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora3.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa4.Tag),
+                                Codigo = Convert.ToInt32(txtHora4.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora4.Text)
                             });
                             return true;
@@ -500,7 +495,7 @@ namespace DriverAcessoMonitoramento.UI
                 case 3:
                     {
                         //por horario
-                        if (ValidarConteudoFaixaHorarioLista() && ValidaHorariosLista())
+                        if (ValidarConteudoHorarioLista() && ValidaHorariosLista())
                         {
                             Config.ModeloEnvioLista = 3;
                             ConfiguracaoBaseDAO.getInstance().Atualizar(Config);
