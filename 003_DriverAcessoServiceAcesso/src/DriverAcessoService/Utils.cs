@@ -443,5 +443,13 @@ namespace DriverAcessoService
             return new TimeSpan(RetornaNumero(spHorario[0].Replace(' ', '0').PadRight(2, '0')), RetornaNumero(spHorario[1].Replace(' ', '0').PadRight(2, '0')), 0);
         }
 
+        /// <summary>
+        /// Retorna uma cópia da imagem no tamanho informado.
+        /// </summary>
+        public static System.Drawing.Image redimensionarImagem(System.Drawing.Image imagem, System.Drawing.Size tamanho)
+        {
+            return new System.Drawing.Bitmap(imagem, tamanho);
+        }
+
     }
 }
