@@ -259,7 +259,9 @@ namespace DriverAcessoMonitoramento.UI
 
                 var parametros = new List<string>();
                 parametros.Add(ipServidorSenior.Text);
-                parametros.Add(txtPortaSenior.Value.ToString());
+                // Text, as Validar and GravarDadosRegistro read it: under Mono, Value does not follow
+                // the Text that LerRegistro sets.
+                parametros.Add(txtPortaSenior.Text);
 
                 ThreadPool.QueueUserWorkItem(TestarConSenior, parametros);
 

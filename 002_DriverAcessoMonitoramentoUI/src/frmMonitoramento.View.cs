@@ -261,7 +261,7 @@ namespace DriverAcessoMonitoramento.UI
         /// <summary>Box for a time of day, typed as HH:mm.</summary>
         private static MaskedTextBoxAdv Horario(int x, int y)
         {
-            return new MaskedTextBoxAdv() { Location = new Point(x, y), Size = new Size(50, 20), Mask = "00:00", Text = "0000" };
+            return new MaskedTextBoxAdv() { Location = new Point(x, y), Size = new Size(50, 20), Mask = "00:00" };
         }
         #endregion
     }

@@ -218,9 +218,9 @@ namespace DriverAcessoMonitoramento.UI
                 chkLogGeral.Checked = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().GravarLogGeral;
                 chkLogInner.Checked = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().GravarLogInner;
                 lblCaminhoTLM.Text = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().CaminhoTLM;
-                // TipoBanco 2 is shown as SQL Server; every other value, including unset, is shown
-                // as Oracle.
-                lblTipoBanco.Text = (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == 2) ? "Microsoft SQL Server" : "Oracle";
+                // TipoBanco 2 is shown as SQL Server and 3 as MySQL; every other value, including
+                // unset, is shown as Oracle.
+                lblTipoBanco.Text = (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == 2) ? "Microsoft SQL Server" : (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == (int)Constantes.Tipo_Banco.Mysql) ? "MySQL" : "Oracle";
                 // An empty database name is shown as the default name DriverAcesso. Equals on a
                 // null Banco throws, and the catch then leaves the remaining fields unfilled.
                 lblNomeBanco.Text = !DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().Banco.Equals("") ? DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().Banco : "DriverAcesso";
