@@ -257,12 +257,13 @@ namespace DriverAcesso.Tests
         [Fact]
         public void TestarConexaoSenior_ServidorOuvindoEDepoisFechado()
         {
-            var janela = Abrir();
             var servidor = new TcpListener(IPAddress.Loopback, 0);
             servidor.Start();
             int porta = ((IPEndPoint)servidor.LocalEndpoint).Port;
-            C<Control>(janela, "ipServidorSenior").Text = "127.0.0.1";
-            C<NumericUpDown>(janela, "txtPortaSenior").Text = porta.ToString();
+            // The address and port as saved in the settings, shown by LerRegistro.
+            Registro.getInstance().PortaSenior = porta.ToString();
+            Registro.getInstance().Gravar();
+            var janela = Abrir();
             Label resultado = C<Label>(janela, "lblTesteSenior");
 
             Clicar(janela, "btoTestarSenior_Click");
