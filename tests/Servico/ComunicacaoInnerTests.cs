@@ -77,9 +77,13 @@ namespace DriverAcesso.Tests
         {
             ComunicacaoInner c = com;
             Stopwatch sw = Stopwatch.StartNew();
-            while (!ate() && sw.ElapsedMilliseconds < ms)
+            while (sw.ElapsedMilliseconds < ms)
             {
-                inner.EstadoAtual.Processar(inner, ref c);
+                // An answer moves the terminal on the reader thread: the condition sees each state
+                // before it is processed.
+                AbstractEstados estado = inner.EstadoAtual;
+                if (ate()) return true;
+                if (estado == inner.EstadoAtual) estado.Processar(inner, ref c);
                 Thread.Sleep(0);
             }
             return ate();
@@ -220,6 +224,31 @@ namespace DriverAcesso.Tests
             Assert.Equal(10, inner.BilhetesOff[0].Complemento);
             Assert.True(Rodar(inner, () => peer.Quadros().Any(x => x.Tipo == 'K')), "parou em " + inner.EstadoAtual.GetType().Name);
             Assert.Empty(inner.BilhetesOff);
+        }
+
+        [Fact]
+        public void ArquivoTLMEChaveAntesDaColeta()
+        {
+            PeerInner peer;
+            AbstractInner inner = Terminal("127.0.0.49", 9049, out peer);
+            string arquivo = Path.GetTempFileName();
+            File.WriteAllBytes(arquivo, new byte[] { 1, 2, 3, 4, 5 });
+            string anterior = Registro.getInstance().CaminhoTLM;
+            Registro.getInstance().CaminhoTLM = arquivo;
+            try
+            {
+                // As ConfigurarMudancaOnlineOffline leaves it: the collection waits from now.
+                inner.AguardaColeta = DateTime.Now;
+                inner.EstadoAtual = EnviarTLM.getInstance();
+                Assert.True(Rodar(inner, () => inner.EstadoAtual is ColetarBilhetes), "parou em " + inner.EstadoAtual.GetType().Name);
+            }
+            finally
+            {
+                Registro.getInstance().CaminhoTLM = anterior;
+                File.Delete(arquivo);
+            }
+            Assert.Equal(new[] { "C151", "C125" }, peer.Quadros().Select(q => (char)q.Tipo + q.Cmd.ToString()));
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, peer.Quadros()[0].Dados);
         }
 
         [Fact]
