@@ -8,6 +8,7 @@
 #   bash run.sh conexao      the database connection window (idem)
 #   bash run.sh instalador [x]  the service installer (any argument: uninstall only)
 #   bash run.sh servidor [args] the central server stand-in (stubs/ServidorAcesso; `help` lists its commands)
+#   bash run.sh inner [args]    the terminal stand-in (stubs/InnerSimulador), e.g. 127.0.0.2 127.0.0.3
 set -euo pipefail
 raiz=$(cd "$(dirname "$0")" && pwd)
 cd "$raiz"
@@ -49,8 +50,10 @@ case "${1:-}" in
     # It works on the DriverAcessoService.exe beside it, so it runs from the service's folder.
     shift; d=003_DriverAcessoServiceAcesso/Servico/bin/Debug
     cp 006_InstaladorServico/bin/Debug/InstaladorServico.exe "$d/" && cd "$d" && mono InstaladorServico.exe "$@" ;;
+  inner)
+    shift; exec mono stubs/InnerSimulador/bin/Debug/InnerSimulador.exe "$@" ;;
   servidor)
     shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
-    sed -n '2,10p' "$0"; exit 2 ;;
+    sed -n '2,11p' "$0"; exit 2 ;;
 esac
