@@ -85,7 +85,7 @@ namespace DriverAcesso.Tests
 
         private static long Contar(string tabela)
         {
-            return Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM DriverAcessoBrimeno." + tabela));
+            return Convert.ToInt64(BancoTeste.Executar("SELECT COUNT(*) FROM " + BancoTeste.Banco + "." + tabela));
         }
 
         [Fact]
