@@ -44,6 +44,8 @@ case "${1:-}" in
     # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
     cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
     janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
+  monitor)
+    cd 002_DriverAcessoMonitoramentoUI/bin/Debug && janela mono DriverAcessoMonitoramento.exe ;;
   conexao)
     cd 001_DriverAcessoConexao/bin/Debug && janela mono DriverAcessoConexao.exe ;;
   instalador)
