@@ -659,6 +659,8 @@ namespace DriverAcessoMonitoramento.UI
                     if ((Validar() || !ExisteServico())&& GravarDados())
                     {
                         MessageBox.Show("Dados gravados com sucesso.", "Driver Acesso Brimeno", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        // The rows just written give the boxes their codes, so the next save updates them.
+                        ExibirDadosBase();
                     }
                 }
                 else

@@ -127,6 +127,9 @@ namespace DriverAcesso.Tests
             Assert.Equal(4L, Contar("HorarioEnvioTemplate"));
             Assert.Equal(4L, Contar("HorarioEnvioLista"));
             Assert.Equal(new TimeSpan(8, 30, 0), HorarioEnvioTemplateDAO.getInstance().Listar().Min(h => h.Horario));
+            // The first window saves again after its own save: its boxes now hold the stored codes.
+            Assert.Equal(new[] { "Dados gravados com sucesso." }, Mensagens(() => Clicar(janela, "btnSalvar_Click")));
+            Assert.Equal(4L, Contar("HorarioEnvioTemplate"));
         }
 
         [Fact]
