@@ -1,7 +1,5 @@
 using DevComponents.DotNetBar;
-using DriverAcessoConexao;
-using DriverAcessoConexao.Log;
-using DriverAcessoConexao.UI;
+using DriverAcessoService;
 using DriverAcessoMonitoramento.UI;
 using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoBrimeno.DAO.Entidade;
@@ -31,12 +29,9 @@ namespace DriverAcessoMonitoramento.UI
                 for (int i = 0; i < dispositivo.Count; i++)
                 {
                     ListaLeitores = new List<TreeNode>();
-                    // The inner loop reads the field dispositivos, not the parameter dispositivo;
-                    // both lists must line up by index or readers attach to the wrong device or
-                    // the index runs past the end.
-                    for(int j = 0; j < dispositivos[i].Leitores.Count; j++)
+                    for(int j = 0; j < dispositivo[i].Leitores.Count; j++)
                     {
-                        ListaLeitores.Add(CriarNodDispositivo(dispositivos[i].Leitores[j]));
+                        ListaLeitores.Add(CriarNodDispositivo(dispositivo[i].Leitores[j]));
                     }
                     ListaDispositivos.Add(CriarNodDispositivo(dispositivo[i], ListaLeitores.ToArray()));
                 }
@@ -223,9 +218,9 @@ namespace DriverAcessoMonitoramento.UI
                 chkLogGeral.Checked = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().GravarLogGeral;
                 chkLogInner.Checked = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().GravarLogInner;
                 lblCaminhoTLM.Text = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().CaminhoTLM;
-                // TipoBanco 2 is shown as SQL Server; every other value, including unset, is shown
-                // as Oracle.
-                lblTipoBanco.Text = (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == 2) ? "Microsoft SQL Server" : "Oracle";
+                // TipoBanco 2 is shown as SQL Server and 3 as MySQL; every other value, including
+                // unset, is shown as Oracle.
+                lblTipoBanco.Text = (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == 2) ? "Microsoft SQL Server" : (DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().TipoBanco == (int)Constantes.Tipo_Banco.Mysql) ? "MySQL" : "Oracle";
                 // An empty database name is shown as the default name DriverAcesso. Equals on a
                 // null Banco throws, and the catch then leaves the remaining fields unfilled.
                 lblNomeBanco.Text = !DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().Banco.Equals("") ? DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance().Banco : "DriverAcesso";
@@ -410,22 +405,22 @@ namespace DriverAcessoMonitoramento.UI
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa1.Tag),
+                                Codigo = Convert.ToInt32(txtHora1.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora1.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa2.Tag),
+                                Codigo = Convert.ToInt32(txtHora2.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora2.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa3.Tag),
+                                Codigo = Convert.ToInt32(txtHora3.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora3.Text)
                             });
                             HorarioEnvioTemplateDAO.getInstance().Inserir(new HorarioEnvioProgramado()
                             {
-                                Codigo = Convert.ToInt32(txtFaixa4.Tag),
+                                Codigo = Convert.ToInt32(txtHora4.Tag),
                                 Horario = Utils.ConverterStringHorario(txtHora4.Text)
                             });
                             return true;
@@ -500,7 +495,7 @@ namespace DriverAcessoMonitoramento.UI
                 case 3:
                     {
                         //por horario
-                        if (ValidarConteudoFaixaHorarioLista() && ValidaHorariosLista())
+                        if (ValidarConteudoHorarioLista() && ValidaHorariosLista())
                         {
                             Config.ModeloEnvioLista = 3;
                             ConfiguracaoBaseDAO.getInstance().Atualizar(Config);
@@ -664,6 +659,8 @@ namespace DriverAcessoMonitoramento.UI
                     if ((Validar() || !ExisteServico())&& GravarDados())
                     {
                         MessageBox.Show("Dados gravados com sucesso.", "Driver Acesso Brimeno", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        // The rows just written give the boxes their codes, so the next save updates them.
+                        ExibirDadosBase();
                     }
                 }
                 else
