@@ -377,17 +377,22 @@ namespace DriverAcessoService.Acesso
             {
                 Thread.Sleep(1);
             }
-            if (!(inner.EstadoAtual is AguardarComando))
+            // Maquina runs each pass of the terminal's state under this lock: the answer moves the
+            // terminal between passes, to the next state as the pass left it.
+            lock (inner)
             {
-                Log.GetInstance().GravarLogInner(inner, "Resposta do Inner fora de espera descartada no estado " + inner.EstadoAtual.GetType().Name, false);
-                return;
+                if (!(inner.EstadoAtual is AguardarComando))
+                {
+                    Log.GetInstance().GravarLogInner(inner, "Resposta do Inner fora de espera descartada no estado " + inner.EstadoAtual.GetType().Name, false);
+                    return;
+                }
+                if (pacote != null)
+                {
+                    inner.Pacote = pacote;
+                }
+                inner.AguardaPingOnLine = DateTime.Now;
+                inner.EstadoAtual = inner.ProximoEstado;
             }
-            if (pacote != null)
-            {
-                inner.Pacote = pacote;
-            }
-            inner.AguardaPingOnLine = DateTime.Now;
-            inner.EstadoAtual = inner.ProximoEstado;
         }
 
         /// <summary>

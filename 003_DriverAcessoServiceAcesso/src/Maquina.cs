@@ -107,7 +107,12 @@ namespace DriverAcessoService.Acesso
                                 try
                                 {
                                     RegistrarMudancaEstado(innerAtual);
-                                    innerAtual.EstadoAtual.Processar(innerAtual, ref comunicacaoInner);
+                                    // The terminal's answer (ComunicacaoInner.Avancar) waits for the
+                                    // end of the pass: a state may choose its next state after it sends.
+                                    lock (innerAtual)
+                                    {
+                                        innerAtual.EstadoAtual.Processar(innerAtual, ref comunicacaoInner);
+                                    }
                                     tratamentoBiometrias(innerAtual);
                                 }
                                 catch (Exception ex)
