@@ -97,7 +97,7 @@ namespace DriverAcesso.Tests
             Assert.True(Rodar(inner, () => inner.EstadoAtual == volta), "parou em " + inner.EstadoAtual.GetType().Name);
         }
 
-        private static bool Esperar(Func<bool> ate, int ms = 5000)
+        internal static bool Esperar(Func<bool> ate, int ms = 5000)
         {
             Stopwatch sw = Stopwatch.StartNew();
             while (!ate() && sw.ElapsedMilliseconds < ms) Thread.Sleep(5);
@@ -271,7 +271,7 @@ namespace DriverAcesso.Tests
         }
 
         /// <summary>Payload of an online reading event at 07/03/2025 14:05:09.</summary>
-        private static byte[] Leitura(byte origem, byte complemento, string cartao)
+        internal static byte[] Leitura(byte origem, byte complemento, string cartao)
         {
             return new byte[] { origem, complemento, 7, 3, 25, 14, 5, 9 }.Concat(Encoding.ASCII.GetBytes(cartao)).ToArray();
         }
@@ -289,13 +289,15 @@ namespace DriverAcesso.Tests
     /// <summary>
     /// The terminal's side of ComunicacaoInner on a loopback IP: keeps every frame it gets and,
     /// while Responde is set, answers commands and reads (firmware of the access line 5.1, no
-    /// stored records, zeros for other reads).
+    /// stored records, zeros for other reads). Responder, when set, sees each frame first and gives
+    /// the data of the answer (null: the default one).
     /// </summary>
     public sealed class PeerInner : IDisposable
     {
         public const byte RESPOSTA = 0x52;
         public readonly string IP;
         public bool Responde = true;
+        public Func<Quadro, byte[]> Responder;
         private readonly TcpListener listener;
         private readonly List<Quadro> quadros = new List<Quadro>();
         private TcpClient cliente;
@@ -330,13 +332,13 @@ namespace DriverAcesso.Tests
                     Ler(1);
                     lock (quadros) quadros.Add(q);
                     if (!Responde || q.Tipo == 'K') continue;
-                    byte[] resposta = new byte[0];
-                    if (q.Tipo == 'Q')
+                    byte[] resposta = Responder != null ? Responder(q) : null;
+                    if (resposta == null && q.Tipo == 'Q')
                     {
                         int tamanho = (q.Dados[0] << 24) | (q.Dados[1] << 16) | (q.Dados[2] << 8) | q.Dados[3];
                         resposta = q.Cmd == 0xFA ? new byte[] { 18, 0, 0, 5, 1, 0, 0, 0 } : new byte[tamanho];
                     }
-                    Enviar(RESPOSTA, q.Sequencia, q.Cmd, resposta);
+                    Enviar(RESPOSTA, q.Sequencia, q.Cmd, resposta ?? new byte[0]);
                 }
             }
             catch (Exception)
