@@ -20,13 +20,18 @@ namespace DriverAcessoService
             // Timings are loaded after the database update and before communication and control
             // start, which read the Utils values.
             InicializarTemporizadores();
-            Senior.getInstance().IniciarComunicacao();
-            // The control loop runs on its own thread so OnStart can return before the service
-            // start times out. The thread is a foreground thread, so it keeps the process alive
-            // until IniciarControle returns.
-            Thread t = new Thread(Maquina.getInstance().IniciarControle)
+            // The login (which waits for the server to answer) and the control loop run on their
+            // own thread so OnStart can return before the service start times out. The thread is a
+            // background thread: the service host keeps the process alive until the stop, and a
+            // login still waiting for the server then does not hold the process.
+            Thread t = new Thread(() =>
             {
-                Priority = ThreadPriority.Highest
+                Senior.getInstance().IniciarComunicacao();
+                Maquina.getInstance().IniciarControle();
+            })
+            {
+                Priority = ThreadPriority.Highest,
+                IsBackground = true
             };
             t.Start();
         }
