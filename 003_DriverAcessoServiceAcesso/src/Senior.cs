@@ -143,12 +143,13 @@ namespace DriverAcessoService.Acesso {
 					// the stale local copy is dropped first.
 					ExcluirDadosDispositivo();
 					iniciarEventos();
-					driver.Conectar(Registro.getInstance().ServidorSenior, Convert.ToInt32(Registro.getInstance().PortaSenior), Convert.ToInt16(Registro.getInstance().Driver), getCertificado(Registro.getInstance().CaminhoCertificado));
+					// A connection that failed (no server, no certificate) leaves it false, so the
+					// control loop tries again.
+					processandoConexao = driver.Conectar(Registro.getInstance().ServidorSenior, Convert.ToInt32(Registro.getInstance().PortaSenior), Convert.ToInt16(Registro.getInstance().Driver), getCertificado(Registro.getInstance().CaminhoCertificado));
 					string logConexao = string.Format("Início da comunicação");
 					Log.GetInstance().GravarLogGeral(logConexao);
 					// Any exception, including a bad port string in `Convert.ToInt32`, is only
 					// logged, and the service stays unconnected.
-					processandoConexao = true;
 				}
 			} catch (Exception ex) {
 				Log.GetInstance().GravaLogException(ex);
@@ -172,6 +173,7 @@ namespace DriverAcessoService.Acesso {
 					}
 				}
 				Application.DoEvents();
+				Thread.Sleep(100);
 			} while (!conectou);
 			return conectou;
 		}
