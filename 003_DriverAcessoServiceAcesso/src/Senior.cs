@@ -1590,7 +1590,7 @@ namespace DriverAcessoService.Acesso {
 							}
 							foreach (var item2 in innerAtual.dspSaida) {
 								DispositivoSaida saida = item2;
-                                dspEntradaDAO.getInstance().Excluir(saida.DeveciId);
+                                dspSaida.getInstance().Excluir(saida.DeveciId);
 							}
 							foreach (Tallania.Entidades.DispositivoLeitor leitor in innerAtual.Leitores) {
 								TipoPessoaAutorizadaDao.getInstance().Excluir(leitor.DeveciId);
@@ -1632,10 +1632,10 @@ namespace DriverAcessoService.Acesso {
 					for (int i = 0; i < e.ListaDispositivos.Count; i++) {
 						Maquina.getInstance().AdicionarAtualizarInner(e.ListaDispositivos[i]);
 						MensagemAcessoDao.getInstance().Adicionar(e.ListaDispositivos[i].MessagemAcesso);
+						LeitorDao.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
+						dspEntradaDAO.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
+						dspSaida.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
 						for (int j = 0; j < e.ListaDispositivos[i].DispositivoFilho.Count; j++) {
-							LeitorDao.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
-							dspEntradaDAO.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
-							dspSaida.getInstance().Adicionar(e.ListaDispositivos[i].DispositivoFilho);
 							if (e.ListaDispositivos[i].DispositivoFilho[j] is DispositivoLeitor) {
 								TipoPessoaAutorizadaDao.getInstance().Adicionar(((DispositivoLeitor)e.ListaDispositivos[i].DispositivoFilho[j]).TipoPessoa);
 							}
