@@ -36,7 +36,7 @@ namespace DriverAcessoService
 
         public static byte TEMPO_MUDANCA_ON_OFF { get; set; }
 
-        public const string VERSAOATUAL = "1.0.0.9";
+        public const string VERSAOATUAL = DriverAcessoBrimeno.DAO.DA.AtualizaBancoDAO.VERSAOATUAL;
 
         public const string PADRAODATASTRING = "yyyyMMddHHmmss";
         
