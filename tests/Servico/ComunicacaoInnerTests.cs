@@ -289,22 +289,24 @@ namespace DriverAcesso.Tests
     /// <summary>
     /// The terminal's side of ComunicacaoInner on a loopback IP: keeps every frame it gets and,
     /// while Responde is set, answers commands and reads (firmware of the access line 5.1, no
-    /// stored records, zeros for other reads).
+    /// stored records, zeros for other reads, or what Leituras holds for the read's code). A
+    /// second terminal takes the port of the first, as all terminals share the Inner port.
     /// </summary>
     public sealed class PeerInner : IDisposable
     {
         public const byte RESPOSTA = 0x52;
         public readonly string IP;
         public bool Responde = true;
+        public readonly Dictionary<byte, byte[]> Leituras = new Dictionary<byte, byte[]>();
         private readonly TcpListener listener;
         private readonly List<Quadro> quadros = new List<Quadro>();
         private TcpClient cliente;
         private NetworkStream fluxo;
 
-        public PeerInner(string ip)
+        public PeerInner(string ip, int porta = 0)
         {
             IP = ip;
-            listener = new TcpListener(IPAddress.Parse(ip), 0);
+            listener = new TcpListener(IPAddress.Parse(ip), porta);
             listener.Start();
             new Thread(Receber) { IsBackground = true }.Start();
         }
@@ -334,7 +336,7 @@ namespace DriverAcesso.Tests
                     if (q.Tipo == 'Q')
                     {
                         int tamanho = (q.Dados[0] << 24) | (q.Dados[1] << 16) | (q.Dados[2] << 8) | q.Dados[3];
-                        resposta = q.Cmd == 0xFA ? new byte[] { 18, 0, 0, 5, 1, 0, 0, 0 } : new byte[tamanho];
+                        resposta = Leituras.ContainsKey(q.Cmd) ? Leituras[q.Cmd] : q.Cmd == 0xFA ? new byte[] { 18, 0, 0, 5, 1, 0, 0, 0 } : new byte[tamanho];
                     }
                     Enviar(RESPOSTA, q.Sequencia, q.Cmd, resposta);
                 }
