@@ -3,6 +3,7 @@
 #   bash run.sh build        builds the solution
 #   bash run.sh test         builds and runs every test (needs the database: bash run.sh banco)
 #   bash run.sh banco        starts MariaDB (lower_case_table_names=1) and its user for the driver
+#   bash run.sh configurar   writes the settings that point the driver at this machine (MariaDB, stand-ins)
 #   bash run.sh servico      the service under mono-service, in the foreground (kill PID stops it: OnStop)
 #   bash run.sh monitor      the monitoring window     (xvfb-run when no DISPLAY is set)
 #   bash run.sh conexao      the database connection window (idem)
@@ -40,6 +41,16 @@ case "${1:-}" in
       CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'localhost';
       GRANT ALL PRIVILEGES ON *.* TO '$BANCO_USUARIO'@'127.0.0.1'; FLUSH PRIVILEGES;" ;;
+  configurar)
+    # What the connection window and the monitor's settings tab write (the latter is greyed out under
+    # Mono), through the data layer's own Registro.Gravar: MariaDB here, the server stand-in on
+    # 127.0.0.1:61000, driver 123, any existing file as the login certificate, Inner port 3570.
+    mkdir -p bin && cert="$raiz/bin/certificado.cer" && { [ -f "$cert" ] || echo certificado > "$cert"; }
+    csharp -r:"$raiz/004_DriverAcessoBrimenoDAODA/bin/Debug/DriverAcessoBrimeno.DAO.dll" -e "
+      var r = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance(); r.CaminhoBanco = \"\"; r.TipoBanco = 3;
+      r.ServidorBanco = \"127.0.0.1\"; r.Banco = \"DriverAcesso\"; r.Usuario = \"$BANCO_USUARIO\"; r.Senha = \"$BANCO_SENHA\";
+      r.portaBanco = \"3306\"; r.ServidorSenior = \"127.0.0.1\"; r.PortaSenior = \"61000\"; r.Driver = \"123\";
+      r.CaminhoCertificado = \"$cert\"; r.PortaInner = \"3570\"; print(r.Gravar() ? \"configurado\" : \"falhou\");" ;;
   servico)
     # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
     cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
@@ -57,5 +68,5 @@ case "${1:-}" in
   servidor)
     shift; cd stubs/ServidorAcesso/bin/Debug && exec mono ServidorAcesso.exe "$@" ;;
   *)
-    sed -n '2,11p' "$0"; exit 2 ;;
+    sed -n '2,12p' "$0"; exit 2 ;;
 esac
