@@ -26,8 +26,7 @@ namespace DriverAcesso.Tests
     public sealed class ServicoComandos : IDisposable
     {
         public const int Terminal = 61, Leitor = 611, Saida = 612, Outro = 69;
-        // Kept connected after the class: a closed link makes Senior drop its client 5 s later.
-        private static readonly PeerSenior servidor = new PeerSenior();
+        private readonly PeerSenior servidor = new PeerSenior();
         public readonly PeerInner Inner = new PeerInner("127.0.0.61");
         public readonly Dictionary<string, List<byte[]>> Placa = new Dictionary<string, List<byte[]>>();
         public volatile int RetornoAcesso = 1;
@@ -35,6 +34,7 @@ namespace DriverAcesso.Tests
         private readonly string certificado = Path.GetTempFileName();
         private readonly Thread controle;
         private byte numero = 100, requisicao;
+        private volatile bool fechado;
         private byte[] leitura = new byte[0];
 
         public ServicoComandos()
@@ -74,7 +74,12 @@ namespace DriverAcesso.Tests
         {
             Maquina.getInstance().PararControle();
             controle.Join(5000);
+            // The server closes the link: Senior takes it as lost and the next login starts anew.
+            fechado = true;
+            servidor.Dispose();
+            ComunicacaoInnerTests.Esperar(() => !Senior.getInstance().Conectado);
             Inner.Dispose();
+            Maquina.getInstance().LimparListaEquipamentos();
             File.Delete(certificado);
         }
 
@@ -132,8 +137,9 @@ namespace DriverAcesso.Tests
             {
                 byte[] q;
                 try { q = servidor.LerQuadro(); }
-                catch (IOException) { Thread.Sleep(10); continue; }
-                catch (ObjectDisposedException) { return; }
+                // PeerSenior reads with a 15 s timeout: an idle link is read again until closed.
+                catch (IOException) when (!fechado) { Thread.Sleep(10); continue; }
+                catch (Exception) { return; }
                 lock (recebidos) recebidos.Add(q);
                 string chave = q[5] + "_" + q[6];
                 if (chave == "1_2")
