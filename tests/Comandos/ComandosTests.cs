@@ -10,6 +10,7 @@ using DriverAcessoService.Acesso.Entidades;
 using Xunit;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
 using static DriverAcesso.Tests.ServicoComandos;
+using static DriverAcesso.Tests.ServicoTeste;
 
 namespace DriverAcesso.Tests
 {
@@ -213,11 +214,6 @@ namespace DriverAcesso.Tests
         }
 
         #region Apoio
-        private static bool Esperar(Func<bool> ate, int ms = 10000)
-        {
-            return ComunicacaoInnerTests.Esperar(ate, ms);
-        }
-
         private static bool Ack(byte[] r) { return r != null && r[5] == 0 && r[6] == 0; }
 
         private static bool Nack(byte[] r) { return r != null && r[5] == 0 && r[6] == 1; }

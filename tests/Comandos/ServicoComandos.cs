@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoService;
 using DriverAcessoService.Acesso;
 using DriverAcessoService.Acesso.Entidades;
@@ -31,7 +30,7 @@ namespace DriverAcesso.Tests
         public readonly Dictionary<string, List<byte[]>> Placa = new Dictionary<string, List<byte[]>>();
         public volatile int RetornoAcesso = 1;
         private readonly List<byte[]> recebidos = new List<byte[]>();
-        private readonly string certificado = Path.GetTempFileName();
+        private readonly string certificado;
         private readonly Thread controle;
         private byte numero = 100, requisicao;
         private volatile bool fechado;
@@ -39,56 +38,34 @@ namespace DriverAcesso.Tests
 
         public ServicoComandos()
         {
-            BancoTeste.ApontarRegistro();
-            AtualizaBancoDAO.getInstance().AtualizarBanco();
+            ServicoTeste.Preparar(true);
             foreach (string tabela in new[] { "Cartao", "CartaoSenha", "Feriado", "Template", "TemplateExclusao", "NotificaoEventosAcesso" })
                 BancoTeste.Executar("DELETE FROM " + BancoTeste.Banco + "." + tabela);
-            Utils.AGUARDA_COMANDO = 2;
-            Utils.AGUARDA_COLETA = 1;
-            Utils.AGUARDA_PING_ONLINE = 60;
-            Utils.TEMPO_MUDANCA_ON_OFF = 120;
-            Utils.TEMPO_TENTAR_RECONECTAR = 1;
             Inner.Responder = PlacaBio;
-            File.WriteAllText(certificado, "CERTIFICADO");
+            certificado = ServicoTeste.ApontarSenior(servidor);
             RegistroServico reg = RegistroServico.getInstance();
             reg.ServidorBanco = BancoTeste.Servidor;
-            reg.ServidorSenior = "127.0.0.1";
-            reg.PortaSenior = servidor.Porta.ToString();
-            reg.Driver = "123";
-            reg.CaminhoCertificado = certificado;
             reg.PortaInner = Inner.Porta.ToString();
             reg.GravaNotificacoes = true;
 
-            Senior.getInstance().IniciarComunicacao();
-            servidor.Aceitar(); // the probe of TestarServidorSenior
-            servidor.Aceitar();
-            servidor.LerQuadro(); // M01_01
+            ServicoTeste.Login(servidor);
             new Thread(Servir) { IsBackground = true }.Start();
-            Enviar(1, 1, 1, new byte[] { 0 });
-            Assert.True(ComunicacaoInnerTests.Esperar(() => Senior.getInstance().Conectado && Terminal61() != null, 15000), "lista de dispositivos não carregada");
+            Assert.True(ServicoTeste.Esperar(() => Senior.getInstance().Conectado && Terminal61() != null, 15000), "lista de dispositivos não carregada");
             controle = new Thread(Maquina.getInstance().IniciarControle) { IsBackground = true };
             controle.Start();
         }
 
         public void Dispose()
         {
-            Maquina.getInstance().PararControle();
-            controle.Join(5000);
-            // The server closes the link: Senior takes it as lost and the next login starts anew.
+            // Servir ends when Encerrar closes the link.
             fechado = true;
-            servidor.Dispose();
-            ComunicacaoInnerTests.Esperar(() => !Senior.getInstance().Conectado);
-            Inner.Dispose();
-            Maquina.getInstance().LimparListaEquipamentos();
-            File.Delete(certificado);
+            ServicoTeste.Encerrar(controle, servidor, certificado, new[] { Inner });
         }
 
         /// <summary>The device list: both terminals, as R00_04 and M05_33 carry them.</summary>
         public static Corpo Dispositivos(Corpo c, string descricao)
         {
-            ListaDispositivos.Gerenciador(c, Terminal, descricao, "127.0.0.61", "Tipo_Equipamento", "1", "Solicitar_Senha", "1");
-            ListaDispositivos.Leitor(c, Leitor, Terminal, 1, 1, 2, 1, 0);
-            ListaDispositivos.Saida(c, Saida, Terminal, 1);
+            ListaDispositivos.Terminal(c, Terminal, descricao, "127.0.0.61", "Tipo_Equipamento", "1", "Solicitar_Senha", "1");
             // Bio reader (4): identification, LFD technology (7), security level 5.
             ListaDispositivos.Cabecalho(c, 613, Terminal, "BIO", 3).B(2).U16(0).U16(0).B(1).U16(0).B(0).B(0).B(0).B(4).U16(0).B(0).B(7).B(5).B(0).B(1).U32(0).U32(0).U32(0);
             ListaDispositivos.Gerenciador(c, Outro, "INNER 69", "127.0.0.69", "Tipo_Equipamento", "1");
@@ -105,7 +82,7 @@ namespace DriverAcesso.Tests
         /// <summary>Waits for terminal 61 to be idle online (after a restart or a command).</summary>
         public void Pronto()
         {
-            Assert.True(ComunicacaoInnerTests.Esperar(() => Terminal61() != null && Terminal61().EstadoAtual is Polling && Terminal61().EventoAtualizacoes.Count == 0, 30000),
+            Assert.True(ServicoTeste.Esperar(() => Terminal61() != null && Terminal61().EstadoAtual is Polling && Terminal61().EventoAtualizacoes.Count == 0, 30000),
                 "terminal parado em " + (Terminal61() == null ? "nada" : Terminal61().EstadoAtual.GetType().Name));
         }
 
@@ -121,7 +98,7 @@ namespace DriverAcesso.Tests
             byte n = ++numero;
             Enviar(n, tipo, codigo, corpo.ToArray());
             byte[] resposta = null;
-            ComunicacaoInnerTests.Esperar(() => (resposta = Recebidos().FirstOrDefault(q => q[4] == n && (q[5] == 0 && q[6] <= 1 || q[5] == 6))) != null, 15000);
+            ServicoTeste.Esperar(() => (resposta = Recebidos().FirstOrDefault(q => q[4] == n && (q[5] == 0 && q[6] <= 1 || q[5] == 6))) != null, 15000);
             return resposta;
         }
 
@@ -143,15 +120,11 @@ namespace DriverAcesso.Tests
                 lock (recebidos) recebidos.Add(q);
                 string chave = q[5] + "_" + q[6];
                 if (chave == "1_2")
-                    Enviar(q[4], 0, 4, Dispositivos(new Corpo().B(0).U16(7), "INNER 61").B(0).ToArray());
+                    Enviar(q[4], 0, 4, ListaDispositivos.Lista(7, c => Dispositivos(c, "INNER 61")));
                 else if (chave == "4_4")
-                    Enviar(q[4], 4, 4, new Corpo().U32((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToArray());
+                    Enviar(q[4], 4, 4, ServicoTeste.Hora());
                 else if (chave == "2_2")
-                {
-                    Corpo r = new Corpo().B(RetornoAcesso == 1 ? 1 : 0).B(RetornoAcesso).B(1).U16(0);
-                    if (RetornoAcesso == 1) r.Bytes(Encoding.ASCII.GetBytes("BEM VINDO".PadRight(32))).B(0).B(0).B(0).B(0);
-                    Enviar(q[4], 2, 2, r.ToArray());
-                }
+                    Enviar(q[4], 2, 2, ServicoTeste.Resposta(RetornoAcesso, "BEM VINDO"));
                 else if (chave == "2_1" || chave == "3_4" || chave == "5_17")
                     Enviar(q[4], 0, 0, new byte[0]);
             }

@@ -7,13 +7,13 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using DriverAcessoBrimeno.DAO.DA;
 using DriverAcessoService;
 using DriverAcessoService.Acesso;
 using DriverAcessoService.Acesso.Entidades;
 using DriverAcessoService.Acesso.Estados;
 using Tallania.Entidades;
 using Xunit;
+using static DriverAcesso.Tests.ServicoTeste;
 using static DriverAcessoService.Acesso.Estados.Enumeradores;
 
 namespace DriverAcesso.Tests
@@ -31,17 +31,8 @@ namespace DriverAcesso.Tests
 
         public ComunicacaoInnerTests()
         {
-            if (!bancoPronto)
-            {
-                BancoTeste.ApontarRegistro();
-                AtualizaBancoDAO.getInstance().AtualizarBanco();
-                bancoPronto = true;
-            }
-            Utils.AGUARDA_COMANDO = 2;
-            Utils.AGUARDA_COLETA = 1;
-            Utils.AGUARDA_PING_ONLINE = 60;
-            Utils.TEMPO_MUDANCA_ON_OFF = 120;
-            Utils.TEMPO_TENTAR_RECONECTAR = 1;
+            ServicoTeste.Preparar(!bancoPronto);
+            bancoPronto = true;
         }
 
         public void Dispose()
@@ -97,13 +88,6 @@ namespace DriverAcesso.Tests
             Assert.True(Rodar(inner, () => inner.EstadoAtual == volta), "parou em " + inner.EstadoAtual.GetType().Name);
         }
 
-        internal static bool Esperar(Func<bool> ate, int ms = 5000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!ate() && sw.ElapsedMilliseconds < ms) Thread.Sleep(5);
-            return ate();
-        }
-
         [Fact]
         public void CicloDeInicioChegaAoPolling()
         {
@@ -133,7 +117,7 @@ namespace DriverAcesso.Tests
 
             peer.Evento(0x01, Leitura(2, 1, "12345"));
 
-            Assert.True(Esperar(() => inner.Bilhetes.Count == 1));
+            Assert.True(Esperar(() => inner.Bilhetes.Count == 1, 5000));
             Bilhete b = inner.Bilhetes[0];
             Assert.Equal("12345", b.Cartao);
             Assert.Equal(2, b.Origem);
@@ -206,7 +190,7 @@ namespace DriverAcesso.Tests
             Assert.IsType<AguardarComando>(inner.EstadoAtual);
 
             peer.Enviar(PeerInner.RESPOSTA, q.Sequencia, q.Cmd, new byte[0]);
-            Assert.True(Esperar(() => inner.EstadoAtual is Polling));
+            Assert.True(Esperar(() => inner.EstadoAtual is Polling, 5000));
         }
 
         [Fact]
@@ -219,7 +203,7 @@ namespace DriverAcesso.Tests
 
             peer.Evento(0x02, new byte[] { 10, 7, 3, 25, 14, 5, 9 }.Concat(Encoding.ASCII.GetBytes("0000000000012345")).ToArray());
 
-            Assert.True(Esperar(() => inner.BilhetesOff.Count == 1));
+            Assert.True(Esperar(() => inner.BilhetesOff.Count == 1, 5000));
             Assert.Equal("0000000000012345", inner.BilhetesOff[0].Cartao);
             Assert.Equal(10, inner.BilhetesOff[0].Complemento);
             Assert.True(Rodar(inner, () => peer.Quadros().Any(x => x.Tipo == 'K')), "parou em " + inner.EstadoAtual.GetType().Name);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -11,6 +10,7 @@ using DriverAcessoService;
 using DriverAcessoService.Acesso;
 using DriverAcessoService.Acesso.Entidades;
 using Xunit;
+using static DriverAcesso.Tests.ServicoTeste;
 
 namespace DriverAcesso.Tests
 {
@@ -24,44 +24,22 @@ namespace DriverAcesso.Tests
         private static bool bancoPronto;
         private readonly PeerSenior senior = new PeerSenior();
         private readonly List<PeerInner> peers = new List<PeerInner>();
-        private readonly string certificado = Path.GetTempFileName();
+        private readonly string certificado;
         private readonly long inicio;
         private Thread controle;
 
         public ServicoTests()
         {
-            if (!bancoPronto)
-            {
-                BancoTeste.ApontarRegistro();
-                AtualizaBancoDAO.getInstance().AtualizarBanco();
-                bancoPronto = true;
-            }
-            Utils.AGUARDA_COMANDO = 2;
-            Utils.AGUARDA_COLETA = 1;
-            Utils.AGUARDA_PING_ONLINE = 60;
-            Utils.TEMPO_MUDANCA_ON_OFF = 120;
-            Utils.TEMPO_TENTAR_RECONECTAR = 1;
-            File.WriteAllText(certificado, "CERTIFICADO");
-            Registro reg = Registro.getInstance().Ler();
-            reg.ServidorSenior = "127.0.0.1";
-            reg.PortaSenior = senior.Porta.ToString();
-            reg.Driver = "123";
-            reg.CaminhoCertificado = certificado;
+            ServicoTeste.Preparar(!bancoPronto);
+            bancoPronto = true;
+            Registro.getInstance().Ler();
+            certificado = ServicoTeste.ApontarSenior(senior);
             inicio = Convert.ToInt64(Banco("SELECT IFNULL(MAX(Codigo), 0) FROM Notificacao"));
         }
 
         public void Dispose()
         {
-            if (controle != null)
-            {
-                Maquina.getInstance().PararControle();
-                controle.Join(5000);
-            }
-            senior.Dispose();
-            Esperar(() => !Senior.getInstance().Conectado);
-            foreach (PeerInner p in peers) p.Dispose();
-            Maquina.getInstance().LimparListaEquipamentos();
-            File.Delete(certificado);
+            ServicoTeste.Encerrar(controle, senior, certificado, peers);
         }
 
         #region Servidor e terminais
@@ -78,30 +56,18 @@ namespace DriverAcesso.Tests
         /// <summary>A terminal of the device list: id, IP, type, its reader (id*10+1, entry, proximity) and output (id*10+2).</summary>
         private static void Dispositivo(Corpo c, int id, string ip, string tipo, params string[] propriedades)
         {
-            ListaDispositivos.Gerenciador(c, id, "INNER " + id, ip, new[] { "Tipo_Equipamento", tipo }.Concat(propriedades).ToArray());
-            ListaDispositivos.Leitor(c, id * 10 + 1, id, 1, 1, 2, 1, 0);
-            ListaDispositivos.Saida(c, id * 10 + 2, id, 1);
+            ListaDispositivos.Terminal(c, id, "INNER " + id, ip, new[] { "Tipo_Equipamento", tipo }.Concat(propriedades).ToArray());
         }
 
         private static byte[] Lista(params Action<Corpo>[] dispositivos)
         {
-            Corpo c = new Corpo().B(0).U16(dispositivos.Length * 3);
-            foreach (var d in dispositivos) d(c);
-            return c.B(0).ToArray();
+            return ListaDispositivos.Lista(dispositivos.Length * 3, dispositivos);
         }
 
-        /// <summary>
-        /// What OnStart and the control loop call: the probe of TestarServidorSenior, the login
-        /// (M01_01, answered with R01_01), M01_02 answered with the device list.
-        /// </summary>
+        /// <summary>The login (ServicoTeste.Login), then M01_02 answered with the device list.</summary>
         private void Conectar(byte[] lista)
         {
-            Senior.getInstance().IniciarComunicacao();
-            senior.Aceitar();
-            senior.Aceitar();
-            byte[] login = senior.LerQuadro();
-            Assert.Equal(new byte[] { 7, 1, 1 }, login.Skip(5).Take(3));
-            senior.Enviar(login[4], 1, 1, new byte[] { 0 });
+            ServicoTeste.Login(senior);
             byte[] pedido = Atender(1, 2);
             senior.Enviar(pedido[4], 0, 4, lista);
             Assert.True(Esperar(() => Senior.getInstance().Conectado && !Senior.getInstance().processandoConexao));
@@ -125,7 +91,7 @@ namespace DriverAcesso.Tests
                 byte[] q = senior.LerQuadro();
                 if (q[5] == 4 && q[6] == 4)
                 {
-                    senior.Enviar(q[4], 4, 4, new Corpo().U32((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToArray());
+                    senior.Enviar(q[4], 4, 4, Hora());
                 }
                 else if ((q[5] == 2 && q[6] == 1) || (q[5] == 3 && q[6] == 4))
                 {
@@ -156,14 +122,6 @@ namespace DriverAcesso.Tests
             return new[] { l.U64(), l.B(), online };
         }
 
-        /// <summary>R02_02: permitted (1) with the display message, or refused with the sub-return.</summary>
-        private static byte[] Resposta(int subRetorno, string mensagem = "")
-        {
-            Corpo c = new Corpo().B(subRetorno == 1 ? 1 : 0).B(subRetorno).B(1).U16(0);
-            if (subRetorno == 1) c.Bytes(Encoding.ASCII.GetBytes(mensagem.PadRight(32))).B(0).B(0).B(0).B(0);
-            return c.ToArray();
-        }
-
         /// <summary>An online reading of the terminal now: origin, complement, card.</summary>
         private static byte[] Leitura(byte origem, byte complemento, string cartao)
         {
@@ -190,13 +148,6 @@ namespace DriverAcesso.Tests
         private long Notificacoes(string condicao)
         {
             return Convert.ToInt64(Banco("SELECT COUNT(*) FROM Notificacao WHERE Codigo > " + inicio + " AND " + condicao));
-        }
-
-        private static bool Esperar(Func<bool> ate, int ms = 10000)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!ate() && sw.ElapsedMilliseconds < ms) Thread.Sleep(20);
-            return ate();
         }
 
         #endregion

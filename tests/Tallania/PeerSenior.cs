@@ -176,5 +176,21 @@ namespace DriverAcesso.Tests
         {
             return Cabecalho(c, id, gerenciador, "SAIDA " + idSaida, 5).U32(idSaida).B(0);
         }
+
+        /// <summary>A terminal with its reader id*10+1 (number 1, entry, proximity, person type 1) and its output id*10+2.</summary>
+        public static Corpo Terminal(Corpo c, int id, string descricao, string ip, params string[] propriedades)
+        {
+            Gerenciador(c, id, descricao, ip, propriedades);
+            Leitor(c, id * 10 + 1, id, 1, 1, 2, 1, 0);
+            return Saida(c, id * 10 + 2, id, 1);
+        }
+
+        /// <summary>A whole R00_04 body: the count of devices, the devices the builders add, the end.</summary>
+        public static byte[] Lista(int quantidade, params Action<Corpo>[] dispositivos)
+        {
+            Corpo c = new Corpo().B(0).U16(quantidade);
+            foreach (var d in dispositivos) d(c);
+            return c.B(0).ToArray();
+        }
     }
 }
