@@ -1379,7 +1379,7 @@ namespace DriverAcessoService.Acesso {
 				Thread.Sleep(1);
 				AbstractInner innerAtual = Maquina.getInstance().ListInner.Find((a) => a.Dispositivo == e.Dispositivo);
 				bool sobreporCartao = false;
-				if (e.Sobreescreve == 1 && innerAtual != null && innerAtual.Conectado) {
+				if (e.Sobreescreve == 1 && innerAtual != null) {
 					CartaoDao.getInstance().Excluir(e.Dispositivo);
 					innerAtual.ListaCartoes.Clear();
 					CartaoDao.getInstance().Adicionar(e.Dispositivo, e.Cartoes);

@@ -52,7 +52,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         /// </summary>
         public override bool Excluir(int leitor)
         {
-            return Executar("DELETE FROM TipoPessoaAutorizada WHERE CodigoLeitor = " + leitor);
+            return Executar("DELETE FROM TipoPessoaAutorizada WHERE CodigoLeitor = @CodigoLeitor", ValidaInteiro("@CodigoLeitor", leitor));
         }
 
         /// <summary>

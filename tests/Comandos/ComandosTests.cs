@@ -119,7 +119,7 @@ namespace DriverAcesso.Tests
             Assert.Equal(new byte[] { 1, Terminal, 0 }, Corpo(s.Comando(6, 8, Disp(Terminal)), 6, 8));
 
             // R06_01 from the firmware read at start: the LFD board's model among its properties.
-            Assert.Contains("LFD Nitgen", Encoding.ASCII.GetString(Corpo(s.Comando(6, 1, Disp(Terminal)), 6, 1)));
+            Assert.Contains(new DriverAcessoService.Acesso.ModeloBio.ModeloLFD().Modelo(), Encoding.ASCII.GetString(Corpo(s.Comando(6, 1, Disp(Terminal)), 6, 1)));
             Assert.True(Nack(s.Comando(6, 6, Disp(99))));
         }
 

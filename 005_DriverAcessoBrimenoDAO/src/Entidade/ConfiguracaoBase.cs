@@ -3,8 +3,8 @@ namespace DriverAcessoBrimeno.DAO.Entidade
    public class ConfiguracaoBase
     {
        /// <summary>
-       /// The template and list modes are separate enums because list sending has an extra
-       /// AutomaticoRestrito value.
+       /// The template and list modes are separate enums: the monitor stores each combo's index, and
+       /// the list combo has a fourth item (Nenhum).
        /// </summary>
        public enum ModeloEnvioTemplate { Automatico = 0, Faixa = 1, Hora = 2 };
        public enum enumModeloEnvioLista { Nenhum = 0, Automatico = 1, AutomaticoRestrito = 2, Programado = 3 };
