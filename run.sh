@@ -36,6 +36,9 @@ case "${1:-}" in
     [ -f "$conf" ] || printf '[mysqld]\nlower_case_table_names=1\n' > "$conf"
     if ! mysqladmin ping --silent 2>/dev/null; then
       (service mariadb start || service mysql start) >/dev/null
+    elif [ "$(mysql -uroot -N -e 'SELECT @@lower_case_table_names')" != 1 ]; then
+      # Started before the setting was written (e.g. by the package's install): restart it.
+      (service mariadb restart || service mysql restart) >/dev/null
     fi
     mysql -uroot -e "CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'localhost' IDENTIFIED BY '$BANCO_SENHA';
       CREATE USER IF NOT EXISTS '$BANCO_USUARIO'@'127.0.0.1' IDENTIFIED BY '$BANCO_SENHA';
