@@ -13,7 +13,8 @@
  * the driver sends the on/off change (114) it hands them over one by one, each after the ack.
  * With --bio it has a biometric board of that technology (firmware byte 7): it keeps the templates
  * the driver sends (121/131), answers the board requests (0x78: model, version, user count, user
- * list, a user's templates, delete one, delete all) and returns the kept templates when asked.
+ * list, a user's templates, delete one, delete all) and returns the kept templates when asked;
+ * a finger placed on it (digital) is identified against the kept templates and read as origin 0x0C.
  *
  *   InnerSimulador.exe [--porta 3570] [--versao 5.1] [--linha 0] [--bio 7] 127.0.0.2 [127.0.0.3 ...]
  *
@@ -84,7 +85,7 @@ namespace InnerSimulador
         static void Ajuda()
         {
             Console.WriteLine("ações: cartao <terminal> <leitor 1|2> <número> [entrada|saida] | teclado <terminal> <dígitos>[#] | entrada|saida|funcao <terminal>");
-            Console.WriteLine("       gira <terminal> [entrada|saida] | naogira <terminal> | urna <terminal>");
+            Console.WriteLine("       gira <terminal> [entrada|saida] | naogira <terminal> | urna <terminal> | digital <terminal> <cartão> [entrada|saida] (--bio)");
             Console.WriteLine("       desconectar <terminal> (off-line, guarda os registros) | conectar <terminal> | estado | sair");
         }
 
@@ -101,6 +102,7 @@ namespace InnerSimulador
                 case "gira": Buscar(p[1]).Girar(p.Length < 3 || p[2] != "saida"); break;
                 case "naogira": Buscar(p[1]).NaoGirar(); break;
                 case "urna": Buscar(p[1]).Urna(); break;
+                case "digital": Buscar(p[1]).Digital(p[2], p.Length > 3 ? p[3] : ""); break;
                 case "desconectar": Buscar(p[1]).Desconectar(); break;
                 case "conectar": Buscar(p[1]).Conectar(); break;
                 case "estado": foreach (Terminal t in terminais) t.Estado(); break;
@@ -145,6 +147,8 @@ namespace InnerSimulador
         bool controlaLista;              // config 100 byte 13
         byte digitos = 14;               // config 100 byte 14: card digits of the list
         byte[] leitores = new byte[2];   // config 100 bytes 7 and 8: what readers 1 and 2 do
+        byte sensorBio;                  // config 100 byte 45: what the biometric sensor does (10 entry, 11 exit)
+        bool padraoBrimeno;              // the list came as command 110 (card standard Brimeno)
         int tempoMudanca;                // 114 byte 1: seconds without the driver before going offline
         DateTime ultimoContato = DateTime.Now;
         TimeSpan ajusteRelogio;
@@ -153,7 +157,7 @@ namespace InnerSimulador
         readonly List<byte[]> registros = new List<byte[]>();
         bool entregando, aguardandoAck;
         string liberado = "";            // "catraca" after 0x10/0x17/0x18/0x19, "rele" after 0x01/0x02
-        int passagem;
+        byte[] sensores = new byte[3];   // turnstile sensors read by 0xD0: 1 while the arm is free, 0 once it turned on that side
         string ultimoCartao = "0";
         // Biometric board: templates by user (card without leading zeros), the last request whose
         // answer is read (1 model, 2 version, 3 user count), what the next reads return, and the
@@ -351,7 +355,7 @@ namespace InnerSimulador
         {
             switch (cmd)
             {
-                case 0x01: case 0x02: Escrever("relé " + cmd + " acionado"); liberado = "rele"; break;
+                case 0x01: case 0x02: Escrever("relé " + cmd + " acionado"); liberado = "rele"; sensores = new byte[] { 1, 1, 0 }; break;
                 case 0x04: case 0x05: Escrever("relé " + (cmd - 3) + " mantido acionado"); break;
                 case 0x06: case 0x07: Escrever("relé " + (cmd - 5) + " desligado"); break;
                 case 0x08: Escrever("bip curto"); break;
@@ -401,6 +405,7 @@ namespace InnerSimulador
             controlaLista = d[13] == 1;
             digitos = d[14];
             leitores = new byte[] { d[7], d[8] };
+            sensorBio = d.Length > 45 ? d[45] : (byte)0;
             if (modo == 1) entregando = false;
             Escrever("configuração: modo " + (modo == 1 ? "on-line" : "off-line") + ", teclado " + d[1] + ", acionamentos " + d[2] + "/" + d[3]
                 + " (" + d[4] + " s/" + d[5] + " s), formato " + d[6] + ", leitores " + d[7] + "/" + d[8] + ", lista " + d[13] + ", " + d[14] + " dígitos");
@@ -410,6 +415,7 @@ namespace InnerSimulador
         void ListaBrimeno(byte[] d)
         {
             lista.Clear();
+            padraoBrimeno = true;
             for (int i = 0; i + 2 < d.Length && !(d[i] == 0xFF && d[i + 1] == 0xFF); i += 3)
                 lista.Add((d[i] | (d[i + 1] << 8)).ToString());
             Escrever("lista de acesso (padrão Brimeno): " + lista.Count + " cartões " + Amostra());
@@ -419,6 +425,7 @@ namespace InnerSimulador
         void ListaLivre(byte[] d)
         {
             lista.Clear();
+            padraoBrimeno = false;
             int r = digitos / 2 + 1;
             int inicio = d.Length > r + 1 && d[r - 1] != 0x65 && d[r + 1] == 0x65 ? 2 : 0;
             for (int i = inicio; i + r <= d.Length && d[i + r - 1] == 0x65; i += r)
@@ -446,10 +453,7 @@ namespace InnerSimulador
                     Escrever("quantidade de registros pedida: " + registros.Count);
                     return new byte[] { (byte)(registros.Count >> 8), (byte)registros.Count };
                 case LER_SENSORES:
-                    // A passage raises sensor 1 for one read, then lets it fall.
-                    byte s1 = (byte)(passagem == 1 ? 1 : 0);
-                    if (passagem > 0 && ++passagem > 2) { passagem = 0; liberado = ""; }
-                    return new byte[] { s1, 0, 0 };
+                    return (byte[])sensores.Clone();
                 case LER_STATUS:
                     return Data();
                 case LER_RESPOSTA_BIO: case LER_RESPOSTA_BIO_NOVA:
@@ -591,11 +595,42 @@ namespace InnerSimulador
                 else
                 {
                     bool liberadoOff = !controlaLista || lista.Contains(Normalizar(numero));
-                    byte complemento = (byte)((leitor == 1 ? 10 : 11) + (liberadoOff ? 0 : 2));
+                    byte complemento = (byte)((direcao == "saida" || (direcao != "entrada" && leitor == 2) ? 11 : 10) + (liberadoOff ? 0 : 2));
                     registros.Add(new byte[] { complemento }.Concat(Data()).Concat(Encoding.ASCII.GetBytes(numero.PadLeft(16, '0').Substring(numero.PadLeft(16, '0').Length - 16))).ToArray());
                     Escrever("off-line: cartão " + numero + " no leitor " + leitor + (liberadoOff ? " liberado" : " negado") + ", registro guardado (" + registros.Count + ")");
                     EntregarProximo();
                 }
+            }
+        }
+
+        /// <summary>
+        /// A finger on the biometric board: identified when the board keeps templates of that card,
+        /// then read online as origin 0x0C with the direction key, or the sensor's function (10
+        /// entry, 11 exit), or none (0xFF). The reading is the board's 16-digit id; in the Brimeno
+        /// standard the driver takes the card from its characters 13 and 4 to 7.
+        /// </summary>
+        public void Digital(string numero, string direcao)
+        {
+            lock (this)
+            {
+                string usuario = Normalizar(numero);
+                if (firmware[7] == 0 || !templates.ContainsKey(usuario))
+                {
+                    Escrever("digital do cartão " + numero + (firmware[7] == 0 ? ": sem placa biométrica" : " não identificada"));
+                    return;
+                }
+                ultimoCartao = usuario;
+                string id = usuario.PadLeft(16, '0');
+                if (padraoBrimeno)
+                {
+                    string cinco = usuario.PadLeft(5, '0');
+                    id = "0000" + cinco.Substring(cinco.Length - 4) + "00000" + cinco[cinco.Length - 5] + "00";
+                }
+                byte complemento = direcao == "entrada" ? (byte)0x42 : direcao == "saida" ? (byte)0x43
+                    : sensorBio == 10 ? (byte)1 : sensorBio == 11 ? (byte)0 : (byte)0xFF;
+                Escrever("digital identificada: usuário " + usuario + (direcao != "" ? " com a tecla de " + direcao : ""));
+                if (Online()) Evento(0x0C, complemento, id);
+                else Escrever("off-line: digital sem efeito");
             }
         }
 
@@ -634,10 +669,19 @@ namespace InnerSimulador
                     Evento(6, (byte)(entrada ? 1 : 0), ultimoCartao);
                     liberado = "";
                 }
+                else if (liberado == "rele" && firmware[3] >= 5)
+                {
+                    // Firmware 5 and later reports the turn its sensors saw as an event.
+                    Escrever("torniquete girado na " + (entrada ? "entrada" : "saída"));
+                    Evento(6, (byte)(entrada ? 1 : 0), ultimoCartao);
+                    liberado = "";
+                }
                 else if (liberado == "rele")
                 {
-                    Escrever("passagem pelo torniquete (sensores)");
-                    passagem = 1;
+                    // Older firmware is read: the entry turns on sensor 2, the exit on sensor 1.
+                    sensores[entrada ? 1 : 0] = 0;
+                    Escrever("passagem pelo torniquete na " + (entrada ? "entrada" : "saída") + " (sensor " + (entrada ? 2 : 1) + ")");
+                    liberado = "";
                 }
                 else
                 {
@@ -650,7 +694,7 @@ namespace InnerSimulador
         {
             lock (this)
             {
-                if (liberado == "catraca")
+                if (liberado == "catraca" || (liberado == "rele" && firmware[3] >= 5))
                 {
                     Escrever("fim da liberação sem giro");
                     Evento(5, 0, ultimoCartao);

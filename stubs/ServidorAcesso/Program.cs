@@ -7,8 +7,10 @@
  * encoding, kept ASCII). It:
  *  - accepts the login M01_01 (any certificate) with R01_01, and answers M01_02 with the device
  *    list R00_04: two terminals on loopback IPs, a collector (Tipo_Equipamento 1) and a turnstile
- *    (Tipo_Equipamento 2), each with a proximity reader (both directions, person types 1 and 4) and
- *    an output, and with -bio1/-bio2 also a biometric reader of that bio technology (identification);
+ *    (Tipo_Equipamento 2; -tipo1/-tipo2 set another: 3 turnstile with sensors, 4 collector with urn),
+ *    each with a proximity reader (both directions, person types 1 and 4; -urna1/-urna2 set its
+ *    SensorUrna) and an output, and with -bio1/-bio2 also a biometric reader of that bio technology
+ *    (identification);
  *  - answers each access request M02_02 with R02_02 from its card file (cartoes.txt), acks the
  *    notifications M02_01, M03_04, M03_05 and templates M05_17 with R00_00, answers M04_04 with
  *    R04_04 (the time, UTC), and sends the alive M04_06 every few seconds;
@@ -17,6 +19,7 @@
  *    a time: it waits for the driver's reply (Ack, Nack or answer) before it takes the next.
  * Usage: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos]
  *                           [-prop1 Nome=Valor]... [-prop2 Nome=Valor]... [-bio1 tecnologia] [-bio2 tecnologia]
+ *                           [-tipo1 Tipo_Equipamento] [-tipo2 Tipo_Equipamento] [-urna1 SensorUrna] [-urna2 SensorUrna]
  */
 using System;
 using System.Collections.Generic;
@@ -73,7 +76,7 @@ namespace ServidorAcesso
     /// <summary>A terminal of the device list: the manager, its reader (Id + 1), its output (Id + 2) and, with a bio technology, a biometric reader (Id + 3).</summary>
     class Terminal
     {
-        public int Id, Bio;
+        public int Id, Bio, Urna;
         public string Ip, Tipo, Nome;
         public List<string[]> Propriedades = new List<string[]>();
         public int Leitor { get { return Id + 1; } }
@@ -99,7 +102,7 @@ namespace ServidorAcesso
         static readonly AutoResetEvent respondeu = new AutoResetEvent(false);
         static readonly SemaphoreSlim umComando = new SemaphoreSlim(1);
 
-        const string Uso = "uso: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos] [-prop1 Nome=Valor]... [-prop2 Nome=Valor]... [-bio1 tecnologia] [-bio2 tecnologia]";
+        const string Uso = "uso: ServidorAcesso.exe [porta] [-cartoes arquivo] [-ip1 ip] [-ip2 ip] [-alive segundos] [-prop1 Nome=Valor]... [-prop2 Nome=Valor]... [-bio1 tecnologia] [-bio2 tecnologia] [-tipo1 Tipo_Equipamento] [-tipo2 Tipo_Equipamento] [-urna1 SensorUrna] [-urna2 SensorUrna]";
 
         static int Main(string[] args)
         {
@@ -116,6 +119,10 @@ namespace ServidorAcesso
                         case "-alive": alive = int.Parse(args[++i]); break;
                         case "-bio1": terminais[0].Bio = int.Parse(args[++i]); break;
                         case "-bio2": terminais[1].Bio = int.Parse(args[++i]); break;
+                        case "-tipo1": terminais[0].Tipo = int.Parse(args[++i]).ToString(); break;
+                        case "-tipo2": terminais[1].Tipo = int.Parse(args[++i]).ToString(); break;
+                        case "-urna1": terminais[0].Urna = int.Parse(args[++i]); break;
+                        case "-urna2": terminais[1].Urna = int.Parse(args[++i]); break;
                         case "-prop1":
                         case "-prop2":
                             string[] p = args[i + 1].Split(new[] { '=' }, 2);
@@ -317,7 +324,7 @@ namespace ServidorAcesso
                 case "1_2":
                     Escrever("<< M01_02 SolicitaDispositivos #" + n);
                     Enviar(n, 0, 4, ListaDispositivos(), "R00_04 ListaDispositivos", string.Join("; ", terminais.Select(t =>
-                        t.Nome + " " + t.Id + " ip=" + t.Ip + " Tipo_Equipamento=" + t.Tipo + " leitor=" + t.Leitor + " saida=" + t.Saida +
+                        t.Nome + " " + t.Id + " ip=" + t.Ip + " Tipo_Equipamento=" + t.Tipo + " leitor=" + t.Leitor + (t.Urna != 0 ? " SensorUrna=" + t.Urna : "") + " saida=" + t.Saida +
                         string.Concat(t.Propriedades.Select(p => " " + p[0] + "=" + p[1])))));
                     break;
                 case "0_0":
@@ -461,8 +468,8 @@ namespace ServidorAcesso
 
             Cabecalho(c, t.Leitor, t.Id, "LEITOR " + t.Nome, 3, new List<string[]>());
             // reader 1, levels 1 -> 2, both directions, no checks, no escort, reader type 1, proximity (2),
-            // no antidupla, no bio, no credit, display, no ballot-box sensor
-            c.B(1).U16(1).U16(2).B(0).U16(0).B(0).B(0).B(1).B(2).U16(0).B(0).B(0).B(0).B(0).B(1).U32(0).U32(0);
+            // no antidupla, no bio, no credit, display, the ballot-box sensor (-urna) and its time
+            c.B(1).U16(1).U16(2).B(0).U16(0).B(0).B(0).B(1).B(2).U16(0).B(0).B(0).B(0).B(0).B(1).U32(t.Urna).U32(0);
             c.U32(2).B(1).B(0).B(4).B(0);   // person types: 1 employee and 4 visitor, both directions
 
             Cabecalho(c, t.Saida, t.Id, "SAIDA " + t.Nome, 5, new List<string[]>());
@@ -511,7 +518,7 @@ namespace ServidorAcesso
             switch (a[0])
             {
                 case "help":
-                    Escrever(Ajuda + "\ndispositivos: " + string.Join("; ", terminais.Select(t => t.Nome + " " + t.Id + " (" + t.Ip + ") leitor " + t.Leitor + " saida " + t.Saida + (t.Bio > 0 ? " leitor bio " + t.LeitorBio + " tecnologia " + t.Bio : ""))));
+                    Escrever(Ajuda + "\ndispositivos: " + string.Join("; ", terminais.Select(t => t.Nome + " " + t.Id + " (" + t.Ip + ") Tipo_Equipamento " + t.Tipo + " leitor " + t.Leitor + (t.Urna != 0 ? " SensorUrna " + t.Urna : "") + " saida " + t.Saida + (t.Bio > 0 ? " leitor bio " + t.LeitorBio + " tecnologia " + t.Bio : ""))));
                     break;
                 case "alive": Comando(4, 6, c, "M04_06 DriveAlive", ""); break;
                 case "relogio": Comando(4, 1, c.U32(N(1)), "M04_01 SolicitaDataHora", detalhe); break;

@@ -128,7 +128,6 @@ namespace DriverAcessoService.Acesso.Entidades
             {
                 if(!this.MonitoraTorniqueteSensor1(s1))
                 {
-                    this.AcessoAtual.Complemento = 0;
                     // Returns true even though the passage was reported, so the caller treats the
                     // packet as handled, not as a failure.
                     return true;
@@ -145,9 +144,6 @@ namespace DriverAcessoService.Acesso.Entidades
                 
                 if (!this.MonitoraTorniqueteSensor2(s2))
                 {
-                    // Complemento 1 marks a passage ended by sensor 2. ValidaDirecaoOffline and
-                    // ValidaDirecaoTorniquete read this value to choose the direction.
-                    this.AcessoAtual.Complemento = 1;
                     return true;
                 }
 
@@ -206,6 +202,10 @@ namespace DriverAcessoService.Acesso.Entidades
 
             if (s2 ==0)
             {
+                // Complemento 1 marks a passage ended by sensor 2. ValidaDirecaoOffline and
+                // ValidaDirecaoTorniquete read this value to choose the direction, so it is set
+                // before the notification.
+                this.AcessoAtual.Complemento = 1;
                 this.NotificarAcesso(Estados.Enumeradores.modoComunicacao.MODO_ON_LINE);
                 this.EstadoSubsequente = AguardaRespostaNotificacao.getInstance();
                 this.EstadoAtual = AguardaRespostaNotificacao.getInstance();
@@ -222,6 +222,7 @@ namespace DriverAcessoService.Acesso.Entidades
 
             if (s1 == 0)
             {
+                this.AcessoAtual.Complemento = 0;
                 this.NotificarAcesso(Estados.Enumeradores.modoComunicacao.MODO_ON_LINE);
                 this.EstadoAtual = AguardaRespostaNotificacao.getInstance();
                 this.ProximoEstado = AguardaRespostaNotificacao.getInstance();
