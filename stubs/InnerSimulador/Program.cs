@@ -148,7 +148,7 @@ namespace InnerSimulador
         byte digitos = 14;               // config 100 byte 14: card digits of the list
         byte[] leitores = new byte[2];   // config 100 bytes 7 and 8: what readers 1 and 2 do
         byte sensorBio;                  // config 100 byte 45: what the biometric sensor does (10 entry, 11 exit)
-        bool padraoBrimeno;              // the list came as command 110 (card standard Brimeno)
+        bool padraoBrimeno;              // config 100 bytes 9 and 10 (company) both 0xFF: card standard Brimeno
         int tempoMudanca;                // 114 byte 1: seconds without the driver before going offline
         DateTime ultimoContato = DateTime.Now;
         TimeSpan ajusteRelogio;
@@ -157,6 +157,8 @@ namespace InnerSimulador
         readonly List<byte[]> registros = new List<byte[]>();
         bool entregando, aguardandoAck;
         string liberado = "";            // "catraca" after 0x10/0x17/0x18/0x19, "rele" after 0x01/0x02
+        byte giroLiberado;               // 0x17 or 0x18 when the arm was released one way only, 0 both ways
+        bool urnaAberta;                 // relay 2 opens the card urn until a card falls in
         byte[] sensores = new byte[3];   // turnstile sensors read by 0xD0: 1 while the arm is free, 0 once it turned on that side
         string ultimoCartao = "0";
         // Biometric board: templates by user (card without leading zeros), the last request whose
@@ -355,7 +357,7 @@ namespace InnerSimulador
         {
             switch (cmd)
             {
-                case 0x01: case 0x02: Escrever("relé " + cmd + " acionado"); liberado = "rele"; sensores = new byte[] { 1, 1, 0 }; break;
+                case 0x01: case 0x02: Escrever("relé " + cmd + " acionado"); liberado = "rele"; sensores = new byte[] { 1, 1, 0 }; urnaAberta |= cmd == 0x02; break;
                 case 0x04: case 0x05: Escrever("relé " + (cmd - 3) + " mantido acionado"); break;
                 case 0x06: case 0x07: Escrever("relé " + (cmd - 5) + " desligado"); break;
                 case 0x08: Escrever("bip curto"); break;
@@ -364,8 +366,8 @@ namespace InnerSimulador
                 case 0x0F: Escrever("luz verde apagada"); break;
                 case 0x1B: Escrever("luz vermelha acesa"); break;
                 case 0x1C: Escrever("luz vermelha apagada"); break;
-                case 0x10: case 0x19: Escrever("catraca liberada nos dois sentidos"); liberado = "catraca"; break;
-                case 0x17: case 0x18: Escrever("catraca liberada num sentido (" + cmd + ")"); liberado = "catraca"; break;
+                case 0x10: case 0x19: Escrever("catraca liberada nos dois sentidos"); liberado = "catraca"; giroLiberado = 0; break;
+                case 0x17: case 0x18: Escrever("catraca liberada num sentido (" + cmd + ")"); liberado = "catraca"; giroLiberado = cmd; break;
                 case 0x1A: break; // ping
                 case 100: Configuracao(d); break;
                 case 104: Escrever("display: [" + Texto(d, 0, 16) + "] [" + Texto(d, 16, 16) + "]"); break;
@@ -406,16 +408,16 @@ namespace InnerSimulador
             digitos = d[14];
             leitores = new byte[] { d[7], d[8] };
             sensorBio = d.Length > 45 ? d[45] : (byte)0;
+            padraoBrimeno = d[9] == 0xFF && d[10] == 0xFF;
             if (modo == 1) entregando = false;
             Escrever("configuração: modo " + (modo == 1 ? "on-line" : "off-line") + ", teclado " + d[1] + ", acionamentos " + d[2] + "/" + d[3]
-                + " (" + d[4] + " s/" + d[5] + " s), formato " + d[6] + ", leitores " + d[7] + "/" + d[8] + ", lista " + d[13] + ", " + d[14] + " dígitos");
+                + " (" + d[4] + " s/" + d[5] + " s), formato " + d[6] + ", leitores " + d[7] + "/" + d[8] + ", lista " + d[13] + ", " + d[14] + " dígitos" + (padraoBrimeno ? ", padrão Brimeno" : ""));
         }
 
         /// <summary>Command 110: records of 3 bytes, card as 16-bit little-endian and 0x65; 0xFF fills.</summary>
         void ListaBrimeno(byte[] d)
         {
             lista.Clear();
-            padraoBrimeno = true;
             for (int i = 0; i + 2 < d.Length && !(d[i] == 0xFF && d[i + 1] == 0xFF); i += 3)
                 lista.Add((d[i] | (d[i + 1] << 8)).ToString());
             Escrever("lista de acesso (padrão Brimeno): " + lista.Count + " cartões " + Amostra());
@@ -425,7 +427,6 @@ namespace InnerSimulador
         void ListaLivre(byte[] d)
         {
             lista.Clear();
-            padraoBrimeno = false;
             int r = digitos / 2 + 1;
             int inicio = d.Length > r + 1 && d[r - 1] != 0x65 && d[r + 1] == 0x65 ? 2 : 0;
             for (int i = inicio; i + r <= d.Length && d[i + r - 1] == 0x65; i += r)
@@ -665,8 +666,12 @@ namespace InnerSimulador
             {
                 if (liberado == "catraca")
                 {
-                    Escrever("catraca girada na " + (entrada ? "entrada" : "saída"));
-                    Evento(6, (byte)(entrada ? 1 : 0), ultimoCartao);
+                    // The arm turns only the way it was released (0x17 reported as 1, 0x18 as 0);
+                    // released both ways, an entry turns as on a turnstile mounted on the right
+                    // (Sentido Direita, the default), where the entry is 0x18.
+                    byte giro = giroLiberado == 0x17 ? (byte)1 : giroLiberado == 0x18 ? (byte)0 : (byte)(entrada ? 0 : 1);
+                    Escrever("catraca girada (" + (giro == 0 ? "0x18" : "0x17") + ")");
+                    Evento(6, giro, ultimoCartao);
                     liberado = "";
                 }
                 else if (liberado == "rele" && firmware[3] >= 5)
@@ -711,6 +716,12 @@ namespace InnerSimulador
         {
             lock (this)
             {
+                if (!urnaAberta)
+                {
+                    Escrever("urna fechada: cartão " + ultimoCartao + " não recolhido");
+                    return;
+                }
+                urnaAberta = false;
                 Escrever("cartão " + ultimoCartao + " depositado na urna");
                 Evento(7, 0, ultimoCartao);
             }

@@ -574,6 +574,13 @@ namespace DriverAcessoService.Acesso.Entidades
                     this.Configuracao.ValorLeitor2 = tratadorDispositivo.BuscarValorLeitor(Leitores, 2, Sentido, urna);
                     this.Leitor1 = tratadorDispositivo.DefinirLeitor1(Sentido, Leitores);
                     this.Leitor2 = tratadorDispositivo.DefinirLeitor2(Sentido, Leitores);
+                    // With an urn, BuscarValorLeitor puts the urn's reader on input 2: reader 2 is the
+                    // one with the urn sensor and reader 1 the other, as ColetarBilhetes pairs them.
+                    if (urna)
+                    {
+                        this.Leitor1 = Leitores.Find(a => a.SensorUrna == 0 && tecnologiasCartoes.Contains(a.Tecnologia));
+                        this.Leitor2 = Leitores.Find(a => a.SensorUrna != 0);
+                    }
                 }
                 else if (Leitores == null || Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.Biometria).Count <= 0)
                 {
