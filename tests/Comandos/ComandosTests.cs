@@ -78,6 +78,19 @@ namespace DriverAcesso.Tests
         }
 
         [Fact]
+        public void DigitalIdentificadaPedeAcessoPeloLeitorBiometrico()
+        {
+            Assert.True(Ack(s.Comando(5, 39, new Corpo().B(0).U32(Terminal).U32(1).U64(6101).Bytes(Md5("001234")))));
+            // The board identified a finger of 6101: its 16-digit id, origin 0x0C, entry.
+            s.Inner.Evento(0x01, ComunicacaoInnerTests.Leitura(0x0C, 1, "0000000000006101"));
+            Assert.True(Esperar(() => s.Terminal61().EstadoAtual is DriverAcessoService.Acesso.Estados.AguardaSenha));
+            s.Inner.Evento(0x01, ComunicacaoInnerTests.Leitura(1, 35, "1234"));
+            Assert.Equal(1, EventoNotificado(6101));
+            // Asked for by the biometric reader.
+            Assert.Equal(613, new LeitorQuadro(s.Recebidos().Last(q => q[5] == 2 && q[6] == 2)).U32());
+        }
+
+        [Fact]
         public void BloqueioDesbloqueioEEmergencia()
         {
             int inicio = s.Inner.Quadros().Count;

@@ -59,6 +59,14 @@ namespace DriverAcesso.Tests
             ListaDispositivos.Terminal(c, id, "INNER " + id, ip, new[] { "Tipo_Equipamento", tipo }.Concat(propriedades).ToArray());
         }
 
+        /// <summary>A terminal with its card reader id*10+1 (number 1, the direction, proximity, the urn sensor, person type 1) and output id*10+2.</summary>
+        private static void Equipamento(Corpo c, int id, string ip, string tipo, int direcao, int sensorUrna)
+        {
+            ListaDispositivos.Gerenciador(c, id, "INNER " + id, ip, "Tipo_Equipamento", tipo);
+            ListaDispositivos.Cabecalho(c, id * 10 + 1, id, "LEITOR 1", 3).B(1).U16(0).U16(0).B(direcao).U16(0).B(0).B(0).B(0).B(2).U16(0).B(0).B(0).B(0).B(0).B(1).U32(sensorUrna).U32(0).U32(1).B(1).B(0);
+            ListaDispositivos.Saida(c, id * 10 + 2, id, 1);
+        }
+
         private static byte[] Lista(params Action<Corpo>[] dispositivos)
         {
             return ListaDispositivos.Lista(dispositivos.Length * 3, dispositivos);
@@ -244,9 +252,10 @@ namespace DriverAcesso.Tests
         public void RegistrosOfflineEntreguesNaVoltaVaoAoServidor()
         {
             PeerInner coletor = Terminal("127.0.0.56");
-            // The terminal comes back holding two records.
+            // The terminal comes back holding two records, an entry and an exit (10, 11) on a
+            // reader of both directions.
             coletor.Leituras[0xEB] = new byte[] { 0, 2 };
-            Conectar(Lista(c => Dispositivo(c, 56, "127.0.0.56", "1")));
+            Conectar(Lista(c => Equipamento(c, 56, "127.0.0.56", "1", 0, 0)));
             IniciarControle();
             Atender(4, 4);
             Assert.True(Esperar(() => Recebeu(coletor, 114)));
@@ -255,13 +264,94 @@ namespace DriverAcesso.Tests
             {
                 int acks = coletor.Quadros().Count(q => q.Tipo == 'K');
                 if (cartao == "7777") coletor.Leituras[0xEB] = new byte[] { 0, 0 };
-                coletor.Evento(0x02, new byte[] { 10, 7, 3, 25, 14, 5, 9 }.Concat(Encoding.ASCII.GetBytes(cartao.PadLeft(16, '0'))).ToArray());
+                coletor.Evento(0x02, new byte[] { (byte)(cartao == "1001" ? 10 : 11), 7, 3, 25, 14, 5, 9 }.Concat(Encoding.ASCII.GetBytes(cartao.PadLeft(16, '0'))).ToArray());
                 Assert.True(Esperar(() => coletor.Quadros().Count(q => q.Tipo == 'K') == acks + 1));
-                Assert.Equal(new long[] { long.Parse(cartao), 1, 0 }, Notificacao(Atender(2, 1)));
+                byte[] notificacao = Atender(2, 1);
+                Assert.Equal(new long[] { long.Parse(cartao), 1, 0 }, Notificacao(notificacao));
+                Assert.Equal(cartao == "1001" ? 1 : 0, notificacao[20]);
             }
 
             Assert.Equal(56, Evento(2));
             Assert.Equal(2, Notificacoes("CodigoDispositivo = 56 AND Cartao IN ('1001', '7777') AND Conteudo LIKE 'Notificou em modo offline%' AND DataNotificacao = '2025-03-07 14:05:09'"));
+        }
+
+        /// <summary>Answers the access request of the card (M02_02 from the reader) with the sub-return; returns the reader.</summary>
+        private long Responder(long cartao, int subRetorno)
+        {
+            byte[] requisicao = Atender(2, 2);
+            LeitorQuadro l = new LeitorQuadro(requisicao);
+            long leitor = l.U32();
+            l.Bytes(7);
+            Assert.Equal(cartao, l.U64());
+            senior.Enviar(requisicao[4], 2, 2, Resposta(subRetorno, "BEM VINDO JOAO"));
+            return leitor;
+        }
+
+        [Fact]
+        public void TorniqueteComSensoresNotificaADirecaoDoGiro()
+        {
+            // Firmware 4.9: the passage is read from the sensors (0xD0), both up while released.
+            PeerInner torniquete = Terminal("127.0.0.71");
+            torniquete.Leituras[0xFA] = new byte[] { 18, 0, 0, 4, 9, 0, 0, 0 };
+            torniquete.Leituras[0xD0] = new byte[] { 1, 1, 0 };
+            Conectar(Lista(c => Equipamento(c, 71, "127.0.0.71", "3", 0, 0)));
+            IniciarControle();
+            Evento(2);
+
+            torniquete.Evento(0x01, Leitura(2, 0x42, "1001"));
+            Responder(1001, 1);
+            Assert.True(Esperar(() => Recebeu(torniquete, 0x01) && torniquete.Quadros().Any(q => q.Tipo == 'Q' && q.Cmd == 0xD0)));
+            // Sensor 2 falls: the turn ends on the entry side.
+            torniquete.Leituras[0xD0] = new byte[] { 1, 0, 0 };
+            byte[] notificacao = Atender(2, 1);
+            Assert.Equal(new long[] { 1001, 1, 1 }, Notificacao(notificacao));
+            Assert.Equal(1, notificacao[20]);
+        }
+
+        /// <summary>
+        /// A terminal of the type whose only reader has the urn: a permitted card at its reader 2
+        /// (origin 3) is asked for ("RECOLHA O CARTAO", relay 2 opens the urn), then falls in.
+        /// </summary>
+        private PeerInner CartaoNaUrna(int id, string tipo)
+        {
+            string ip = "127.0.0." + id;
+            PeerInner peer = Terminal(ip);
+            Conectar(Lista(c => Equipamento(c, id, ip, tipo, 1, 1)));
+            IniciarControle();
+            Evento(2);
+
+            peer.Evento(0x01, Leitura(3, 1, "1001"));
+            Assert.Equal(id * 10 + 1, Responder(1001, 1));
+            Assert.True(Esperar(() => Exibiu(peer, "RECOLHA O CARTAO") && Recebeu(peer, 0x02)));
+            Assert.False(Recebeu(peer, 0x01, 0x17, 0x18, 0x19));
+            peer.Evento(0x01, Leitura(7, 0, "1001"));
+            return peer;
+        }
+
+        [Fact]
+        public void ColetorComUrnaRecolheOCartaoDoAcessoPermitido()
+        {
+            PeerInner coletor = CartaoNaUrna(72, "4");
+            Assert.Equal(new long[] { 1001, 1, 1 }, Notificacao(Atender(2, 1)));
+            Assert.True(Recebeu(coletor, 0x01));
+
+            // A refused card is not collected: the urn stays shut.
+            coletor.Evento(0x01, Leitura(3, 1, "2001"));
+            Responder(2001, 3);
+            Assert.Equal(new long[] { 2001, 3, 1 }, Notificacao(Atender(2, 1)));
+            Assert.Equal(1, coletor.Quadros().Count(q => q.Tipo == 'C' && q.Cmd == 0x02));
+        }
+
+        [Fact]
+        public void CatracaComUrnaRecolheOCartaoELiberaASaida()
+        {
+            PeerInner catraca = CartaoNaUrna(73, "2");
+            // Released for the exit (0x17 on the right), turned that way.
+            Assert.True(Esperar(() => Recebeu(catraca, 0x17)));
+            catraca.Evento(0x01, Leitura(6, 1, "1001"));
+            byte[] notificacao = Atender(2, 1);
+            Assert.Equal(new long[] { 1001, 1, 1 }, Notificacao(notificacao));
+            Assert.Equal(0, notificacao[20]);
         }
 
         [Fact]
