@@ -41,11 +41,14 @@ namespace DriverAcessoService.Acesso
     ///
     /// Events ('E', payload by kind; dates are 6 bytes dd MM yy hh mm ss):
     ///   0x01 reading online: origin, complement, date, card as ASCII digits -> inner.Bilhetes
-    ///        (origin 1 keypad, 2/3 reader 1/2, 5 release ended without a turn, 6 turn, 7 urn)
+    ///        (origin 1 keypad, 2/3 reader 1/2, 5 release ended without a turn, 6 turn, 7 urn,
+    ///        0x0C biometric sensor with the board's 16-digit id)
     ///   0x02 offline record: complement (10/11 entry/exit, 110/111 by keypad, 12/13 denied), date,
     ///        card as 16 ASCII digits -> inner.BilhetesOff; the terminal sends the next stored
     ///        record only after ResponderAck ('K' 0x02)
     ///   0x03 biometric reply: answer code, then 14 bytes -> inner.BilhetesBio
+    /// Read 0xD0 (turnstile sensors, firmware below 5): 3 bytes, sensors 1 and 2 at 1 while the arm
+    /// is free and at 0 once it turned on that side (sensor 1 exit, sensor 2 entry).
     /// </summary>
     public class ComunicacaoInner
     {
