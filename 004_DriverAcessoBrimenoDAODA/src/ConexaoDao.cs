@@ -7,16 +7,17 @@ using DriverAcessoBrimeno.DAO.Entidade;
 namespace DriverAcessoBrimeno.DAO.DA
 {
     /// <summary>
-    /// Holds one lazily opened read connection and one write connection, shared by every DAO
-    /// through the static instance.
+    /// Holds one lazily opened read connection and one write connection per thread, shared by every
+    /// DAO on that thread through the static instance: the control loop, the server link's handlers
+    /// and the service's stop use the database at once, and a connection serves one command at a time.
     /// </summary>
     public class ConexaoDao : IDisposable
     {
         private AbstractProvedor provedor;
         private static ConexaoDao conexoes = null;
 
-        private System.Data.Common.DbConnection cnEscrita;
-        private System.Data.Common.DbConnection cnLeitura;
+        private readonly System.Threading.ThreadLocal<DbConnection> cnEscrita = new System.Threading.ThreadLocal<DbConnection>();
+        private readonly System.Threading.ThreadLocal<DbConnection> cnLeitura = new System.Threading.ThreadLocal<DbConnection>();
  
         public AbstractProvedor Provedor
         {
@@ -56,7 +57,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         {
             try
             {
-                ConexaoDao.conexoes.cnLeitura.Close();
+                ConexaoDao.conexoes.cnLeitura.Value.Close();
             }
             catch (Exception ex)
             { }
@@ -66,7 +67,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         {
             try
             {
-                ConexaoDao.conexoes.cnEscrita.Close();
+                ConexaoDao.conexoes.cnEscrita.Value.Close();
             }
             catch (Exception ex)
             { }
@@ -117,21 +118,21 @@ namespace DriverAcessoBrimeno.DAO.DA
         {
             try
             {
-                if (this.cnLeitura == null)
+                if (this.cnLeitura.Value == null)
                 {
                     // The flag is set on the shared provider before Conexao is called, so it is
                     // meant to affect the connection being built; a later write connection sets it
                     // back to false.
                     provedor.SomenteLeitura = true;
                     String caminho = Registro.getInstance().CaminhoBanco;
-                    this.cnLeitura = this.provedor.Conexao(Registro.getInstance());
+                    this.cnLeitura.Value = this.provedor.Conexao(Registro.getInstance());
                 }
 
-                if (this.cnLeitura.State != ConnectionState.Open)
+                if (this.cnLeitura.Value.State != ConnectionState.Open)
                 {
-                    this.cnLeitura.Open();
+                    this.cnLeitura.Value.Open();
                 }
-                return this.cnLeitura;
+                return this.cnLeitura.Value;
             }
             catch (Exception ex)
             {
@@ -144,21 +145,21 @@ namespace DriverAcessoBrimeno.DAO.DA
         {
             try
             {
-                if (this.cnEscrita == null)
+                if (this.cnEscrita.Value == null)
                 {
                     // Only the write path rebuilds a missing provider; the read path assumes it
                     // already exists.
                     this.VerificaProvedor();
                     String caminho = Registro.getInstance().CaminhoBanco;
                     this.provedor.SomenteLeitura = false;
-                    this.cnEscrita = this.provedor.Conexao(Registro.getInstance());
+                    this.cnEscrita.Value = this.provedor.Conexao(Registro.getInstance());
                 }
 
-                if (this.cnEscrita.State != ConnectionState.Open)
+                if (this.cnEscrita.Value.State != ConnectionState.Open)
                 {
-                    this.cnEscrita.Open();
+                    this.cnEscrita.Value.Open();
                 }
-                return this.cnEscrita;
+                return this.cnEscrita.Value;
             }
             catch (Exception ex)
             {
@@ -184,23 +185,24 @@ namespace DriverAcessoBrimeno.DAO.DA
         }
 
         /// <summary>
-        /// Clears both fields after disposing, so the next request builds fresh connections.
+        /// Clears the calling thread's two connections after disposing, so its next request builds
+        /// fresh ones.
         /// </summary>
         public void Dispose()
         {
 
-            if (cnEscrita != null)
+            if (cnEscrita.Value != null)
             {
-                cnEscrita.Close();
-                cnEscrita.Dispose();
-                cnEscrita = null;
+                cnEscrita.Value.Close();
+                cnEscrita.Value.Dispose();
+                cnEscrita.Value = null;
             }
 
-            if (cnLeitura != null)
+            if (cnLeitura.Value != null)
             {
-                cnLeitura.Close();
-                cnLeitura.Dispose();
-                cnLeitura = null;
+                cnLeitura.Value.Close();
+                cnLeitura.Value.Dispose();
+                cnLeitura.Value = null;
             }
         }
 
