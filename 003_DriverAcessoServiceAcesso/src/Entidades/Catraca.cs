@@ -572,15 +572,13 @@ namespace DriverAcessoService.Acesso.Entidades
                     this.Urna = tratadorDispositivo.BuscarUtilizaUrna(Leitores);
                     this.Configuracao.ValorLeitor1 = tratadorDispositivo.BuscarValorLeitor(Leitores, 1, Sentido, urna);
                     this.Configuracao.ValorLeitor2 = tratadorDispositivo.BuscarValorLeitor(Leitores, 2, Sentido, urna);
-                    this.Leitor1 = tratadorDispositivo.DefinirLeitor1(Sentido, Leitores);
-                    this.Leitor2 = tratadorDispositivo.DefinirLeitor2(Sentido, Leitores);
-                    // With an urn, BuscarValorLeitor puts the urn's reader on input 2: reader 2 is the
-                    // one with the urn sensor and reader 1 the other, as ColetarBilhetes pairs them.
-                    if (urna)
-                    {
-                        this.Leitor1 = Leitores.Find(a => a.SensorUrna == 0 && tecnologiasCartoes.Contains(a.Tecnologia));
-                        this.Leitor2 = Leitores.Find(a => a.SensorUrna != 0);
-                    }
+                    // With an urn, BuscarValorLeitor puts the urn's reader on input 2: the card readers
+                    // are paired as ColetarBilhetes pairs them (reader 2 the one with the urn sensor),
+                    // otherwise by the mounting side.
+                    DispositivoLeitor leitor1, leitor2;
+                    ColetarBilhetes.DefinirLeitores(this, Leitores.FindAll(a => tecnologiasCartoes.Contains(a.Tecnologia)), out leitor1, out leitor2);
+                    this.Leitor1 = leitor1;
+                    this.Leitor2 = leitor2;
                 }
                 else if (Leitores == null || Leitores.FindAll(a => a.Tecnologia == (byte)TecnologiaLeitor.Biometria).Count <= 0)
                 {

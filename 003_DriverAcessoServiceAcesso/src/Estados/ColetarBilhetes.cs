@@ -301,7 +301,7 @@ namespace DriverAcessoService.Acesso.Estados
             }
         }
 
-        private static void DefinirLeitores(AbstractInner innerAtual, List<DispositivoLeitor> lstLeitores, out DispositivoLeitor leitor1, out DispositivoLeitor leitor2)
+        public static void DefinirLeitores(AbstractInner innerAtual, List<DispositivoLeitor> lstLeitores, out DispositivoLeitor leitor1, out DispositivoLeitor leitor2)
         {
             leitor1 = null;
             leitor2 = null;
