@@ -411,36 +411,32 @@ namespace DriverAcessoService.Acesso
                 {
                     case EVENTO_BILHETE:
                         Bilhete bilhete = new Bilhete() { Origem = dados[0], Complemento = dados[1], Data = LerData(dados, 2), Cartao = Encoding.ASCII.GetString(dados, 8, dados.Length - 8) };
-                        List<Bilhete> bilhetes = inner.Bilhetes;
-                        lock (bilhetes)
-                        {
-                            bilhetes.Insert(bilhetes.Count, bilhete);
-                        }
+                        Acrescentar(inner.Bilhetes, bilhete);
                         Log.GetInstance().GravarLogInner(inner, "Bilhete on-line: origem " + bilhete.Origem + " complemento " + bilhete.Complemento + " cartão " + bilhete.Cartao, false);
                         break;
                     case EVENTO_BILHETE_OFFLINE:
                         Bilhete bilheteOff = new Bilhete() { Complemento = dados[0], Data = LerData(dados, 1), Cartao = Encoding.ASCII.GetString(dados, 7, dados.Length - 7) };
-                        List<Bilhete> bilhetesOff = inner.BilhetesOff;
-                        lock (bilhetesOff)
-                        {
-                            bilhetesOff.Insert(bilhetesOff.Count, bilheteOff);
-                        }
+                        Acrescentar(inner.BilhetesOff, bilheteOff);
                         Log.GetInstance().GravarLogInner(inner, "Bilhete off-line: complemento " + bilheteOff.Complemento + " cartão " + bilheteOff.Cartao + " " + bilheteOff.Data, false);
                         break;
                     case EVENTO_BIO:
                         BilheteBio bilheteBio = new BilheteBio() { Resposta = dados[0] };
                         Array.Copy(dados, 1, bilheteBio.Retorno, 0, Math.Min(dados.Length - 1, bilheteBio.Retorno.Length));
-                        List<BilheteBio> bilhetesBio = inner.BilhetesBio;
-                        lock (bilhetesBio)
-                        {
-                            bilhetesBio.Insert(bilhetesBio.Count, bilheteBio);
-                        }
+                        Acrescentar(inner.BilhetesBio, bilheteBio);
                         break;
                 }
             }
             catch (Exception ex)
             {
                 Log.GetInstance().GravaLogException(inner.Dispositivo, "Evento " + evento + " do Inner " + inner.IP + " inválido: " + ex.Message);
+            }
+        }
+
+        private static void Acrescentar<T>(List<T> lista, T item)
+        {
+            lock (lista)
+            {
+                lista.Insert(lista.Count, item);
             }
         }
 
