@@ -21,7 +21,8 @@ namespace DriverAcessoConexao
             {
                 MessageBox.Show("O Driver Acesso Monitoramento ou o Serviço estão abertos.\nPara realizar alterações na configuração da base de dados \né necessário parar o serviço (Driver Acesso Brimeno) e \nfechar o Monitoramento.", "Driver Acesso" ,MessageBoxButtons.OK, MessageBoxIcon.Information);
                 instanceMutex.Close();
-                this.Close();
+                this.Load += (sender, args) => this.Close();
+                return;
             }
             LerRegistro();
         }
