@@ -197,8 +197,9 @@ namespace DriverAcessoMonitoramento.UI
                 MontarInners();
                 chkLogInner.CheckedChanged += chkLogInner_CheckedChanged;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
