@@ -104,17 +104,15 @@ namespace DriverAcessoService.LOG
 
                     try
                     {
-                        // A null writer or a new day queues a reopen. The current line may still
-                        // go to the old writer, or be dropped while the writer is null.
-                        if (escrevedor == null || ValidarViradaDeDia())
-                        {   // Forçar abertura de novo arquivo.
-                            ThreadPool.QueueUserWorkItem(new WaitCallback(RedefinirEscrevedor));
-                        }
-
-                        // Appends are serialized on this instance. Reopens happen outside this
-                        // lock.
+                        // A null writer or a new day reopens the file before the current line
+                        // is written.
+                        // Appends and reopens are serialized on this instance.
                         lock (this)
                         {
+                            if (escrevedor == null || ValidarViradaDeDia())
+                            {   // Forçar abertura de novo arquivo.
+                                RedefinirEscrevedor(null);
+                            }
                             if (escrevedor != null) escrevedor.WriteLine(log);
                         }
 
@@ -142,11 +140,13 @@ namespace DriverAcessoService.LOG
             try
             {
                 // Number 0 means DefinirCaminhoArquivoLog has not run yet, so no file is opened.
+                lock (this)
                 if (NumeroInner != 0)
                 {
                     if (escrevedor != null)
                     {
                         escrevedor.Close();
+                        escrevedor = null;
                     }
                     Caminho = VerificaDiretorioTemp() + "\\LOG_" + DateTime.Now.ToString("dd.MM") + "_Inner_" + NumeroInner;
                     String arquivo = Caminho + (NumeroArquivo == 0 ? "" : "_" + NumeroArquivo) + ".txt";
