@@ -332,6 +332,8 @@ namespace DriverAcesso.Tests
         public void ColetorComUrnaRecolheOCartaoDoAcessoPermitido()
         {
             PeerInner coletor = CartaoNaUrna(72, "4");
+            // Its only reader is on input 2, so input 1 stays off.
+            Assert.Equal(0, Maquina.getInstance().ListInner.Single(a => a.Dispositivo == 72).Configuracao.ValorLeitor1);
             Assert.Equal(new long[] { 1001, 1, 1 }, Notificacao(Atender(2, 1)));
             Assert.True(Recebeu(coletor, 0x01));
 

@@ -77,10 +77,10 @@ namespace DriverAcessoService.Acesso.Entidades
         /// </summary>
         public override void MontaConfiguracaoEquipamento()
         {
-            // ValorLeitor1 is first cleared, so the value left is always the direction of the card
-            // reader found in Leitores.
+            // ValorLeitor1 is cleared and ValorLeitor2 takes the direction of the card reader
+            // found in Leitores, as wired when the device is loaded.
             Configuracao.ValorLeitor1 = 0;
-            Configuracao.ValorLeitor1 = tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao;
+            Configuracao.ValorLeitor2 = tratadorDispositivo.BuscarLeitorCartao(Leitores).Direcao;
 
             if (this.ConfigAutomaticas == ConfigAutomaticas.EMERGENCIA)
             {
