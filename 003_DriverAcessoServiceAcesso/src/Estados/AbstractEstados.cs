@@ -356,18 +356,24 @@ namespace DriverAcessoService.Acesso.Estados
         {
             StringBuilder strErro = new StringBuilder();
             DriverAcessoBrimeno.DAO.Entidade.Notificacao notificacao;
-            // InnerAcesso firmware, or card format 0, always allows 15000 no matter the digit
-            // count.
+            // InnerAcesso firmware, or card format 0, allows up to 15000, limited by how many
+            // records of the digit count fit in the list buffer.
             if (innerAtual.Firmware.InnerAcesso || innerAtual.Configuracao.FormatoCartao == 0)
             {
-                if (QtdCartoes > 15000)
+                int limite = 15000;
+                if (innerAtual.PadraoCartao == 1)
+                {
+                    int tamanhoRegistro = (innerAtual.Configuracao.QtdDigitosCartao / 2) + 1;
+                    limite = Math.Min(limite, ((innerAtual.Firmware.InnerAcesso ? 131072 : 45002) - 2) / tamanhoRegistro);
+                }
+                if (QtdCartoes > limite)
                 {
                     strErro.Append("Você tentou enviar " + QtdCartoes + " cartões. Para a quantidade ");
-                    strErro.Append("de digitos igual a " + innerAtual.Configuracao.QtdDigitosCartao + " serão enviados os primeiros 15000 cartões");
+                    strErro.Append("de digitos igual a " + innerAtual.Configuracao.QtdDigitosCartao + " serão enviados os primeiros " + limite + " cartões");
                     notificacao = new DriverAcessoBrimeno.DAO.Entidade.Notificacao(innerAtual.Dispositivo, strErro.ToString());
                     NotificacaoDAO.getInstance().Adicionar(notificacao);
                 }
-                return 15000;
+                return limite;
             }
             switch (innerAtual.Configuracao.QtdDigitosCartao)
             {
