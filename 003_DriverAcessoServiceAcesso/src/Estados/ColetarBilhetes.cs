@@ -59,14 +59,14 @@ namespace DriverAcessoService.Acesso.Estados
                                     {
                                         // Special cards keep the first 16 characters of the card
                                         // text.
-                                        cartao = innerAtual.BilhetesOff[0].Cartao.ToString().Substring(0, 16);
+                                        cartao = innerAtual.BilhetesOff[0].Cartao.ToString().PadLeft(16, '0').Substring(0, 16);
                                     }
                                     else
                                     {
                                         // Keeps the last QtdDigitosCartao of a 16-character card;
                                         // e.g. with 10 digits, 6 leading characters are dropped
                                         // and 10 kept.
-                                        cartao = innerAtual.BilhetesOff[0].Cartao.ToString().Remove(0, 16 - innerAtual.Configuracao.QtdDigitosCartao).Substring(0, innerAtual.Configuracao.QtdDigitosCartao);
+                                        cartao = innerAtual.BilhetesOff[0].Cartao.ToString().PadLeft(16, '0').Remove(0, 16 - innerAtual.Configuracao.QtdDigitosCartao).Substring(0, innerAtual.Configuracao.QtdDigitosCartao);
                                     }
                                 }
                                 else
