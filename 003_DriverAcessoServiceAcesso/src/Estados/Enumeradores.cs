@@ -606,7 +606,7 @@ namespace DriverAcessoService.Acesso.Estados
             AGUARDANDO_RESPOSTA = 1,
             ACESSO_LIBERADO = 2,
             ACESSO_NEGADO = 3,
-            TIMEOUT = 0x5,
+            TIMEOUT = 0x4,
             AGUARDAR_AUTORIZADOR = 0x5,
             ACESSO_LIBERADO_POR_AUTORIZADOR = 0x6,
             TEMPO_ESGOTADO_AUTORIZADOR = 0x07,
