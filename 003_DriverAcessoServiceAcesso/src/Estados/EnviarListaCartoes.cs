@@ -91,9 +91,11 @@ namespace DriverAcessoService.Acesso.Estados
                                 innerAtual.ProximoEstado = MensagemPadraoOffline.getInstance();
                             }
 
-                            // For an odd length the last byte is never sent. For example, 40001
-                            // bytes gives two halves of 20000, covering bytes 0–39999.
-                            pacotePartidoLista = new byte[innerAtual.PacoteListaOffLine.Length / 2];
+                            // For an odd length the second half takes the extra byte. For example,
+                            // 40001 bytes gives halves of 20000 and 20001, covering bytes 0–40000.
+                            pacotePartidoLista = new byte[innerAtual.PosicaoListaAcesso == 0
+                                ? innerAtual.PacoteListaOffLine.Length / 2
+                                : innerAtual.PacoteListaOffLine.Length - innerAtual.PosicaoListaAcesso];
 
                             System.Array.Copy(innerAtual.PacoteListaOffLine,
                                 innerAtual.PosicaoListaAcesso,
