@@ -107,13 +107,12 @@ namespace DriverAcessoService.Acesso.Estados
 
             if (innerAtual is Coletor)
             {
-                // With any other relay mode both pairs may be added, so a Coletor can add 0, 2 or
-                // 4 bits here.
+                // Only one pair is added, so a Coletor always adds 2 bits here.
                 if (((Coletor)innerAtual).AcionarReles != AcionarRele.UmUnicoLeitorLigacaoLeitor1)
                 {
                     configuracao += "01";
                 }
-                if (((Coletor)innerAtual).AcionarReles != AcionarRele.Nenhum)
+                else if (((Coletor)innerAtual).AcionarReles != AcionarRele.Nenhum)
                 {
                     configuracao += "11";
                 }
@@ -136,7 +135,7 @@ namespace DriverAcessoService.Acesso.Estados
             }
             else
             {
-                // Otherwise Leitor1's direction gives "01" or "10"; when Leitor1 is null this
+                // Otherwise Leitor1's direction gives "01", "10" or "00"; when Leitor1 is null this
                 // throws, which the catch above treats as skipping the step.
                 if (innerAtual.Leitor1.Direcao == 1)
                 {
@@ -145,6 +144,10 @@ namespace DriverAcessoService.Acesso.Estados
                 else if (innerAtual.Leitor1.Direcao == 2)
                 {
                     configuracao += "10";
+                }
+                else
+                {
+                    configuracao += "00";
                 }
             }
 
