@@ -72,9 +72,9 @@ namespace DriverAcessoService.Acesso.Estados
                             }
                             else
                             {
-                                // After a rejection the template and command keep their previous
-                                // values and are still sent below.
+                                // After a rejection nothing is sent for this card.
                                 TratarTemplateNaoAceito(innerAtual, innerAtual.Templates.TemplatesEnvio[0].Cartao);
+                                return;
                             }
                         }
 
