@@ -213,7 +213,7 @@ namespace DriverAcessoService.Acesso.Estados
                 if (innerAtual.Templates.CartoesSemDigital[i].Length <= quantidadeDigitos)
                     cartao = Utils.ConverterNumeroCartaoParaBCD(
                         innerAtual.Templates.CartoesSemDigital[i].PadLeft(quantidadeDigitos, '0'),
-                                                                       quantidadeDigitos);
+                                                                       quantidadeDigitos / 2);
                 else
                 {
                     Log.GetInstance().GravaLogException(innerAtual.Dispositivo, string.Format("Usuário com mais de {0} digitos não será inserido na lista de usuários sem digital", quantidadeDigitos));
