@@ -28,8 +28,8 @@ namespace DriverAcessoService.Acesso.Estados
                 {
                     if (innerAtual.Bilhetes.Count > 0)
                     {
-                        // Only the first record is examined per pass; origin 6 leaves the record
-                        // in the list untouched.
+                        // Only the first record is examined per pass; origin 6 and any other
+                        // unhandled origin drop the record from the list.
                         switch (innerAtual.Bilhetes[0].Origem)
                         {
                             case 5:
@@ -60,7 +60,9 @@ namespace DriverAcessoService.Acesso.Estados
                                     break;
                                 }
                             case 6:
+                            default:
                                 {
+                                    innerAtual.Bilhetes.Remove(innerAtual.Bilhetes[0]);
                                     break;
                                 }
                         }
