@@ -83,14 +83,14 @@ namespace DriverAcessoService.Acesso.Requisicao
                         RespostaTemplateInvalido(innerAtual);
                         break;
                     case 9:
-                        mensagem = "Parametro inválido na requisição " + innerAtual.Templates.TemplatesEnvio[0].Cartao + " e dispositivo " + innerAtual.IP + ".";
+                        mensagem = "Parametro inválido na requisição " + (innerAtual.Templates.TemplatesEnvio.Count > 0 ? innerAtual.Templates.TemplatesEnvio[0].Cartao : "0") + " e dispositivo " + innerAtual.IP + ".";
                         RegistrarCartaoTemplateEnvio(innerAtual, notifica);
                         RemoverTemplateEnvio(innerAtual);
                         innerAtual.EstadoAtual = ConfigurarEntradas.getInstance();
                         innerAtual.ConfigAutomaticas = DriverAcessoService.Acesso.Estados.Enumeradores.ConfigAutomaticas.NORMAL;
                         break;
                     case 251:
-                        mensagem = "Requisição desconhecida " + innerAtual.Templates.TemplatesEnvio[0].Cartao + " e dispositivo " + innerAtual.IP + ".";
+                        mensagem = "Requisição desconhecida " + (innerAtual.Templates.TemplatesEnvio.Count > 0 ? innerAtual.Templates.TemplatesEnvio[0].Cartao : "0") + " e dispositivo " + innerAtual.IP + ".";
                         RegistrarCartaoTemplateEnvio(innerAtual, notifica);
                         RemoverTemplateEnvio(innerAtual);
                         innerAtual.EstadoAtual = ConfigurarEntradas.getInstance();
@@ -140,7 +140,7 @@ namespace DriverAcessoService.Acesso.Requisicao
             {
                 if (innerAtual.EstadoBio is VerificarUsuarioTemplate)
                 {
-                    innerAtual.Templates.Cartoes[0].Remove(0);
+                    innerAtual.Templates.Cartoes.RemoveAt(0);
                 }
             }
             catch (Exception)
