@@ -150,7 +150,7 @@ namespace DriverAcessoService.Acesso.Requisicao
         {
             if (innerAtual.BilhetesBio.Count > 0)
             {
-                if (innerAtual.BilhetesBio[0].Resposta == 1)
+                if (innerAtual.BilhetesBio[0].Resposta == 1 || innerAtual.BilhetesBio[0].Resposta == 5)
                 {
                     TratarTemplateExcluido(innerAtual);
                     Tratamento(innerAtual);
