@@ -436,8 +436,10 @@ namespace DriverAcessoService.Acesso {
 		/// </summary>
 		/// <param name="numero">número da mensagem</param>
 		private void Recebeu(byte numero) {
-			driver.MsgEnvioSenior = new R00_03RecebidaAceita(numero);
-			driver.EnviarPacote();
+			lock (balanceLock) {
+				driver.MsgEnvioSenior = new R00_03RecebidaAceita(numero);
+				driver.EnviarPacote();
+			}
 		}
 
 		/// <summary>
@@ -865,14 +867,16 @@ namespace DriverAcessoService.Acesso {
 		}
 
 		/// <summary>
-		/// Replies to the keep-alive with the same message number. This send does not take
+		/// Replies to the keep-alive with the same message number. This send takes
 		/// `balanceLock`.
 		/// </summary>
 		private void TratarAlive(object o) {
 			try {
 				Alive e = (Alive)o;
-				driver.MsgEnvioSenior = new R00_07DriveAlive(e.NumeroMensagem);
-				driver.EnviarPacote();
+				lock (balanceLock) {
+					driver.MsgEnvioSenior = new R00_07DriveAlive(e.NumeroMensagem);
+					driver.EnviarPacote();
+				}
 			} catch (Exception ex) {
 				Log.GetInstance().GravaLogException(ex);
 			}
@@ -1213,8 +1217,10 @@ namespace DriverAcessoService.Acesso {
 					}
 					if (lstStatus.Count > 0) {
 						R06_08_Digital_Input_Status digital_Input_Status = new R06_08_Digital_Input_Status(e.NumeroMensagem, lstStatus);
-						driver.MsgEnvioSenior = digital_Input_Status;
-						driver.EnviarPacote();
+						lock (balanceLock) {
+							driver.MsgEnvioSenior = digital_Input_Status;
+							driver.EnviarPacote();
+						}
 					} else {
 						EnviarNack(0, "Não existem dispositivos de saída configurados para este equipamento", e.NumeroMensagem);
 					}
@@ -1476,8 +1482,10 @@ namespace DriverAcessoService.Acesso {
 			try {
 				AbstractInner innerAtual = Maquina.getInstance().ListInner.Find((a) => a.Dispositivo == e.Dispositivo);
 				if (innerAtual != null && innerAtual.Conectado) {
-					driver.MsgEnvioSenior = new R06_01StatusDispositivo(e.NumeroMensagem, innerAtual.Firmware.ListarStatus());
-					driver.EnviarPacote();
+					lock (balanceLock) {
+						driver.MsgEnvioSenior = new R06_01StatusDispositivo(e.NumeroMensagem, innerAtual.Firmware.ListarStatus());
+						driver.EnviarPacote();
+					}
 					string logMensagem = string.Format("Número da mensagem {0} Msg Libera Acesso Dispositivo M06_01 Inner {1}  ", e.NumeroMensagem, innerAtual.IP);
 					Log.GetInstance().GravarLogGeral(logMensagem);
 					Processou(e.NumeroMensagem);
@@ -1594,6 +1602,7 @@ namespace DriverAcessoService.Acesso {
 			try {
 				lock (balanceLock) {
 					mut.WaitOne();
+					try {
 					ExcluirDispositivo excluirDispositivo = (ExcluirDispositivo)o;
 					foreach (var item in excluirDispositivo.Dispositivos) {
 						int dispositivo = item;
@@ -1627,7 +1636,9 @@ namespace DriverAcessoService.Acesso {
 						Log.GetInstance().GravarLogGeral(logMensagem);
 					}
 					Processou(excluirDispositivo.NumeroMensagem);
-					mut.ReleaseMutex();
+					} finally {
+						mut.ReleaseMutex();
+					}
 				}
 			} catch (Exception ex) {
 				Log.GetInstance().GravaLogException(ex);
@@ -1647,6 +1658,7 @@ namespace DriverAcessoService.Acesso {
 			try {
 				lock (balanceLock) {
 					mut.WaitOne();
+					try {
 					AtualizarDispositivo e = (AtualizarDispositivo)o;
 					DispositivoDao.getInstance().Adicionar(e.ListaDispositivos);
 
@@ -1665,7 +1677,9 @@ namespace DriverAcessoService.Acesso {
 						}
 					}
 					Processou(e.NumeroMensagem);
-					mut.ReleaseMutex();
+					} finally {
+						mut.ReleaseMutex();
+					}
 				}
 			} catch (Exception ex) {
 				Log.GetInstance().GravaLogException(ex);
