@@ -295,7 +295,7 @@ namespace DriverAcessoBrimeno.DAO.DA
         public TimeSpan ConverterStringHorario(string txt)
         {
             string[] palavras = txt.Split(':');
-            TimeSpan hora = new TimeSpan(RetornaNumero(palavras[0].Replace(' ', '0').PadRight(2, '0')), RetornaNumero(palavras[1].Replace(' ', '0').PadRight(2, '0')), 0);
+            TimeSpan hora = new TimeSpan(RetornaNumero(palavras[0].Replace(' ', '0').PadLeft(2, '0')), RetornaNumero(palavras[1].Replace(' ', '0').PadLeft(2, '0')), 0);
             return hora;
         }
         /// <summary>
