@@ -91,6 +91,8 @@ namespace DriverAcessoBrimeno.DAO.DA
                 IniciarTransacao();
                 foreach (DispositivoGerenciador dispositivo in dispositivos)
                 {
+                    try
+                    {
                     // Existence is checked per device by Codigo, which is DeveciId, so the same id
                     // appearing twice in the list is inserted once and then updated.
                     if (!VerificarDispositivoGerenciadorExiste(dispositivo.DeveciId))
@@ -116,11 +118,16 @@ namespace DriverAcessoBrimeno.DAO.DA
                     {
                         this.Atualizar(dispositivo);
                     }
+                    }
+                    catch (Exception Erro)
+                    {
+                        GravaLogException(Erro);
+                    }
                 }
             }
-            catch (Exception)
+            catch (Exception Erro)
             {
-                System.Console.WriteLine("");
+                GravaLogException(Erro);
             }
 
             return true;
