@@ -106,7 +106,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
                 catch (Exception ex)
                 {
-                    // Unlike the insert, update errors reach the caller; 'throw ex' resets the
+                    // As with the insert, update errors reach the caller; 'throw ex' resets the
                     // stack trace to this point.
                     throw ex;
                 }
@@ -148,12 +148,12 @@ namespace DriverAcessoBrimeno.DAO.DA
 
                     try
                     {
-                        // Insert errors are swallowed silently.
+                        // Insert errors reach the caller.
                         Comando.ExecuteNonQuery();
                     }
                     catch (Exception)
                     {
-
+                        throw;
                     }
                 }
             }
