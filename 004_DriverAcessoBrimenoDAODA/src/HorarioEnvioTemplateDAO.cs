@@ -137,7 +137,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         /// <summary>
         /// Inserts when the code is not found, otherwise updates. The insert lets the database
-        /// assign Codigo and swallows any error silently.
+        /// assign Codigo and passes any error on to the caller.
         /// </summary>
         public void Inserir(HorarioEnvioProgramado horario)
         {
@@ -160,6 +160,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                     }
                     catch (Exception e)
                     {
+                        throw;
                     }
                 }
             }
