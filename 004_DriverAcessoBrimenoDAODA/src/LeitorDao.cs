@@ -73,9 +73,10 @@ namespace DriverAcessoBrimeno.DAO.DA
 
                                     catch (Exception ex)
                                     {
-                                        // An insert failure is only logged; the loop keeps going
-                                        // with the next device.
+                                        // An insert failure is logged and rethrown, so the save
+                                        // stops and reports failure.
                                         GravaLogException(ex);
+                                        throw;
                                 
                                     }
 
@@ -83,7 +84,10 @@ namespace DriverAcessoBrimeno.DAO.DA
                             }
                             else
                             {
-                                this.Atualizar(leitor);
+                                if (!this.Atualizar(leitor))
+                                {
+                                    return false;
+                                }
                             }
                         }
                         else
@@ -95,13 +99,15 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
                 
             }
-            catch
+            catch (Exception ex)
             {
+                GravaLogException(ex);
+                return false;
             }
 
 
-            // Always true, even when inserts failed or devices were skipped, because every error
-            // is swallowed above.
+            // True when no save failed; devices whose manager is not registered are only logged
+            // and skipped.
             return true;
         }
 
@@ -363,9 +369,9 @@ namespace DriverAcessoBrimeno.DAO.DA
             }
             catch (Exception ex)
             {
-                // On any error the readers already loaded are still returned, so a partial list
-                // looks like a successful one.
+                // Errors are written to the console and passed on to the caller.
                 Console.WriteLine(ex.StackTrace);
+                throw;
             }
 
             return leitores;
@@ -466,9 +472,9 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
                 catch (Exception ex)
                 {
-                    // Errors are only written to the console, and whatever rows were read before
-                    // the failure are returned.
+                    // Errors are written to the console and passed on to the caller.
                     Console.WriteLine(ex.StackTrace);
+                    throw;
                 }
 
                 return pessoas;
