@@ -19,7 +19,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private string PrepararParaOracle(string query)
         {
-            query = query.ToUpper();
+            query = MaiusculasForaDeAspas(query);
             query = query.Replace('@', ':');
             query = query.Replace("[", "");
             query = query.Replace("]", "");
@@ -29,6 +29,18 @@ namespace DriverAcessoBrimeno.DAO.DA
             query = query.Replace("GETDATE()", "SYSDATE");
             return query;
 
+        }
+
+        private static string MaiusculasForaDeAspas(string texto)
+        {
+            StringBuilder sb = new StringBuilder(texto.Length);
+            bool dentroAspas = false;
+            foreach (char c in texto)
+            {
+                if (c == '\'') dentroAspas = !dentroAspas;
+                sb.Append(dentroAspas ? c : char.ToUpper(c));
+            }
+            return sb.ToString();
         }
         public override DbCommand Comando(string query, DbConnection conexao)
         {
@@ -74,12 +86,12 @@ namespace DriverAcessoBrimeno.DAO.DA
         private string VerificaTop(string query)
         {
 
-            string original = query.ToUpper();
+            string original = MaiusculasForaDeAspas(query);
 
 
-            if (original.Contains("TOP"))
+            if (original.Contains(" TOP "))
             {
-                int inicio = original.IndexOf("TOP");
+                int inicio = original.IndexOf(" TOP ") + 1;
                 int inicioNum = original.IndexOf(' ', inicio + 1);
                 int fimNum = original.IndexOf(' ', inicioNum + 1);
                 string numero = original.Substring(inicioNum, fimNum - inicioNum).Trim();
@@ -110,10 +122,17 @@ namespace DriverAcessoBrimeno.DAO.DA
                 if (original.Contains("ORDER"))
                 {
                     inicio = original.IndexOf("ORDER");
-                    GROUP = original.Substring(inicio, original.Length - inicio);
+                    ORDER = original.Substring(inicio, original.Length - inicio);
                     original = original.Substring(0, inicio);
                 }
-                original = original + " " + ROWNUM + " " + GROUP + " " + ORDER;
+                if ((GROUP + ORDER).Contains("ORDER"))
+                {
+                    original = "SELECT * FROM (" + original + " " + GROUP + " " + ORDER + ") WHERE ROWNUM <= " + numero;
+                }
+                else
+                {
+                    original = original + " " + ROWNUM + " " + GROUP + " " + ORDER;
+                }
             }
             return original;
         }
@@ -171,7 +190,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
             }
 
-            if (itemScript.ToString().Length > 0)
+            if (dados.Count > 0)
             {
                 retornoLista.Add(itemScript.ToString());
 
@@ -197,7 +216,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
             }
 
-            if (itemScript.ToString().Length > 0)
+            if (dados.Count > 0)
             {
                 retornoLista.Add(itemScript.ToString());
 
