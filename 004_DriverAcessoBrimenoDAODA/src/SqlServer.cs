@@ -98,9 +98,22 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private string[] MontarItensScript(string caminhoScript)
         {
-            string script = String.Join(" ", File.ReadAllLines(caminhoScript, Encoding.Default));
-            string[] items = script.Split(new string[] { " GO " }, StringSplitOptions.None);
-            return items;
+            string[] linhas = File.ReadAllLines(caminhoScript, Encoding.Default);
+            List<string> items = new List<string>();
+            StringBuilder lote = new StringBuilder();
+            foreach (string linha in linhas)
+            {
+                if (linha.Trim().Equals("GO", StringComparison.OrdinalIgnoreCase))
+                {
+                    items.Add(lote.ToString());
+                    lote = new StringBuilder();
+                }
+                else
+                    lote.AppendLine(linha);
+            }
+            if (lote.ToString().Trim().Length > 0)
+                items.Add(lote.ToString());
+            return items.ToArray();
         }
 
         private void ExecutarItemScript(SqlConnection cn, string[] dados, int posicao)
@@ -145,7 +158,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
             }
 
-            if (itemScript.ToString().Length > 0)
+            if (itemScript.ToString().Contains(" Select "))
             {
                 retornoLista.Add(itemScript.ToString());
 
@@ -171,7 +184,7 @@ namespace DriverAcessoBrimeno.DAO.DA
                 }
             }
 
-            if (itemScript.ToString().Length > 0)
+            if (itemScript.ToString().Contains(" Select "))
             {
                 retornoLista.Add(itemScript.ToString());
 

@@ -134,7 +134,7 @@ namespace DriverAcesso.Tests
             var dados = Enumerable.Range(0, 2000).Select(i => " 1, '" + i + "'").ToList();
             foreach (AbstractProvedor provedor in new AbstractProvedor[] { new SqlServer(), new Oracle(), new Mysql() })
             {
-                foreach (int total in new[] { 1000, 1001, 2000 })
+                foreach (int total in new[] { 0, 1000, 1001, 2000 })
                 {
                     List<string> lotes = provedor.MontarInserirCartao(dados.Take(total).ToList());
                     Assert.All(lotes, l => Assert.Contains("'", l));
