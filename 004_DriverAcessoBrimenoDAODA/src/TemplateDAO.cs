@@ -62,9 +62,9 @@ namespace DriverAcessoBrimeno.DAO.DA
                     using (DbCommand cm = ConexaoDao.getInstance().Provedor.Comando(comandoInsert, ConexaoDao.getInstance().ConexaoEscrita()))
                     {
                         cm.Parameters.Add(ValidaInteiro("@CodigoDispositivo", template.Dispositivo));
-                        // Here the card is stored as given, while Adicionar and Atualizar store it
-                        // after RetornaNumeroLong, so the same card can be written in two forms.
-                        cm.Parameters.Add(ValidaString("@Cartao", template.Cartao.ToString(), 16));
+                        // The card is stored after RetornaNumeroLong, the same form Adicionar and
+                        // Atualizar store.
+                        cm.Parameters.Add(ValidaString("@Cartao", RetornaNumeroLong(template.Cartao).ToString(), 16));
                         // Batch rows are always stored as not yet sent, whatever the Enviado value
                         // of the template.
                         cm.Parameters.Add(ValidaInteiro("@Enviado", 0));
