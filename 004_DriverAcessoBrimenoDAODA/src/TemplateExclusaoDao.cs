@@ -76,19 +76,36 @@ namespace DriverAcessoBrimeno.DAO.DA
         {
             StringBuilder dados = new StringBuilder();
 
-            // This is a SELECT, so ExecutaSQL's result is returned and no rows are removed.
-            dados.Append("SELECT * FROM TemplateExclusao ");
+            // Removes every queued card for the device.
+            dados.Append("DELETE FROM TemplateExclusao ");
             dados.Append(" WHERE CodigoDispositivo = " + codigo);
-            return ExecutaSQL(dados.ToString());
+            return ExecutarExclusao(dados.ToString());
         }
 
         public override bool Excluir()
         {
             StringBuilder dados = new StringBuilder();
 
-            // Also a SELECT with no filter, so the table is left unchanged.
-            dados.Append("SELECT * FROM TemplateExclusao ");
-            return ExecutaSQL(dados.ToString());
+            // No filter, so every queued row is removed.
+            dados.Append("DELETE FROM TemplateExclusao ");
+            return ExecutarExclusao(dados.ToString());
+        }
+
+        private bool ExecutarExclusao(string sql)
+        {
+            using (DbCommand Comando = ConexaoDao.getInstance().Provedor.Comando(sql, ConexaoDao.getInstance().ConexaoEscrita()))
+            {
+                try
+                {
+                    Comando.ExecuteNonQuery();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    GravaLogException(ex);
+                    return false;
+                }
+            }
         }
 
         public override bool Atualizar(object objeto)
