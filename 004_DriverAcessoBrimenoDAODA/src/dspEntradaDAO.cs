@@ -32,8 +32,8 @@ namespace DriverAcessoBrimeno.DAO.DA
             List<Dispositivo> dispositivos = (List<Dispositivo>)objeto;
             try
             {
-                // Per-row insert errors are logged and the loop continues, and the outer catch
-                // swallows the rest, so the result is true even when nothing was saved.
+                // Per-row insert errors are logged and the loop continues; any other error is
+                // logged by the outer catch and the result is false.
                 this.IniciarTransacao();
 
                 foreach (Dispositivo e in dispositivos)
@@ -65,8 +65,10 @@ namespace DriverAcessoBrimeno.DAO.DA
                     }
                 } 
             }
-            catch
+            catch (Exception ex)
             {
+                GravaLogException(ex);
+                return false;
             }
             return true;
         }
