@@ -38,8 +38,8 @@ namespace DriverAcessoBrimeno.DAO.DA
         public override bool Adicionar(object objeto)
         {
             List<Dispositivo> listaDispositivos = (List<Dispositivo>)objeto;
-            // Errors inside the loop are swallowed and true is still returned, so the result does
-            // not show whether every device was saved.
+            // A failed insert or update of a single device is logged and true is still returned, so
+            // the result does not show whether every device was saved.
             try
             {
                 IniciarTransacao();
@@ -81,8 +81,10 @@ namespace DriverAcessoBrimeno.DAO.DA
 
                 }
             }
-            catch
+            catch (Exception e)
             {
+                GravaLogException(e);
+                return false;
             }
 
 
