@@ -67,7 +67,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
         /// <summary>
         /// Valida até 50.000 Biometras.
         /// </summary>
-        public const Byte TIPO_VALIDACAO_BIO_UM_PARA_MUITOS = 1;
+        public const Byte TIPO_VALIDACAO_BIO_UM_PARA_MUITOS = 2;
 
         #endregion
 
@@ -397,8 +397,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
         public enum TipoValidacaoBioMetrica : int
         {
             /// <summary>
-            /// Identificacao is the literal 2, not a constant, so it does not follow the
-            /// TIPO_VALIDACAO_BIO_* values.
+            /// Identificacao is the literal 2, the value of TIPO_VALIDACAO_BIO_UM_PARA_MUITOS.
             /// </summary>
             Nenhum = Constantes.TIPO_VALIDACAO_BIO_NENHUM,
             Verificacao = Constantes.TIPO_VALIDACAO_BIO_UM_PARA_UM,
