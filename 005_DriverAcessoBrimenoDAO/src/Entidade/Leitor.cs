@@ -81,9 +81,15 @@ namespace DriverAcessoBrimeno.DAO.Entidade
 
         public override int GetHashCode()
         {
-            // Uses the reference hash, so two readers that Equals calls equal usually hash
-            // differently and a HashSet or Dictionary will treat them as different keys.
-            return base.GetHashCode();
+            // Built from fields that Equals compares, so readers that Equals calls equal hash alike.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + Codigo;
+                hash = hash * 31 + Dispositivo;
+                hash = hash * 31 + Numero;
+                return hash;
+            }
         }
         public string TipoLeitor(int tipoLeitor)
         {
