@@ -71,12 +71,13 @@ namespace Entidade
                         // Counts UTF-8 bytes of the text only, without the line break, so the
                         // running total is a little below the real file size.
                         QtdBytesArquivo += Encoding.UTF8.GetBytes(logData).Length;
-                        // Only the counters move forward here; Caminho is left unchanged, so later
-                        // writes still go to the same file.
+                        // Moves the counters forward and points Caminho at the next numbered file,
+                        // so later writes go to that file.
                         if (QtdBytesArquivo > MaximoBytes)
                         {
                             NumeroArquivo += 1;
                             QtdBytesArquivo = 0;
+                            ValidarCaminho((DiretorioTemp + "\\LOG_EXCEPTION_BD_" + DateTime.Now.ToString("dd.MM")), NumeroArquivo, QtdBytesArquivo);
                         }
                     }
                 }
