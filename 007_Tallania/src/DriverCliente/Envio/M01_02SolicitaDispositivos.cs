@@ -44,19 +44,21 @@ namespace Tallania.DriverCliente.Envio
         public override IEnumerator GetEnumerator()
         {
 
-            Array.Reverse(this.Tamanho);
-            for (int posicao = 0; posicao < this.Tamanho.Length; posicao++)
+            byte[] tamanho = (byte[])this.Tamanho.Clone();
+            Array.Reverse(tamanho);
+            for (int posicao = 0; posicao < tamanho.Length; posicao++)
             {
-                yield return this.Tamanho[posicao];
+                yield return tamanho[posicao];
             }
             yield return this.Numero;
             yield return this.Tipo;
             yield return this.Codigo;
 
-            Array.Reverse(this.TamanhoCabecalho);
-            for (int posicao = 0; posicao < this.TamanhoCabecalho.Length; posicao++)
+            byte[] tamanhoCabecalho = (byte[])this.TamanhoCabecalho.Clone();
+            Array.Reverse(tamanhoCabecalho);
+            for (int posicao = 0; posicao < tamanhoCabecalho.Length; posicao++)
             {
-                yield return this.TamanhoCabecalho[posicao];
+                yield return tamanhoCabecalho[posicao];
 
             }
 
