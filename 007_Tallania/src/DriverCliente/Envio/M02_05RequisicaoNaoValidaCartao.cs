@@ -89,13 +89,12 @@ namespace Tallania.DriverCliente.Envio
             Tamanho = BitConverter.GetBytes(tamanhoPacote);
         }
         /// <summary>
-        /// Array.Reverse changes the stored arrays in place, so enumerating twice, or enumerating
-        /// and then calling Escrever, sees the bytes in alternating orders.
+        /// Each numeric field is yielded from its last byte to its first, so the stored arrays
+        /// keep their order between enumerations and calls to Escrever.
         /// </summary>
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(Tamanho);
-            for (Int32 posicao = 0; posicao < Tamanho.Length; posicao++)
+            for (Int32 posicao = Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return Tamanho[posicao];
             }
@@ -104,30 +103,25 @@ namespace Tallania.DriverCliente.Envio
             yield return Tipo;
             yield return Codigo;
 
-            Array.Reverse(TamanhoCabecalho);
-            for (Int32 posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
+            for (Int32 posicao = TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return TamanhoCabecalho[posicao];
             }
 
-            Array.Reverse(Leitor);
-            for (Int32 posicao = 0; posicao < Leitor.Length; posicao++)
+            for (Int32 posicao = Leitor.Length - 1; posicao >= 0; posicao--)
             {
                 yield return Leitor[posicao];
             }
-            Array.Reverse(data);
-            for (Int32 posicao = 0; posicao < data.Length; posicao++)
+            for (Int32 posicao = data.Length - 1; posicao >= 0; posicao--)
             {
                 yield return data[posicao];
             }
-            Array.Reverse(gmt);
-            for (Int32 posicao = 0; posicao < gmt.Length; posicao++)
+            for (Int32 posicao = gmt.Length - 1; posicao >= 0; posicao--)
             {
                 yield return gmt[posicao];
             }
             yield return feriado;
-            Array.Reverse(cartao);
-            for (Int32 posicao = 0; posicao < cartao.Length; posicao++)
+            for (Int32 posicao = cartao.Length - 1; posicao >= 0; posicao--)
             {
                 yield return cartao[posicao];
             }
