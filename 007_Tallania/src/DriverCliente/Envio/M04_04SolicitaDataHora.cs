@@ -28,21 +28,23 @@ namespace Tallania.DriverCliente.Envio
         public override IEnumerator GetEnumerator()
         {
 
-            // Array.Reverse changes Tamanho in place, so each new enumeration flips its byte order
-            // again.
-            Array.Reverse(Tamanho);
-            for (int posicao = 0; posicao < Tamanho.Length; posicao++)
+            // Array.Reverse works on a copy of Tamanho, so every enumeration yields the same byte
+            // order.
+            byte[] tamanho = (byte[])Tamanho.Clone();
+            Array.Reverse(tamanho);
+            for (int posicao = 0; posicao < tamanho.Length; posicao++)
             {
-                yield return Tamanho[posicao];
+                yield return tamanho[posicao];
             }
             yield return Numero;
             yield return Tipo;
             yield return Codigo;
-            Array.Reverse(TamanhoCabecalho);
+            byte[] tamanhoCabecalho = (byte[])TamanhoCabecalho.Clone();
+            Array.Reverse(tamanhoCabecalho);
 
-            for (int posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
+            for (int posicao = 0; posicao < tamanhoCabecalho.Length; posicao++)
             {
-                yield return TamanhoCabecalho[posicao];
+                yield return tamanhoCabecalho[posicao];
             }
 
 
