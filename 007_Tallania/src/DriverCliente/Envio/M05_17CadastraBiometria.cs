@@ -108,19 +108,19 @@ namespace Tallania.DriverCliente.Envio
         public override IEnumerator GetEnumerator()
         {
 
-            Array.Reverse(this.Tamanho);
-            for (int posicao = 0; posicao < this.Tamanho.Length; posicao++)
+            byte[] tamanho = this.Tamanho.Reverse().ToArray();
+            for (int posicao = 0; posicao < tamanho.Length; posicao++)
             {
-                yield return this.Tamanho[posicao];
+                yield return tamanho[posicao];
             }
             yield return this.Numero;
             yield return this.Tipo;
             yield return this.Codigo;
 
-            Array.Reverse(this.TamanhoCabecalho);
-            for (int posicao = 0; posicao < this.TamanhoCabecalho.Length; posicao++)
+            byte[] tamanhoCabecalho = this.TamanhoCabecalho.Reverse().ToArray();
+            for (int posicao = 0; posicao < tamanhoCabecalho.Length; posicao++)
             {
-                yield return this.TamanhoCabecalho[posicao];
+                yield return tamanhoCabecalho[posicao];
 
             }
 
@@ -132,10 +132,10 @@ namespace Tallania.DriverCliente.Envio
                 yield return pessoa[posicao];
             }
            
-            Array.Reverse(cartao);            
-            for (int posicao = 0; posicao < cartao.Length; posicao++)
+            byte[] cartaoInvertido = this.cartao.Reverse().ToArray();
+            for (int posicao = 0; posicao < cartaoInvertido.Length; posicao++)
             {
-                yield return this.cartao[posicao];                
+                yield return cartaoInvertido[posicao];
             }
 
             yield return this.tecnologiaBio;           
@@ -144,13 +144,12 @@ namespace Tallania.DriverCliente.Envio
             for (int posicao = 0; posicao < templates.Count; posicao++)
             {
 
-                // Reversed in place per template, so a second pass would emit the sizes
-                // little-endian.
-                Array.Reverse(templates[posicao].Tamanhotemplate);
+                // Reversed per template into a copy, so the stored sizes keep their byte order.
+                byte[] tamanhoTemplate = templates[posicao].Tamanhotemplate.Reverse().ToArray();
 
-                for (int posicaoK = 0; posicaoK < templates[posicao].Tamanhotemplate.Length; posicaoK++)
+                for (int posicaoK = 0; posicaoK < tamanhoTemplate.Length; posicaoK++)
                 {
-                    yield return templates[posicao].Tamanhotemplate[posicaoK];
+                    yield return tamanhoTemplate[posicaoK];
 
                 }
                 for (int posicaoL = 0; posicaoL < templates[posicao].Template.Length; posicaoL++)
