@@ -34,23 +34,24 @@ namespace Tallania.DriverCliente.Envio
         /// <returns> Retorna o pacote montado </returns>
         public override IEnumerator GetEnumerator()
         {
-            // Tamanho and TamanhoCabecalho are set only in the constructor and reversed in place
-            // here, so a second enumeration emits them in the opposite order; use Escrever when
-            // sending more than once.
-            Array.Reverse(this.Tamanho);
-            for (int posicao = 0; posicao < this.Tamanho.Length; posicao++)
+            // Tamanho and TamanhoCabecalho are set only in the constructor; copies are reversed
+            // here so every enumeration emits them in the same order.
+            byte[] tamanho = (byte[])this.Tamanho.Clone();
+            Array.Reverse(tamanho);
+            for (int posicao = 0; posicao < tamanho.Length; posicao++)
             {
-                yield return this.Tamanho[posicao];
+                yield return tamanho[posicao];
             }
 
             yield return this.Numero;
             yield return this.Tipo;
             yield return this.Codigo;
 
-            Array.Reverse(this.TamanhoCabecalho);
-            for (int posicao = 0; posicao < this.TamanhoCabecalho.Length; posicao++)
+            byte[] tamanhoCabecalho = (byte[])this.TamanhoCabecalho.Clone();
+            Array.Reverse(tamanhoCabecalho);
+            for (int posicao = 0; posicao < tamanhoCabecalho.Length; posicao++)
             {
-                yield return this.TamanhoCabecalho[posicao];
+                yield return tamanhoCabecalho[posicao];
             }
 
         }
