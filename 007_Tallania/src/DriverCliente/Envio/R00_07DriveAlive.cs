@@ -31,16 +31,18 @@ namespace Tallania.DriverCliente.Envio
         /// <returns>Operador Next com o comando</returns>
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(Tamanho);
-            for (int posicao = 0; posicao < Tamanho.Length; posicao++)
-                yield return Tamanho[posicao];
+            Byte[] tamanhoInvertido = (Byte[])Tamanho.Clone();
+            Array.Reverse(tamanhoInvertido);
+            for (int posicao = 0; posicao < tamanhoInvertido.Length; posicao++)
+                yield return tamanhoInvertido[posicao];
 
             yield return Numero;
             yield return Tipo;
             yield return Codigo;
-            Array.Reverse(TamanhoCabecalho);
-            for (int posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
-                yield return TamanhoCabecalho[posicao];
+            Byte[] tamanhoCabecalhoInvertido = (Byte[])TamanhoCabecalho.Clone();
+            Array.Reverse(tamanhoCabecalhoInvertido);
+            for (int posicao = 0; posicao < tamanhoCabecalhoInvertido.Length; posicao++)
+                yield return tamanhoCabecalhoInvertido[posicao];
         }
 
         /// <summary>
