@@ -45,11 +45,17 @@ namespace Tallania.DriverCliente.Envio
 
         #region FUNCOES
         /// <summary>
-        /// Each field is reversed in place on every enumeration, so a second pass yields the
-        /// opposite byte order.
+        /// Each field is reversed on a copy, so every enumeration yields the same byte order.
         /// </summary>
         public override IEnumerator GetEnumerator()
         {
+            Byte[] Tamanho = (Byte[])this.Tamanho.Clone();
+            Byte[] TamanhoCabecalho = (Byte[])this.TamanhoCabecalho.Clone();
+            Byte[] dispositivo = (Byte[])this.dispositivo.Clone();
+            Byte[] qtdregistro = (Byte[])this.qtdregistro.Clone();
+            Byte[] qtdBytesUsados = (Byte[])this.qtdBytesUsados.Clone();
+            Byte[] qtdBytesLivres = (Byte[])this.qtdBytesLivres.Clone();
+            Byte[] atualizado = (Byte[])this.atualizado.Clone();
             Array.Reverse(Tamanho);
             for (Int32 posicao = 0; posicao < Tamanho.Length; posicao++)
             {
