@@ -42,16 +42,18 @@ namespace Tallania.DriverCliente.Envio
 
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(Tamanho);
-            for (int posicao = 0; posicao < Tamanho.Length; posicao++)
-                yield return Tamanho[posicao];
+            byte[] tamanhoInvertido = (byte[])Tamanho.Clone();
+            Array.Reverse(tamanhoInvertido);
+            for (int posicao = 0; posicao < tamanhoInvertido.Length; posicao++)
+                yield return tamanhoInvertido[posicao];
 
             yield return Numero;
             yield return Tipo;
             yield return Codigo;
-            Array.Reverse(TamanhoCabecalho);
-            for (int posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
-                yield return TamanhoCabecalho[posicao];
+            byte[] cabecalhoInvertido = (byte[])TamanhoCabecalho.Clone();
+            Array.Reverse(cabecalhoInvertido);
+            for (int posicao = 0; posicao < cabecalhoInvertido.Length; posicao++)
+                yield return cabecalhoInvertido[posicao];
 
             yield return quantidadeStatus;
             for (int posicao = 0; posicao < listaStatus.Count; posicao++)
