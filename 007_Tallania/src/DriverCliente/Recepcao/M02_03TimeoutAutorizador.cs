@@ -71,8 +71,8 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M02_03TimeoutAutorizador -> Os dados Recebidos não estão integros " + e.Message));
-                // The exception is logged and then rethrown on the pool thread.
-                throw e;
+                // The exception is logged and not rethrown on the pool thread.
+                return;
             }
             finally
             {
