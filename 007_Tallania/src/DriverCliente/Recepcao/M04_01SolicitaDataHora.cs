@@ -49,9 +49,9 @@ namespace Tallania.DriverCliente.Recepcao
             }
             catch (Exception e)
             {
-                // Logged before rethrow so failures on the pool thread are recorded.
+                // Logged so failures on the pool thread are recorded.
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M04_01SolicitaDataHora -> " + e.Message));
-                throw e;
+                return;
             }
         }
     }
