@@ -101,7 +101,7 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M05_02ListaFeriados -> " + e.Message));
-                throw e;
+                return;
             }
             finally
             {
