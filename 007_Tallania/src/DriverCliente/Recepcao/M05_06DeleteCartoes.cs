@@ -122,8 +122,8 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M05_06DeteteCartoes -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
+                // The error is logged and not propagated out of the pool thread.
+                return;
 
             }
 
