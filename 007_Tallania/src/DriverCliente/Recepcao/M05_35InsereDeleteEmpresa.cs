@@ -63,8 +63,8 @@ namespace Tallania.DriverCliente.Recepcao
                 if (Operacao == Utils.Operacao.InserirAtualizar)
                 {
 
-                    // This call uses this.Numero, while the delete branch uses the copied numero.
-                    Driver.RaiseM05_35InsereAtualizaEmpresa(this.Numero, empresa, listadispositivo);
+                    // This call uses the copied numero, as the delete branch does.
+                    Driver.RaiseM05_35InsereAtualizaEmpresa(numero, empresa, listadispositivo);
                 }
                 else if (Operacao == Utils.Operacao.Excluir)
                 {
