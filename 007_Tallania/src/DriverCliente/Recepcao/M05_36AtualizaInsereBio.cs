@@ -81,7 +81,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M05_36AtualizaInsereBio -> " + ex.Message));
-                throw ex;
             }
             finally
             {
