@@ -87,9 +87,9 @@ namespace Tallania.DriverCliente.Recepcao
             }
             catch (Exception ex)
             {
-                // The exception is logged before it is rethrown on the pool thread.
+                // The exception is logged and not rethrown, since nothing on the pool thread catches it.
                 LOGManager.GetInstance().GravaLogException(new Exception("M05_37ExcluiBiometria -> " + ex.Message));
-                throw ex;
+                return;
             }
         }
     }
