@@ -62,7 +62,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M05_39ListaSenhasPessoas -> " + e.Message));
-                throw e;
             }
         }
 
