@@ -136,7 +136,7 @@ namespace DriverAcesso.Tests
         }
 
         [Fact]
-        public void MensagemSemAssinante_NaoDerrubaProcessoNemLigacao()
+        public void MensagemSemAssinanteOuCurta_NaoDerrubaProcessoNemLigacao()
         {
             using (var servidor = new PeerSenior())
             {
@@ -144,6 +144,8 @@ namespace DriverAcesso.Tests
                 RespostaDataHora hora = null;
                 driver.OnRespostaDataHoraR04_04 += (s, e) => hora = e;
                 servidor.Enviar(4, 6, 2, new Corpo().U32(10).ToArray());
+                // A release (M06_06) two bytes short of its device id.
+                servidor.Enviar(3, 6, 6, new Corpo().U16(10).ToArray());
                 Thread.Sleep(200);
                 servidor.EnviarBytes(Hora(5, 0));
 

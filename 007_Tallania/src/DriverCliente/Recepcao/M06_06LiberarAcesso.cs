@@ -86,8 +86,8 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_06LiberarAcesso -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
+                // The exception is only logged here, as a rethrow on a pool thread ends the process.
+                return;
 
             }
 
