@@ -56,7 +56,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_09ColetaEventos -> " + e.Message));
-                throw e;
             }
         }
     }
