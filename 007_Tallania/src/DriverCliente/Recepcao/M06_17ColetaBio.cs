@@ -80,8 +80,8 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_17ColetaBio -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
+                // A rethrow on a pool thread would end the process, so the error is only logged.
+                return;
 
             }
 
