@@ -131,7 +131,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("R00_04ListaDispositivos -> " + e.Message));
-                throw e;
             }                          
         }
 
