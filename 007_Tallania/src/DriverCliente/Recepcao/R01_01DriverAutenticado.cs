@@ -57,7 +57,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(
                     new Exception("R01_01DriverAutenticado -> " + e.Message));
-                throw e;
             }
             finally
             {
