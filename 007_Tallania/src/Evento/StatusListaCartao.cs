@@ -21,12 +21,13 @@ namespace Tallania.Evento
         }
 
         /// <summary>
-        /// Only the message number and device are stored here.
+        /// The message number, device and list type are stored here.
         /// </summary>
         public StatusListaCartao(byte numero, int dispositivo, int tipo)
         {
             this.NumeroMensagem = numero;
             this.dispositivo = dispositivo;
+            this.tipo = tipo;
             
         }
     }
