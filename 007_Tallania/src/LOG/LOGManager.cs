@@ -162,8 +162,8 @@ namespace Tallania.LOG
 
         /// <summary>
         /// Reads GravarLogSenior under HKLM\Software\Brimeno\&lt;NomeSistema&gt;. A missing key or
-        /// a value that does not parse gives false, while any exception, such as a missing value or
-        /// no write access, gives true.
+        /// a value that does not parse gives false, while any exception, such as a missing value,
+        /// gives true.
         /// </summary>
         public Boolean isGravarLogSenior()
         {
@@ -173,16 +173,15 @@ namespace Tallania.LOG
 
                 bool GravarLog = false;
 
-                // The key is opened writable, so without rights to change HKLM this throws and the
-                // catch returns true.
-                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software", true);
+                // The key is opened read-only, so it can be read without rights to change HKLM.
+                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software", false);
 
-                key = key.OpenSubKey("Brimeno", true);
+                key = key.OpenSubKey("Brimeno", false);
 
                 if (key != null)
                 {
 
-                    key = key.OpenSubKey(Tallania.Utils.NomeSistema, true);
+                    key = key.OpenSubKey(Tallania.Utils.NomeSistema, false);
 
                     if (key != null)
                         bool.TryParse(key.GetValue("GravarLogSenior").ToString(), out GravarLog);
@@ -210,14 +209,14 @@ namespace Tallania.LOG
             try
             {
 
-                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software", true);
+                RegistryKey key = Registry.LocalMachine.OpenSubKey("Software", false);
 
-                key = key.OpenSubKey("Brimeno", true);
+                key = key.OpenSubKey("Brimeno", false);
 
                 if (key != null)
                 {
 
-                    key = key.OpenSubKey(Tallania.Utils.NomeSistema, true);
+                    key = key.OpenSubKey(Tallania.Utils.NomeSistema, false);
 
                     if (key != null)
                     {
