@@ -435,12 +435,12 @@ namespace DriverAcessoService
 
         /// <summary>
         /// Expects "HH:mm" text. Blank digits count as zero and a single digit is padded on the
-        /// right, so "9:3" gives 90 and 30, which TimeSpan rolls over. Missing ':' throws.
+        /// left, so "9:3" gives 9 and 3. Missing ':' throws.
         /// </summary>
         public static TimeSpan ConverterStringHorario(string txt)
         {
             string[] spHorario = txt.Split(':');
-            return new TimeSpan(RetornaNumero(spHorario[0].Replace(' ', '0').PadRight(2, '0')), RetornaNumero(spHorario[1].Replace(' ', '0').PadRight(2, '0')), 0);
+            return new TimeSpan(RetornaNumero(spHorario[0].Replace(' ', '0').PadLeft(2, '0')), RetornaNumero(spHorario[1].Replace(' ', '0').PadLeft(2, '0')), 0);
         }
 
         /// <summary>
