@@ -144,10 +144,10 @@ namespace DriverAcessoBrimeno.DAO.DA
 
         private string[] MontarItensScript(string caminhoScript)
         {
-            // Lines are joined with spaces and then split on every ';', so a semicolon inside a
-            // string literal or comment splits a statement. The trailing piece after the last ';'
-            // is usually blank and simply fails.
-            string dadosArquivo = string.Join(" ", File.ReadAllLines(caminhoScript, Encoding.Default));
+            // Lines are joined with line breaks, so a single-line comment ends at its line, and then
+            // split on every ';', so a semicolon inside a string literal or comment splits a
+            // statement. The trailing piece after the last ';' is usually blank and simply fails.
+            string dadosArquivo = string.Join("\n", File.ReadAllLines(caminhoScript, Encoding.Default));
 
             string[] linhas = dadosArquivo.Split(new[] { ";" }, StringSplitOptions.None);
 
