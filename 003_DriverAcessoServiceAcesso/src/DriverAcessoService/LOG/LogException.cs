@@ -69,10 +69,10 @@ namespace DriverAcessoService.LOG
                         this.QtdBytesArquivo += Encoding.UTF8.GetBytes(texto).Length;
                         if (this.QtdBytesArquivo > this.MaximoBytes)
                         {
-                            // Raises the number but does not recompute Caminho, so writes keep
-                            // going to the same file.
+                            // Raises the number and points Caminho at the next numbered file.
                             this.NumeroArquivo += 1;
                             this.QtdBytesArquivo = 0;
+                            ValidarCaminho(DiretorioTemp + "\\LOG_EXCEPTION_" + DateTime.Now.ToString("dd.MM"), NumeroArquivo, QtdBytesArquivo);
                         }
                     }
 
