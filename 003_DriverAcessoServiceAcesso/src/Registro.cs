@@ -144,14 +144,14 @@ namespace DriverAcessoService.Acesso
         {
             try
             {
-                // Opening keys for writing under HKLM needs administrative rights; any failure is
-                // swallowed below and leaves the fields at their defaults.
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey("Software", true);
-                rk = rk.OpenSubKey("Brimeno", true);
+                // The keys are opened read-only, so reading needs no rights to change HKLM; any
+                // failure is swallowed below and leaves the fields at their defaults.
+                RegistryKey rk = Registry.LocalMachine.OpenSubKey("Software", false);
+                rk = rk.OpenSubKey("Brimeno", false);
 
                 if (rk != null)
                 {
-                    rk = rk.OpenSubKey("DriverAcessoBrimeno", true);
+                    rk = rk.OpenSubKey("DriverAcessoBrimeno", false);
 
                     if (rk != null)
                     {

@@ -294,7 +294,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
         public byte TEMPO_MUDANCA_ON_OFF { get; set; }
 
         /// <summary>
-        /// Opens the keys for writing, so reading also needs write access to HKLM. If the parent
+        /// Opens the keys read-only, so reading needs no write access to HKLM. If the parent
         /// key is missing, every value keeps its default, and any error leaves the remaining
         /// loaders skipped.
         /// </summary>
@@ -302,11 +302,11 @@ namespace DriverAcessoBrimeno.DAO.Entidade
         {
             try
             {
-                RegistryKey registro = Registry.LocalMachine.OpenSubKey("Software", true);
-                registro = registro.OpenSubKey("Brimeno", true);
+                RegistryKey registro = Registry.LocalMachine.OpenSubKey("Software", false);
+                registro = registro.OpenSubKey("Brimeno", false);
                 if (registro != null)
                 {
-                    registro = registro.OpenSubKey("DriverAcessoBrimeno", true);
+                    registro = registro.OpenSubKey("DriverAcessoBrimeno", false);
                     if (registro != null)
                     {
                         CarregarServidor(registro);
