@@ -65,8 +65,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M04_06DriveAlive -> " + e.Message));
-                // The exception is logged and then rethrown.
-                throw e;
             }
             finally
             {

@@ -92,8 +92,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M05_09StatusListaCartao -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
 
             }
 

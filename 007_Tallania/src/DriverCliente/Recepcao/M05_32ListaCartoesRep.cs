@@ -67,10 +67,8 @@ namespace Tallania.DriverCliente.Recepcao
             }
             catch (Exception e)
             {
-                // Logged before rethrow because an exception on a pool thread otherwise leaves no
-                // trace here.
+                // Logged because an exception on a pool thread otherwise leaves no trace here.
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M05_32ListaCartoesRep -> " + e.Message));
-                throw e;
             }
         }
     }

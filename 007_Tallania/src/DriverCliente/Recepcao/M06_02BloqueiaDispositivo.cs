@@ -66,8 +66,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M06_02BloqueiaDispositivo -> " + e.Message));
-                // Logged first, then rethrown, on a pool thread.
-                throw e;
             }
             finally
             {

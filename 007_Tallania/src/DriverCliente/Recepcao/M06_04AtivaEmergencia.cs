@@ -89,8 +89,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_04AtivaEmergencia -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
 
             }
 

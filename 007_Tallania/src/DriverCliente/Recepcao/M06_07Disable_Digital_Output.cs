@@ -94,8 +94,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_07Disable_Digital_Output -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
 
             }
 

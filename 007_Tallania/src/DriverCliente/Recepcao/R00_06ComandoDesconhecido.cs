@@ -82,8 +82,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("R00_06ComandoDesconhecido -> " + ex.Message));
-                // A rethrow on a pool thread ends the process.
-                throw ex;
 
             }
 

@@ -77,9 +77,6 @@ namespace Tallania.DriverCliente.Recepcao{
             catch (Exception ex)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("R05_16RespostaRequisicaoBio -> " + ex.Message));
-                // This throw happens on a thread-pool thread with no caller to catch it, so it
-                // ends the process after the exception log is written.
-                throw ex;
             }
         }
 
