@@ -396,12 +396,9 @@ namespace DriverAcessoBrimeno.DAO.Entidade
 
         public enum TipoValidacaoBioMetrica : int
         {
-            /// <summary>
-            /// Identificacao is the literal 2, the value of TIPO_VALIDACAO_BIO_UM_PARA_MUITOS.
-            /// </summary>
             Nenhum = Constantes.TIPO_VALIDACAO_BIO_NENHUM,
             Verificacao = Constantes.TIPO_VALIDACAO_BIO_UM_PARA_UM,
-            Identificacao = 2
+            Identificacao = Constantes.TIPO_VALIDACAO_BIO_UM_PARA_MUITOS
         }
 
         public enum ConfigTemplate
