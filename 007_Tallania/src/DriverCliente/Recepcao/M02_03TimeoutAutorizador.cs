@@ -72,7 +72,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M02_03TimeoutAutorizador -> Os dados Recebidos não estão integros " + e.Message));
                 // The exception is logged and not rethrown on the pool thread.
-                return;
             }
             finally
             {

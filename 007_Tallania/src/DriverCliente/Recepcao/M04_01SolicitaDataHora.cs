@@ -51,7 +51,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 // Logged so failures on the pool thread are recorded.
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M04_01SolicitaDataHora -> " + e.Message));
-                return;
             }
         }
     }

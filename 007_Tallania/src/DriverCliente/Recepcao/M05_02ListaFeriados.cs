@@ -101,7 +101,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 LOGManager.GetInstance().GravaLogException(new Exception("M05_02ListaFeriados -> " + e.Message));
-                return;
             }
             finally
             {

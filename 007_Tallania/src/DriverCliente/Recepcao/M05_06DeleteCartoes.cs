@@ -123,8 +123,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M05_06DeteteCartoes -> " + ex.Message));
                 // The error is logged and not propagated out of the pool thread.
-                return;
-
             }
 
         }

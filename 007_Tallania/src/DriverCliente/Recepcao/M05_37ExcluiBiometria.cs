@@ -89,7 +89,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 // The exception is logged and not rethrown, since nothing on the pool thread catches it.
                 LOGManager.GetInstance().GravaLogException(new Exception("M05_37ExcluiBiometria -> " + ex.Message));
-                return;
             }
         }
     }

@@ -87,8 +87,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_06LiberarAcesso -> " + ex.Message));
                 // The exception is only logged here, as a rethrow on a pool thread ends the process.
-                return;
-
             }
 
         }

@@ -81,8 +81,6 @@ namespace Tallania.DriverCliente.Recepcao
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("M06_17ColetaBio -> " + ex.Message));
                 // A rethrow on a pool thread would end the process, so the error is only logged.
-                return;
-
             }
 
         }

@@ -45,7 +45,6 @@ namespace Tallania.DriverCliente.Recepcao
             catch (Exception e)
             {
                 Tallania.LOG.LOGManager.GetInstance().GravaLogException(new Exception("R04_04RespostaDataHora -> " + e.Message));
-                return;
             }
         }
 
