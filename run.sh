@@ -49,23 +49,23 @@ case "${1:-}" in
     # Mono), through the data layer's own Registro.Gravar: MariaDB here, the server stand-in on
     # 127.0.0.1:61000, driver 123, any existing file as the login certificate, Inner port 3570.
     mkdir -p bin && cert="$raiz/bin/certificado.cer" && { [ -f "$cert" ] || echo certificado > "$cert"; }
-    csharp -r:"$raiz/004_DriverAcessoBrimenoDAODA/bin/Debug/DriverAcessoBrimeno.DAO.dll" -e "
+    csharp -r:"$raiz/DriverAcessoBrimenoDAODA/bin/Debug/DriverAcessoBrimeno.DAO.dll" -e "
       var r = DriverAcessoBrimeno.DAO.Entidade.Registro.getInstance(); r.CaminhoBanco = \"\"; r.TipoBanco = 3;
       r.ServidorBanco = \"127.0.0.1\"; r.Banco = \"DriverAcesso\"; r.Usuario = \"$BANCO_USUARIO\"; r.Senha = \"$BANCO_SENHA\";
       r.portaBanco = \"3306\"; r.ServidorSenior = \"127.0.0.1\"; r.PortaSenior = \"61000\"; r.Driver = \"123\";
       r.CaminhoCertificado = \"$cert\"; r.PortaInner = \"3570\"; print(r.Gravar() ? \"configurado\" : \"falhou\");" ;;
   servico)
     # Senior.TestarServidorSenior calls Application.DoEvents, which needs a display under Mono.
-    cd 003_DriverAcessoServiceAcesso/Servico/bin/Debug
+    cd DriverAcessoServiceAcesso/Servico/bin/Debug
     janela mono-service --no-daemon -l:/tmp/DriverAcessoService.lock -d:"$PWD" "$PWD/DriverAcessoService.exe" ;;
   monitor)
-    cd 002_DriverAcessoMonitoramentoUI/bin/Debug && janela mono DriverAcessoMonitoramento.exe ;;
+    cd DriverAcessoMonitoramentoUI/bin/Debug && janela mono DriverAcessoMonitoramento.exe ;;
   conexao)
-    cd 001_DriverAcessoConexao/bin/Debug && janela mono DriverAcessoConexao.exe ;;
+    cd DriverAcessoConexao/bin/Debug && janela mono DriverAcessoConexao.exe ;;
   instalador)
     # It works on the DriverAcessoService.exe beside it, so it runs from the service's folder.
-    shift; d=003_DriverAcessoServiceAcesso/Servico/bin/Debug
-    cp 006_InstaladorServico/bin/Debug/InstaladorServico.exe "$d/" && cd "$d" && mono InstaladorServico.exe "$@" ;;
+    shift; d=DriverAcessoServiceAcesso/Servico/bin/Debug
+    cp InstaladorServico/bin/Debug/InstaladorServico.exe "$d/" && cd "$d" && mono InstaladorServico.exe "$@" ;;
   inner)
     shift; exec mono stubs/InnerSimulador/bin/Debug/InnerSimulador.exe "$@" ;;
   servidor)

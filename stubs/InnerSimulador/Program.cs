@@ -4,7 +4,7 @@
  *
  * One process plays one or more terminals. Each listens on its own loopback IP (127.0.0.x, the IPs
  * of the server's device list) at the Inner port and speaks the frame format that ComunicacaoInner
- * (003_DriverAcessoServiceAcesso/src/ComunicacaoInner.cs) defines at the top of its file: it
+ * (DriverAcessoServiceAcesso/src/ComunicacaoInner.cs) defines at the top of its file: it
  * carries out and answers each command, answers the reads (firmware, stored record count,
  * turnstile sensors, status), prints what it was told (display, relays, lights, beeps, turnstile
  * release, lists, clock, configuration) and sends the events a person causes, typed on stdin.

@@ -1,7 +1,7 @@
 /*
  * ServidorAcesso: a plain stand-in for the central access server (the server that commands the
  * driver and, through it, the access terminals). The real server is not here; this program plays
- * its side of the link that 007_Tallania's DriverCliente opens, on 127.0.0.1, with the frames that
+ * its side of the link that Tallania's DriverCliente opens, on 127.0.0.1, with the frames that
  * DriverCliente's Envio classes write and its Recepcao classes read (numbers big-endian; header of
  * 9 bytes: 4 total length, 1 message number, 1 type, 1 code, 2 header size; text in the system
  * encoding, kept ASCII). It:
