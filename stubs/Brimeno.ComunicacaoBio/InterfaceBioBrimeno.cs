@@ -1,5 +1,5 @@
 // Stand-in for the maker's biometric board library Brimeno.ComunicacaoBio (not available here):
-// only the members the driver (003) calls. It builds the bio board frames the driver sends to a
+// only the members the driver calls. It builds the bio board frames the driver sends to a
 // terminal and reads the ones the terminal sends back.
 //
 // Requests (terminal command 0x78): 17 bytes as in the driver's ItemRequisicaoBio, [0] request

@@ -1,5 +1,5 @@
 // Stand-in for the maker's biometric board library Brimeno.ComunicacaoBio (not available here):
-// only what the driver (003) uses. The driver picks the kind of board in
+// only what the driver uses. The driver picks the kind of board in
 // AbstractRequisicaoBio.DefinirTecnologia; QuantidadeBiometrias passes 4 (BIO_NORMAL).
 namespace Brimeno.ComunicacaoBio.Enumeradores
 {
