@@ -79,7 +79,7 @@ namespace DriverAcessoBrimeno.DAO.DA
             // Removes every queued card for the device.
             dados.Append("DELETE FROM TemplateExclusao ");
             dados.Append(" WHERE CodigoDispositivo = " + codigo);
-            return ExecutarExclusao(dados.ToString());
+            return Executar(dados.ToString());
         }
 
         public override bool Excluir()
@@ -88,24 +88,7 @@ namespace DriverAcessoBrimeno.DAO.DA
 
             // No filter, so every queued row is removed.
             dados.Append("DELETE FROM TemplateExclusao ");
-            return ExecutarExclusao(dados.ToString());
-        }
-
-        private bool ExecutarExclusao(string sql)
-        {
-            using (DbCommand Comando = ConexaoDao.getInstance().Provedor.Comando(sql, ConexaoDao.getInstance().ConexaoEscrita()))
-            {
-                try
-                {
-                    Comando.ExecuteNonQuery();
-                    return true;
-                }
-                catch (Exception ex)
-                {
-                    GravaLogException(ex);
-                    return false;
-                }
-            }
+            return Executar(dados.ToString());
         }
 
         public override bool Atualizar(object objeto)
