@@ -49,7 +49,7 @@ namespace Tallania.Entidades
             tecnologia = DeslocaArrayBytes(ref array, 1)[0];
             // The two-byte security level variant must be chosen to match the sender, otherwise
             // every later offset shifts by one byte.
-            nivelSeguranca = BitConverter.ToInt16(DeslocaArrayBytes(ref array, 2),0);
+            nivelSeguranca = BitConverter.ToInt16(DeslocaArrayBytesNumeros(ref array, 2),0);
             Int32 quantidadeBiometria = Convert.ToInt32(DeslocaArrayBytes(ref array, 1)[0]);
             for (int i = 0; i < quantidadeBiometria; i++)
             {

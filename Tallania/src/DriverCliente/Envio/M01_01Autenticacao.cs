@@ -69,11 +69,9 @@ namespace Tallania.DriverCliente.Envio {
         #region Métodos
         #region Implementando GetEnumerator da interface IEnumerable
         public override IEnumerator GetEnumerator() {
-            // Array.Reverse flips the shared Tamanho array in place, so every enumeration flips it
-            // again: the byte order alternates between passes, and Escrever sees whatever order
-            // the last pass left.
-            Array.Reverse(Tamanho);
-            for(int posicao = 0; posicao < Tamanho.Length; posicao++) {
+            // The numeric fields are read backwards, big-endian, and left as they are, so every
+            // enumeration and Escrever see the same bytes.
+            for (int posicao = Tamanho.Length - 1; posicao >= 0; posicao--) {
                 yield return Tamanho[posicao];
             }
 
@@ -82,16 +80,11 @@ namespace Tallania.DriverCliente.Envio {
             yield return Tipo;
             yield return Codigo;
 
-            // TamanhoCabecalho and driver are reversed in place too, so the same alternation
-            // applies to them after each full enumeration.
-            Array.Reverse(TamanhoCabecalho);
-            for(int posicao = 0; posicao < TamanhoCabecalho.Length;
-                posicao++) {
+            for (int posicao = TamanhoCabecalho.Length - 1; posicao >= 0; posicao--) {
                 yield return TamanhoCabecalho[posicao];
             }
 
-            Array.Reverse(driver);
-            for(int posicao = 0; posicao < driver.Length; posicao++) {
+            for (int posicao = driver.Length - 1; posicao >= 0; posicao--) {
                 yield return driver[posicao];
             }
 

@@ -64,8 +64,7 @@ namespace Tallania.DriverCliente.Envio
 
 
 
-            Array.Reverse(data);
-            for (int posicao = 0; posicao < data.Length; posicao++)
+            for (int posicao = data.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.data[posicao];
 
@@ -74,8 +73,7 @@ namespace Tallania.DriverCliente.Envio
 
 
         /// <summary>
-        /// Writes the same layout as the enumerator; the same in-place reversal applies, so use
-        /// only one of the two per instance.
+        /// Writes the same layout as the enumerator.
         /// </summary>
         public override byte[] Escrever()
         {

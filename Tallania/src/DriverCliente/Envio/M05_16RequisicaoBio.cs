@@ -76,13 +76,12 @@ namespace Tallania.DriverCliente.Envio
         }
 
         /// <summary>
-        /// Yields the fields big-endian by reversing the arrays in place, so a second enumeration
-        /// or a later Escrever sees them reversed back.
+        /// Yields the fields big-endian by reading the arrays backwards, so every enumeration and
+        /// Escrever see the same bytes.
         /// </summary>
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(this.Tamanho);
-            for (int posicao = 0; posicao < this.Tamanho.Length; posicao++)
+            for (int posicao = this.Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.Tamanho[posicao];
             }
@@ -93,8 +92,7 @@ namespace Tallania.DriverCliente.Envio
 
             yield return this.Codigo;
 
-            Array.Reverse(this.TamanhoCabecalho);
-            for (int posicao = 0; posicao < this.TamanhoCabecalho.Length; posicao++)
+            for (int posicao = this.TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.TamanhoCabecalho[posicao];
             }
@@ -104,16 +102,14 @@ namespace Tallania.DriverCliente.Envio
                 yield return this.pessoa[posicao];
             }
 
-            Array.Reverse(this.cartao);
-            for (int posicao = 0; posicao < this.cartao.Length; posicao++)
+            for (int posicao = this.cartao.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.cartao[posicao];
             }
 
             yield return this.tecnologia;
 
-            Array.Reverse(this.data);
-            for (int posicao = 0; posicao < this.data.Length; posicao++)
+            for (int posicao = this.data.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.data[posicao];
             }

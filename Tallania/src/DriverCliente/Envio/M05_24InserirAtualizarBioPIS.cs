@@ -72,8 +72,7 @@ namespace Tallania.DriverCliente.Envio
 
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(Tamanho);
-            for (int posicao = 0; posicao < Tamanho.Length; posicao++)
+            for (int posicao = Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return Tamanho[posicao];
             }
@@ -82,8 +81,7 @@ namespace Tallania.DriverCliente.Envio
             yield return Tipo;     
             yield return Codigo;
 
-            Array.Reverse(TamanhoCabecalho);
-            for (int posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
+            for (int posicao = TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return TamanhoCabecalho[posicao];
             }
@@ -98,11 +96,7 @@ namespace Tallania.DriverCliente.Envio
            
             for (int posicao = 0; posicao < templates.Count; posicao++)
             {
-                // Reversed in place like the header fields, so a second enumeration yields
-                // little-endian lengths.
-                Array.Reverse(templates[posicao].Tamanhotemplate);
-
-                for (int posicaoK = 0; posicaoK < templates[posicao].Tamanhotemplate.Length; posicaoK++)
+                for (int posicaoK = templates[posicao].Tamanhotemplate.Length - 1; posicaoK >= 0; posicaoK--)
                 {
                     yield return templates[posicao].Tamanhotemplate[posicaoK];
                 }

@@ -104,8 +104,6 @@ namespace Tallania.DriverCliente.Envio
 
             try
             {
-                // The enumerator reverses Tamanho in place, so the message should be read either
-                // this way or through Escrever, once.
                 foreach (byte value in this)
                 {
                     //O indice posicao indica a posição do array que deve ser preenchida;
@@ -131,7 +129,7 @@ namespace Tallania.DriverCliente.Envio
 
         public void AcrescentarPacote(ref int posicao, ref byte[] montador, byte[] dados)
         {
-            Array.Reverse(dados);
+            dados = dados.Reverse().ToArray();
 
             Array.Copy(dados, 0, montador, posicao, dados.Length);
             posicao = posicao + dados.Length;

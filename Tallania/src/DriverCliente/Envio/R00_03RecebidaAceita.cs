@@ -26,13 +26,11 @@ namespace Tallania.DriverCliente.Envio
 
         #region FUNCOES
         /// <summary>
-        /// The length arrays are reversed in place, so enumerating more than once alternates their
-        /// byte order.
+        /// The length arrays are read backwards, big-endian, and left as they are.
         /// </summary>
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(Tamanho);
-            for (Int32 posicao = 0; posicao < Tamanho.Length; posicao++)
+            for (Int32 posicao = Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return Tamanho[posicao];
             }
@@ -41,8 +39,7 @@ namespace Tallania.DriverCliente.Envio
             yield return Tipo;
             yield return Codigo;
 
-            Array.Reverse(TamanhoCabecalho);
-            for (Int32 posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
+            for (Int32 posicao = TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return TamanhoCabecalho[posicao];
             }

@@ -57,11 +57,9 @@ namespace Tallania.DriverCliente.Envio
 
         public override IEnumerator GetEnumerator()
         {
-            // Reverses the little-endian BitConverter bytes in place to big-endian; enumerating
-            // twice flips them back to little-endian.
-            Array.Reverse(Tamanho);
-
-            for (int posicao = 0; posicao < Tamanho.Length; posicao++)
+            // Reads the little-endian BitConverter bytes backwards, big-endian, without changing
+            // them.
+            for (int posicao = Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return Tamanho[posicao];
             }
@@ -70,9 +68,7 @@ namespace Tallania.DriverCliente.Envio
             yield return Tipo;     
             yield return Codigo;
 
-            Array.Reverse(TamanhoCabecalho);
-
-            for (int posicao = 0; posicao < TamanhoCabecalho.Length; posicao++)
+            for (int posicao = TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return TamanhoCabecalho[posicao];
             }

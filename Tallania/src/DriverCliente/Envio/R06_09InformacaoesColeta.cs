@@ -23,8 +23,8 @@ namespace Tallania.DriverCliente.Envio
             this.quantidadeEventosAlarme = BitConverter.GetBytes(quantidadeEventosAlarme);
 
             this.Numero = numero;
-            this.Tipo = 0;
-            this.Codigo = 0;
+            this.Tipo = 0x06;
+            this.Codigo = 0x09;
             this.TamanhoCabecalho = BitConverter.GetBytes((ushort)9);
             // 9 + 4 + 4 + 4 = 21, and this is written as the total length at the start of the
             // packet.
@@ -33,37 +33,30 @@ namespace Tallania.DriverCliente.Envio
 
         }
         /// <summary>
-        /// Reverses each field in place to send it big-endian. Because the reversal changes the
-        /// stored arrays, a second pass reverses them again, and calling Escrever after this writes
-        /// little-endian bytes.
+        /// Reads each field backwards to send it big-endian, leaving the stored arrays as they are.
         /// </summary>
         public override IEnumerator GetEnumerator()
         {
-            Array.Reverse(this.Tamanho);
-            for (int posicao = 0; posicao < this.Tamanho.Length; posicao++)
+            for (int posicao = this.Tamanho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.Tamanho[posicao];
             }
             yield return this.Numero;
             yield return this.Tipo;
             yield return this.Codigo;
-            Array.Reverse(this.TamanhoCabecalho);
-            for (int posicao = 0; posicao < this.TamanhoCabecalho.Length; posicao++)
+            for (int posicao = this.TamanhoCabecalho.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.TamanhoCabecalho[posicao];
             }
-            Array.Reverse(this.dispositivo);
-            for (int posicao = 0; posicao < this.dispositivo.Length; posicao++)
+            for (int posicao = this.dispositivo.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.dispositivo[posicao];
             }
-            Array.Reverse(this.quantidadeEventosAcesso);
-            for (int posicao = 0; posicao < this.quantidadeEventosAcesso.Length; posicao++)
+            for (int posicao = this.quantidadeEventosAcesso.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.quantidadeEventosAcesso[posicao];
             }
-            Array.Reverse(this.quantidadeEventosAlarme);
-            for (int posicao = 0; posicao < this.quantidadeEventosAlarme.Length; posicao++)
+            for (int posicao = this.quantidadeEventosAlarme.Length - 1; posicao >= 0; posicao--)
             {
                 yield return this.quantidadeEventosAlarme[posicao];
             }
