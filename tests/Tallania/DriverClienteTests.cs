@@ -187,6 +187,55 @@ namespace DriverAcesso.Tests
         }
 
         [Fact]
+        public void EnvioComLigacaoCaida_ReconectaEEnviaOPacoteDepoisDoLogin()
+        {
+            using (var servidor = new PeerSenior())
+            {
+                var driver = servidor.Conectar(new DriverCliente());
+                SocketDesconectado desconectado = null;
+                driver.OnSocketDesconectado += (s, e) => desconectado = e;
+                driver.OnAutenticadoSucessoR01_01 += (s, e) => { };
+                servidor.Fechar();
+                Esperar(ref desconectado, d => d != null);
+                Thread.Sleep(300);
+
+                driver.MsgEnvioSenior = new R00_07DriveAlive(9);
+                bool enviou = false;
+                var envio = new Thread(() => enviou = driver.EnviarPacote());
+                envio.Start();
+                servidor.Aceitar();
+                Assert.Equal(new byte[] { 1, 1 }, servidor.LerQuadro().Skip(6).Take(2));
+                envio.Join();
+                Assert.True(enviou);
+                servidor.Enviar(1, 1, 1, new Corpo().B(1).Texto("Versao").Texto16("2.0").ToArray());
+                Assert.Equal(new byte[] { 0, 0, 0, 9, 9, 0, 7, 0, 9 }, servidor.LerQuadro());
+
+                driver.Desconectar();
+            }
+        }
+
+        [Fact]
+        public void Mensagens_EnumeradasEEscritasMaisDeUmaVez_DaoSempreOsMesmosBytes()
+        {
+            var mensagens = new MsgEnvioSenior[]
+            {
+                new M01_01Autenticacao(1, 123, new byte[] { 0xCA }),
+                new R06_01StatusDispositivo(2, new List<StatusDispositivo> { new StatusDispositivo { Propriedade = "A", Valor = "1" } }),
+                new R06_09InformacaoesColeta(3, 10, 4, 5),
+                new M05_16RequisicaoBio(4, new RequisicaoBio { Cartao = 1001, Pessoa = "", Data = new DateTime(2020, 1, 1) }),
+            };
+            foreach (var mensagem in mensagens)
+            {
+                byte[] primeira = mensagem.GetArrayBytes();
+                Assert.Equal(primeira, mensagem.GetArrayBytes());
+                Assert.Equal(primeira, mensagem.Escrever());
+                Assert.Equal(primeira, mensagem.Escrever());
+                Assert.True(mensagem.ValidarMensagem(primeira));
+            }
+            Assert.Equal(new byte[] { 0, 0, 0, 21, 3, 6, 9, 0, 9, 0, 0, 0, 10 }, mensagens[2].Escrever().Take(13));
+        }
+
+        [Fact]
         public void QuadroIlegivel_DerrubaALigacaoQueAindaSeDesconecta()
         {
             using (var servidor = new PeerSenior())

@@ -324,10 +324,9 @@ namespace Tallania.DriverCliente
                   {
                       pacoteEnviar = msgEnvioSenior.Escrever();
 
-                      if (!Conectar(IPAddress.Parse(servidor).ToString(), porta, driver, certificado))
-                      {
-                          return false;
-                      }
+                      // Conectar sends the login in this message's place; the packet kept above
+                      // goes out once the server accepts it (RaiseR01_01Autenticado).
+                      return Conectar(IPAddress.Parse(servidor).ToString(), porta, driver, certificado);
                   }
                   data = msgEnvioSenior.Escrever();
                   if (msgEnvioSenior.ValidarMensagem(data))
