@@ -267,7 +267,9 @@ namespace DriverAcessoService.Acesso
                 TemplateDAO.getInstance().InserirTemplateLote(templatesNovos);
                 // Queues sending the templates to the terminal once they are stored.
                 innerAtual.EventoAtualizacoes.Add(AlteracoesSenior.EventoEnviarTemplate);
-                innerAtual.Templates.TemplatesEnvioBase.Clear();
+                // Only the copied batch leaves the pending list; templates that arrived meanwhile
+                // wait for the next pass.
+                innerAtual.Templates.TemplatesEnvioBase.RemoveAll(innerAtual.Templates.TemplatesEnvio.Contains);
                 // Must be reset here or no terminal can write templates again; an exception before
                 // this line leaves it set.
                 innerAtual.Templates.processoGravacao = false;

@@ -254,6 +254,21 @@ namespace DriverAcesso.Tests
             Assert.Equal(FLiberaAcesso.AGUARDANDO_ACESSO_FUNCAO, inner.AcessoAtual.EstatusLiberacao);
         }
 
+        [Fact]
+        public void FuncoesDeTerminalSoComOLeitor2_SaemComADirecaoDele()
+        {
+            PeerInner peer;
+            AbstractInner inner = Terminal("127.0.0.50", 9050, out peer);
+            inner.Funcao = "1";
+            inner.Leitor1 = null;
+            AbstractEstados funcoes = EstadoHabilitarFuncoes.getInstance();
+            Pingar(inner, funcoes);
+
+            Assert.True(Rodar(inner, () => peer.Quadros().Any(q => q.Cmd == 128)), "parou em " + inner.EstadoAtual.GetType().Name);
+            // Reader 2 reads exits (direction 2): the last two bits are "10".
+            Assert.Equal(2, peer.Quadros().First(q => q.Cmd == 128).Dados[1] & 3);
+        }
+
         /// <summary>Payload of an online reading event at 07/03/2025 14:05:09.</summary>
         internal static byte[] Leitura(byte origem, byte complemento, string cartao)
         {

@@ -135,13 +135,14 @@ namespace DriverAcessoService.Acesso.Estados
             }
             else
             {
-                // Otherwise Leitor1's direction gives "01", "10" or "00"; when Leitor1 is null this
-                // throws, which the catch above treats as skipping the step.
-                if (innerAtual.Leitor1.Direcao == 1)
+                // Otherwise the direction of Leitor1, or of Leitor2 when it is the only reader,
+                // gives "01", "10" or "00"; with no reader this throws, which the catch above
+                // treats as skipping the step.
+                if ((innerAtual.Leitor1 ?? innerAtual.Leitor2).Direcao == 1)
                 {
                     configuracao += "01";
                 }
-                else if (innerAtual.Leitor1.Direcao == 2)
+                else if ((innerAtual.Leitor1 ?? innerAtual.Leitor2).Direcao == 2)
                 {
                     configuracao += "10";
                 }
