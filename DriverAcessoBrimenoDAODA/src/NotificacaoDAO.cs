@@ -31,18 +31,14 @@ namespace DriverAcessoBrimeno.DAO.DA
         }
 
         /// <summary>
-        /// Returns false only when the cast throws; a failed insert is logged inside Inserir and
-        /// still returns true here.
+        /// Returns false when the cast throws or the insert fails; Inserir logs the failure.
         /// </summary>
         public override bool Adicionar(object objeto)
         {
             try
             {
                 Notificacao mensagem = (Notificacao)objeto;
-                // The bool result of Inserir is ignored, so callers cannot tell a failed write
-                // from a successful one.
-                Inserir(mensagem);
-                return true;
+                return Inserir(mensagem);
             }
             catch (Exception err)
             {

@@ -88,6 +88,8 @@ namespace DriverAcesso.Tests
         {
             NotificacaoDAO dao = NotificacaoDAO.getInstance();
             Assert.True(dao.Adicionar(new Notificacao(0, null)));
+            // A reader id beyond the SMALLINT column is refused, and so reported.
+            Assert.False(dao.Adicionar(new Notificacao(5, "leitor") { LeitorID = 40000 }));
             dao.Adicionar(new Notificacao(3, new string('a', 300)) { Cartao = "123", Direcao = "E", LeitorID = 2 });
             dao.Adicionar(new Notificacao(4, "Erro de teste") { DataNotificacao = DateTime.Now.AddDays(-8) });
 
