@@ -197,6 +197,7 @@ namespace DriverAcesso.Tests
                 driver.OnAutenticadoSucessoR01_01 += (s, e) => { };
                 servidor.Fechar();
                 Esperar(ref desconectado, d => d != null);
+                // finalizarConexao closes the socket 100 ms after raising the event.
                 Thread.Sleep(300);
 
                 driver.MsgEnvioSenior = new R00_07DriveAlive(9);
