@@ -575,7 +575,7 @@ namespace DriverAcessoService.Acesso
         {
             try
             {
-                lock (this)
+                lock (dispositivosParaAtualizar)
                 {
                     if (Math.Abs(DateTime.Now.Subtract(tempoAtualizar).TotalMilliseconds) > 2000)
                     {

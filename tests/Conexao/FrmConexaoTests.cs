@@ -145,6 +145,8 @@ namespace DriverAcesso.Tests
                 Controle<TextBox>(janela, "txtServidorBanco").Text = "127.0.0.1";
                 Controle<TextBox>(janela, "txtUsuarioBanco").Text = Usuario;
                 Controle<TextBox>(janela, "txtSenhaBanco").Text = Senha;
+                // A fresh install, saved before a database server or path was ever set.
+                Assert.True(new Registro().Gravar());
 
                 janela.GravarRegistro();
 

@@ -22,8 +22,6 @@ namespace DriverAcesso.Tests
         public static void ApontarRegistro(string porta = "3306")
         {
             Registro reg = Registro.getInstance();
-            // Gravar writes the file-database path as it is; on a fresh registry it is still null.
-            reg.CaminhoBanco = "";
             reg.TipoBanco = (int)Constantes.Tipo_Banco.Mysql;
             reg.ServidorBanco = Servidor;
             reg.Banco = Banco;

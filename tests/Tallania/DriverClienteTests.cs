@@ -176,6 +176,9 @@ namespace DriverAcesso.Tests
             {
                 var driver = servidor.Conectar(new DriverCliente());
                 driver.MsgEnvioSenior = new M00_01Nack(2, 7, "Saída não encontrada");
+                // A request that the driver acknowledges on its receive thread comes in before the send.
+                servidor.Enviar(3, 4, 1, new Corpo().U32(10).ToArray());
+                Assert.Equal(3, servidor.LerAte(0, 3)[4]);
                 driver.EnviarPacote();
 
                 var nack = new LeitorQuadro(servidor.LerAte(0, 1));
@@ -200,9 +203,8 @@ namespace DriverAcesso.Tests
                 // finalizarConexao closes the socket 100 ms after raising the event.
                 Thread.Sleep(300);
 
-                driver.MsgEnvioSenior = new R00_07DriveAlive(9);
                 bool enviou = false;
-                var envio = new Thread(() => enviou = driver.EnviarPacote());
+                var envio = new Thread(() => { driver.MsgEnvioSenior = new R00_07DriveAlive(9); enviou = driver.EnviarPacote(); });
                 envio.Start();
                 servidor.Aceitar();
                 Assert.Equal(new byte[] { 1, 1 }, servidor.LerQuadro().Skip(6).Take(2));

@@ -643,7 +643,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
                 }
                 // A TipoBanco of 0 is saved as 1.
                 registro.SetValue(CHAVE_TIPOBD, TipoBanco == 0 ? 1 : TipoBanco);
-                registro.SetValue(CHAVE_SERVIDOR, ServidorBanco == null ? @"Localhost\Sqlexpress" : servidorBanco);
+                registro.SetValue(CHAVE_SERVIDOR, servidorBanco == null ? @"Localhost\Sqlexpress" : servidorBanco);
                 registro.SetValue(CHAVE_BASEDEDADOS, Banco == null || Banco == "" ? "DriverAcesso" : banco);
                 registro.SetValue(CHAVE_USUARIO, Usuario == null ? "" : usuario);
                 // Always saved in the "##" shift format, even when it was loaded in the Triple DES
@@ -659,7 +659,7 @@ namespace DriverAcessoBrimeno.DAO.Entidade
                 registro.SetValue(LOG_DRIVER, GravarLogGeral);
                 registro.SetValue(LOG_SENIOR, gravarLogSenior);
                 registro.SetValue(LOG_INNER, GravarLogInner);
-                registro.SetValue(CHAVE_CAMINHO, caminhoBanco);
+                registro.SetValue(CHAVE_CAMINHO, CaminhoBanco);
                 // A time of 0 is saved as the default of 5.5.
                 registro.SetValue(CHAVE_TEMPO_RESPOSTA, TempoResposta == 0 || TempoResposta == 0.0 ? 5.5 : TempoResposta);
                 registro.SetValue(CHAVE_PORTA, portaBanco == null || portaBanco.Equals("") ? "" : portaBanco);

@@ -86,11 +86,13 @@ namespace Tallania.DriverCliente
           int timeout;
           byte[] pacoteEnviar;
           byte[] bytesEmProcesso = new byte[0];
-          MsgEnvioSenior msgEnvioSenior;
+          // One message per sending thread: the acknowledgement sent while a message is received
+          // (GerarObjetos) no longer overwrites a message that another thread is sending.
+          readonly ThreadLocal<MsgEnvioSenior> msgEnvioSenior = new ThreadLocal<MsgEnvioSenior>();
           public MsgEnvioSenior MsgEnvioSenior
           {
-              get { return msgEnvioSenior; }
-              set { msgEnvioSenior = value; }
+              get { return msgEnvioSenior.Value; }
+              set { msgEnvioSenior.Value = value; }
           }
           M01_01Autenticacao autenticacaoSenior;
           /// <summary>
@@ -291,7 +293,7 @@ namespace Tallania.DriverCliente
                       Thread.Sleep(1);
                       if (respostaSenior.RespondeMensagemRecebida)
                       {
-                          msgEnvioSenior = new R00_03RecebidaAceita(data[4]);
+                          MsgEnvioSenior = new R00_03RecebidaAceita(data[4]);
                           EnviarPacote();
                       }
 
@@ -322,19 +324,19 @@ namespace Tallania.DriverCliente
               {
                   if (!clienteSenior.Client.Connected)
                   {
-                      pacoteEnviar = msgEnvioSenior.Escrever();
+                      pacoteEnviar = MsgEnvioSenior.Escrever();
 
                       // Conectar sends the login in this message's place; the packet kept above
                       // goes out once the server accepts it (RaiseR01_01Autenticado).
                       return Conectar(IPAddress.Parse(servidor).ToString(), porta, driver, certificado);
                   }
-                  data = msgEnvioSenior.Escrever();
-                  if (msgEnvioSenior.ValidarMensagem(data))
+                  data = MsgEnvioSenior.Escrever();
+                  if (MsgEnvioSenior.ValidarMensagem(data))
                   {
                       LOGManager.GetInstance().GravarLogSenior(MsgEnvioSenior.GetType().Name.ToString(), data);
                       retorno = Send(data);
                   }
-                  if (msgEnvioSenior is M01_01Autenticacao)
+                  if (MsgEnvioSenior is M01_01Autenticacao)
                   {
                       AguardandoPacote();
                   }
@@ -448,7 +450,7 @@ namespace Tallania.DriverCliente
                   clienteSenior.Connect(endPoint);
 
                   autenticacaoSenior = msgAutenticacao;
-                  msgEnvioSenior = msgAutenticacao;
+                  MsgEnvioSenior = msgAutenticacao;
                   EnviarPacote();
                   return clienteSenior.Connected;
               }
